@@ -1,0 +1,84 @@
+using UnityEngine;
+using OBMEREX.Network;
+using OBMEREX.Network.Task;
+
+namespace BCR.Network.Task
+{
+	/// <summary>
+	/// Sends a request to remove the friend given by target_uid.
+	/// </summary>
+	public class TaskFriendCancel :  BCR_NetworkTaskBase
+	{
+
+        public class HttpRequestParam : BCR_RequestParamBaseSIDUIDNID
+        {
+            public int target_uid;
+
+            public HttpRequestParam() : base() {
+
+            }
+
+            public override string GetCommandUrl()
+            {
+                return BCR_LoginManager.Instance.GetApiUrl( BCR_NetworkInterface.GetAPIName( BCR_NetworkInterface.API.FRI_Reset ) );
+            }
+        }
+
+        public class HttpResponseParam : OBMEREX.Network.HttpConnection.ResponseParamBase
+        {
+            /// <summary>
+            /// This list is private, so LitJson never fills it and ToString leaves it out.
+            /// </summary>
+            private System.Collections.Generic.List<OtherUser> 	friends;
+            public HttpResponseParam()
+            {
+            }
+
+			public override string ToString ()
+			{
+				return LitJson.JsonMapper.ToJson( this );
+			}
+        }
+
+        private int m_target_uid;
+
+        public TaskFriendCancel (
+            int target_uid,
+            TaskBase.CallbackComplete cmp_func,
+            TaskBase.CallbackError error_func )
+		{
+			SetCallcakComplete ( cmp_func );
+			SetCallcakError ( error_func );
+            // Kept until Start so the request is built only when the task runs.
+            m_target_uid = target_uid;
+		}
+		
+		public override bool Start ()
+		{
+			// 指定のdataを作成
+			var req_data = new TaskFriendCancel.HttpRequestParam();
+            req_data.target_uid = m_target_uid;
+			
+			SetConnection ( OBMEREX.Network.HttpConnection.StartRequest ( req_data ) );
+			
+			return true;
+		}
+		
+		public override bool Done ()
+		{
+			base.Done ();
+			
+			var data = GetResponse<TaskFriendCancel.HttpResponseParam>();
+			
+			// 取得失敗
+			if ( data == null ) {
+				return false;
+			}
+			
+			if ( !IsError() ){
+            }
+			
+			return true;
+		}
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// アビリティのススポット付与アニメーション.
+/// </summary>
+public class BCR_UICustomizeAnimation : MonoBehaviour
+{
+}

@@ -1,0 +1,19 @@
+/// <summary>
+/// <para>double 拡張メソッド</para>
+/// <para>Extensions For double Class</para>
+/// </summary>
+public static class Double32Extensions
+{
+    /// <summary>
+    /// <para>値を 3桁区切り,小数点以下2桁の数値文字列に変換する</para>
+    /// <para>Converts the value into 3-digit punctuation and 2 numeric character string after the decimal point</para>
+    /// </summary>
+    /// <param name="source"></param>
+    /// <returns></returns>
+    public static string ToStringBCR(this double source)
+    {
+        // "N2" rounds to two decimals with group separators, for example 0.005 rounds according to
+        // its double representation.
+        return source.ToString("N2");
+    }
+}

@@ -1,0 +1,19 @@
+using UnityEngine;
+
+[RequireComponent(typeof(Camera))]
+public class EnableCameraDepthInForward : MonoBehaviour
+{
+	private void Start()
+	{
+		Set();
+	}
+	
+	private void Set()
+	{
+		// Only sets Depth when no mode is set, leaving any existing mode as it is.
+		if (this.camera.depthTextureMode == DepthTextureMode.None)
+		{
+			this.camera.depthTextureMode = DepthTextureMode.Depth;
+		}
+	}
+}
