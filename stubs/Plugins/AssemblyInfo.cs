@@ -1,0 +1,1 @@
+// Stand-ins for third-party Unity assets (placeholder).

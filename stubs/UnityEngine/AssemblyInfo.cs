@@ -1,0 +1,1 @@
+// Stand-in for the Unity engine (placeholder until the engine stand-in lands).
