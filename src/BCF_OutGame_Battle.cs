@@ -6,7 +6,7 @@ using BCR;
 using BCR.Network.Task;
 using LitJson;
 using OBMEREX;
-using OBMEREX.Network.HttpConnection;
+using ResponseParamBase = OBMEREX.Network.HttpConnection.ResponseParamBase;
 using OBMEREX.Network.Task;
 using UnityEngine;
 

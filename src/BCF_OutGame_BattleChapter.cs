@@ -11,6 +11,7 @@ public class BCF_OutGame_BattleChapter : BCF_OutGame_BattleBase
 		Chapter,		// チャプター.
 		Daily,			// 日替わりチャプター.
 		EventSuddenly,
+		Suddenly = EventSuddenly,
 		EventOther,		// （その他のイベント）.
 		ChapterMulti,	// マルチ.
 	}

@@ -4,7 +4,7 @@ using OBMEREX.Audio;
 using BCR.Network;
 using BCR.Network.Task;
 using OBMEREX.Network;
-using OBMEREX.Network.HttpConnection;
+using ResponseParamBase = OBMEREX.Network.HttpConnection.ResponseParamBase;
 using UnityEngine;
 
 /// <summary>

@@ -135,7 +135,7 @@ public class BCF_OutGame_BattleMode : BCF_OutGame_BattleBase
 		}
 		// m_latestBattle is also read later by BeginUnlockStage, UnlockStage and the Detail reward
 		// window, so it must be set before those run.
-		m_sb.missoinButton.Setup( m_latestBattle.battle, OnButtonMission, isAnimation:true);
+		m_sb.missoinButton.Setup( m_latestBattle.battle, OnButtonMission, _drawBattleMissionClear:true);
 		m_sb.missoinButton.SetCallBack( m_battle.MoveSceneBattleMissionCheck );
 		if ( _battle.GetSBDailyList().IsNullOrEmpty() )
 		{
@@ -638,7 +638,7 @@ public class BCF_OutGame_BattleMode : BCF_OutGame_BattleBase
 		// battle's stage.
 		m_battle.GetSB( m_latestBattle.param.unlock_id, out frontBattle );
 		m_sb.unlockStageButton.GetButton().Lock( true );
-		m_sb.unlockStageButton.Setup( frontBattle.battle, null, isAnimation:true);
+		m_sb.unlockStageButton.Setup( frontBattle.battle, null, _drawBattleMissionClear:true);
 		
 		string unText = OBMEREX_SingletonMonoBehaviour<BCR_ParamMessageManager>.Instance.GetMessage( BCR_ParamMessageManager.Sheet.UI, "UI_Battle_ChapterClear" );
 		string frontBattleName = OBMEREX_SingletonMonoBehaviour<BCR_ParamMessageManager>.Instance.GetMessage( BCR_ParamMessageManager.Sheet.Battle, m_latestBattle.stage.name_key );

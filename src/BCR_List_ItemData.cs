@@ -9,6 +9,7 @@ using System.Collections.Generic;
 [System.Serializable]
 public class BCR_List_Item
 {
+	public enum Type { Blueprint = 7 }
 	public int id;
 	public string gm_name;
 	public string key_name;

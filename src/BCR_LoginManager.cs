@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using OBMEREX.Network;
-using OBMEREX.Network.HttpConnection;
+using static OBMEREX.Network.HttpConnection;
 using OBMEREX.Network.Task;
 using BCR.Network.Api;
 using BCR.Network.Task;
@@ -407,7 +407,7 @@ public class BCR_LoginManager : OBMEREX_SingletonMonoBehaviour<BCR_LoginManager>
 
 		// The session ID is the SHA-256 of the pre-login psid followed by the hash key; every
 		// later request carries it.
-		mSessionId = OBMEREX.Security.Cryptography.ComputeHash_SHA256( res.psid + OBMEREX_SingletonMonoBehaviour<OBMEREX_NetworkManager>.Instance.GetSHA256_HASH_KEY() );
+		mSessionId = OBMEREX.Security.Cryptography.Hash.ComputeHash_SHA256( res.psid + OBMEREX_SingletonMonoBehaviour<OBMEREX_NetworkManager>.Instance.GetSHA256_HASH_KEY() );
 		mLoginUrl = GetUrlAsFolder(res.login);
 
 		RequestSetting.SetSessionId(mSessionId);

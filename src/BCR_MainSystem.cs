@@ -4,7 +4,6 @@ using UnityEngine;
 using OBMEREX;
 using OBMEREX.Audio;
 using P31;
-using Tapjoy;
 
 /// <summary>
 /// Single system object kept alive across scenes; Setup creates it from a prefab under Resources

@@ -11,6 +11,7 @@ using BCR.Network.Task;
 /// </summary>
 public class BCR_OutGameManager : OBMEREX_SingletonMonoBehaviour<BCR_OutGameManager>
 {
+    public static class TICKET { public const int SINGLE = 2; public const int MULTI = 3; }    // チケット種別 (OpenWindow3013)
     public const int UpdateIntervalCount = 10;    // 更新OPを分散させるため、何カウント毎に1回更新するかを設定します
     
     [SerializeField]

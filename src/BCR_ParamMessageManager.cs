@@ -30,6 +30,7 @@ public class BCR_ParamMessageManager : OBMEREX_SingletonMonoBehaviour<BCR_ParamM
 		Talk			= 14,
 		Dailymission	= 15,
 		Attribute		= 16,
+		MassiveTeamWindow	= UI,
 	}
 
 
@@ -104,6 +105,11 @@ public class BCR_ParamMessageManager : OBMEREX_SingletonMonoBehaviour<BCR_ParamM
 	{
 		SystemLanguage lang = OBMEREX_SingletonMonoBehaviour<BCR_MainSystem>.Instance.GetLanguage();
 		return GetMessage( lang, a_sheet, a_key );
+	}
+
+	public string GetMessage( Sheet a_sheet, string a_key, string[] a_args )
+	{
+		return string.Format( GetMessage( a_sheet, a_key ), a_args );
 	}
 
 	public string GetMessage( SystemLanguage a_language, Sheet a_sheet, string a_key )

@@ -458,7 +458,7 @@ public class BCR_PopupEditor : MonoBehaviour
 					}
 					case 2014:
 					{
-						BCR_PopupManager.Instance.OpenWindow2014(m_data.m_window2014.prefab, Vector3.zero, OnClose);
+						BCR_PopupManager.Instance.OpenWindow2014(m_data.m_window2014.prefab, Vector3.zero, OnClose, null, null, 0);
 						break;
 					}
 					case 2015:
@@ -655,14 +655,14 @@ public class BCR_PopupEditor : MonoBehaviour
 					{
 						BCR_PopupManager.Instance.OpenWindowEquipInfoLoadout(m_data.m_windowMiniEquipInfo.prefab,
 							m_data.m_windowMiniEquipInfo.loadoutId,
-							OnClose);
+							OnClose, false, 0);
 						break;
 					}
 					case 20002:
 					{
 						BCR_PopupManager.Instance.OpenWindowEquipInfoArmour(m_data.m_windowMiniEquipInfo.prefab,
 							m_data.m_windowMiniEquipInfo.armourId,
-							OnClose);
+							OnClose, 0);
 						break;
 					}
 					// Cases 10000 and 10001 load and unload the additional audio controller

@@ -143,7 +143,7 @@ public class BCR_Popup_DataSetup : BCR_PopupController
 	private void OnOpenWeb()
 	{
 		string onOpenString		= OBMEREX_SingletonMonoBehaviour<BCR_ParamMessageManager>.Instance.GetMessage( BCR_ParamMessageManager.Sheet.UI , "UI_Window_5002_Button2_URL" );
-		BCR_PopupManager.Instance.OpenWindow5007( onOpenString );
+		BCR_PopupManager.Instance.OpenWindow5007( onOpenString, null );
 	}
 	
 	private void NetworkSendPass()

@@ -23,7 +23,7 @@ public class BCR_Popup_MBPtsRank : BCR_PopupController
 		// Defaults to the win title; only a logged-in Lose result switches it.
 		string labelTitle = "UI_Window_3007_Title_Win";
 
-		if(OBMEREX_SingletonMonoBehaviour<BCR.Network.BCR_LoginManager>.Instance.IsLoggedIn())
+		if(OBMEREX_SingletonMonoBehaviour<BCR_LoginManager>.Instance.IsLoggedIn())
 		{
 			var param = OBMEREX_SingletonMonoBehaviour<BCR_WebSocketManager>.Instance.GetDatabase();
 			var result = param.GetMbResult();
@@ -58,7 +58,7 @@ public class BCR_Popup_MBPtsRank : BCR_PopupController
 
 		//result取得
 		var result2 = BCR_MB_DEFINE.RESULT.None;
-		if(OBMEREX_SingletonMonoBehaviour<BCR.Network.BCR_LoginManager>.Instance.IsLoggedIn())
+		if(OBMEREX_SingletonMonoBehaviour<BCR_LoginManager>.Instance.IsLoggedIn())
 		{
 			var db = OBMEREX_SingletonMonoBehaviour<BCR_WebSocketManager>.Instance.GetDatabase();
 			m_resultUsers = db.m_result_users;

@@ -2,14 +2,12 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using OBMEREX_PopupStack = OBMEREX_PopupManager.OBMEREX_PopupStack;
 using OBMEREX.Audio;
-using Tapjoy;
 
 using BCR.Network.Task;
 using OBMEREX.Network;
 using OBMEREX.Network.Task;
-using OBMEREX.Network.HttpConnection;
+using ResponseParamBase = OBMEREX.Network.HttpConnection.ResponseParamBase;
 
 
 public class BCR_Popup_Shop : BCR_PopupController
@@ -101,9 +99,9 @@ public class BCR_Popup_Shop : BCR_PopupController
 		string	text_shikin = pmm.GetMessage( BCR_ParamMessageManager.Sheet.UI, "UI_Window_0002_Button3" );
 		
 		List<BCR_PopupButtonParam>		param_list = new List<BCR_PopupButtonParam>() {
-			new BCR_PopupButtonParam() { onClick = OnButtonBack		, text = string.Empty, audio = BCR_UIButton.Audio.Cancel },
-			new BCR_PopupButtonParam() { onClick = OnButtonTokutei	, text = text_tokutei, audio = BCR_UIButton.Audio.Select },
-			new BCR_PopupButtonParam() { onClick = OnButtonShikin	, text = text_shikin, audio = BCR_UIButton.Audio.Select },
+			new BCR_PopupButtonParam() { onClick = OnButtonBack		, text = string.Empty, clickAudio = BCR_UIButton.Audio.Cancel },
+			new BCR_PopupButtonParam() { onClick = OnButtonTokutei	, text = text_tokutei, clickAudio = BCR_UIButton.Audio.Select },
+			new BCR_PopupButtonParam() { onClick = OnButtonShikin	, text = text_shikin, clickAudio = BCR_UIButton.Audio.Select },
 		};
 		
 		SetupButton( param_list );

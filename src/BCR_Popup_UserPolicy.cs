@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using BCR.Network.Task;
 using OBMEREX.Network.Task;
-using OBMEREX.Network.HttpConnection;
+using ResponseParamBase = OBMEREX.Network.HttpConnection.ResponseParamBase;
 
 /// <summary>
 /// ポップアップ[規約同意]

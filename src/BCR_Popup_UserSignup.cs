@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using BCR.Network.Task;
 using OBMEREX.Network.Task;
-using OBMEREX.Network.HttpConnection;
+using ResponseParamBase = OBMEREX.Network.HttpConnection.ResponseParamBase;
 
 /// <summary>
 /// ポップアップ[ユーザー登録]
@@ -92,7 +92,7 @@ public class BCR_Popup_UserSignup : BCR_PopupController {
 		List<BCR_PopupButtonParam> args = new List<BCR_PopupButtonParam>();
 		args.Add(null);
 		args.Add(null);
-		args.Add(new BCR_PopupButtonParam() { onClick = onClick, text = button });
+		args.Add(new BCR_PopupButtonParam() { onClick = onClick.Invoke, text = button });
 		
 		base.SetupButton(args);
 

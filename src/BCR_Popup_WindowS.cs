@@ -2,6 +2,7 @@ using UnityEngine;
 
 public class BCR_Popup_WindowS : BCR_PopupController
 {
+	public static class ButtonIndex { public const int Center = 2; }
 	public enum WindowType
 	{
 		Normal = 0,

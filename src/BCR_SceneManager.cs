@@ -60,6 +60,7 @@ public class BCR_SceneManager : OBMEREX_SingletonMonoBehaviour<BCR_SceneManager>
 	}
 
 	public enum OUTGAME_SCENE_CACHE {
+		NONE = -1,
 		DESTROY = 0,
 		CACHE,
 	}

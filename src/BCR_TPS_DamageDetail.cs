@@ -44,8 +44,8 @@ public struct BCR_TPS_DamageEffect
 
 public class BCR_TPS_DamageDetail
 {
-    public BCR_TPS_DamageType       type        = null;
-    public BCR_TPS_DamageFactor     factor      = null;
+    public BCR_TPS_DamageType       type;
+    public BCR_TPS_DamageFactor     factor;
     public BCR_TPS_DamageEffect     effect      = BCR_TPS_DamageEffect.Normal;
     public BCR_TPS_Object           attacker    = null;
 

@@ -13,6 +13,7 @@ public abstract class BCR_TPS_Object : MonoBehaviour
         Enemy       = (1 << 1),
         Background  = (1 << 2),
         Props       = (1 << 3),
+        Friend      = (1 << 4), IndestructibleObject = (1 << 5), Line = (1 << 6), PlayerBoss = (1 << 7),
     }
 
     public const int InvalidUniqueId = -1;

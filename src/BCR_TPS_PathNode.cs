@@ -18,6 +18,7 @@ public class BCR_TPS_PathNode : MonoBehaviour
 		Stay,
 		Relay,
 		Ladder,
+		Null,
     }
     public enum TangentType
     {

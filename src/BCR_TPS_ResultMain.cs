@@ -27,7 +27,10 @@ public class BCR_TPS_ResultMain : MonoBehaviour
 		TankDestruction = 0x01 << 4,
 		HeliMiss   = 0x01 << 5,
 		HeliDestruction   = 0x01 << 6,
+		SoldierMask = SoldierMiss | SoldierKill | SoldierHeadShotKill, TankMask = TankMiss | TankDestruction, HeliMask = HeliMiss | HeliDestruction,
 	}
+	// Bit positions of the kill bonus mask and its slots; equal to BCR_TPS_KillBonus (7 is its BreakShot).
+	public enum ScoreType { HeadShotKill, ExplosionKill, LongRangeKill, TackleKill, MovingKill, CliffKill, GrenadeKill, StealthKill = 8, DangerReloadKill, DoubleKill, TripleKill, MultiKill, Count }
 
 	/// <summary>
 	/// Masks group the icon bits by enemy kind; for example, (type &amp; EnemyIconTypeSoldierMask)

@@ -9,6 +9,7 @@ using System.Collections.Generic;
 /// </summary>
 public class BCR_TPS_Script : MonoBehaviour
 {
+	public enum Index { Main }	// index in BCR_TPS_Stage's script list
 	[SerializeField]
 	protected BCR_TPS_PathNode					m_playerEntryPoint;
 	[SerializeField]

@@ -238,7 +238,7 @@ public class BCR_TPS_Ship : BCR_TPS_Vehicle
 
     private void ChangeState(State a_nextState)
     {
-        m_stateController.SetNextState((int)a_nextState);
+        m_stateController.SetNextState((int)a_nextState, false);
     }
 
 	private void EndState(State a_nextState)

@@ -502,7 +502,7 @@ public class BCR_TPS_Soldier : BCR_TPS_Actor, BCR_TPS_PathPlayer.TargetHandler
 		int priority = 0;
 		
 		m_stateController.EntryState((int)State.None,
-									 priority);
+									 priority, null, null, null);
 
 		priority++;
 		m_stateController.EntryState((int)State.Stay,
@@ -2197,7 +2197,7 @@ public class BCR_TPS_Soldier : BCR_TPS_Actor, BCR_TPS_PathPlayer.TargetHandler
 	
 	private void EndState(State a_state)
 	{
-		m_stateController.SetNextState((int)a_state);
+		m_stateController.SetNextState((int)a_state, true);
 	}
 	
 	private void ChangeState(State a_state)

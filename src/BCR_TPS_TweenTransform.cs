@@ -202,12 +202,12 @@ public class BCR_TPS_TweenTransform : MonoBehaviour {
 	//====================================================================================================
 	// Turn
 	//====================================================================================================
-	public void TurnToSpeed(Quaternion a_rotation, float a_speed, BCR_TPS_Interpolation.Type a_inter, Space a_space) {
+	public void TurnToSpeed(Quaternion a_rotation, float a_speed, BCR_TPS_Interpolation.Type a_inter, Space a_space = Space.World) {
 
 		TurnTo(a_rotation, NormalizedFactor.Speed, a_speed, a_inter, a_space);
 	}
 	
-	public void TurnToTime(Quaternion a_rotation, float a_time, BCR_TPS_Interpolation.Type a_inter, Space a_space) {
+	public void TurnToTime(Quaternion a_rotation, float a_time, BCR_TPS_Interpolation.Type a_inter, Space a_space = Space.World) {
 
 		TurnTo(a_rotation, NormalizedFactor.Time, a_time, a_inter, a_space);
 	}

@@ -135,7 +135,7 @@ public class BCR_TPS_UIEnhance : MonoBehaviour
 		float t_time = BCR_TPS_Time.GetTime();
 
 		//	空いたスロットには補充する
-		List< BCR_TPS_ActorEnhanceSlot > t_enhanceSlotList = m_target.GetEnhanceSlotList();
+		BCR_TPS_ActorEnhanceSlot[] t_enhanceSlotList = m_target.GetEnhanceSlotList();
 		foreach ( BCR_TPS_ActorEnhanceSlot t_slot in t_enhanceSlotList )
 		{
 			//	消えるものは考慮しない

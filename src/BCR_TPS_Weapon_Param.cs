@@ -72,6 +72,7 @@ public partial class BCR_TPS_Weapon
         Self,   // 所有しているプレイヤー
         Friend, // パーティメンバー
         Enemy,  // 敵
+        Player = Self,
     }
 
     // 排莢口

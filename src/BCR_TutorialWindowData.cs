@@ -58,6 +58,7 @@ public class BCR_TutorialWindowData : ScriptableObject
 		/// </summary>
 		MAX
 	};
+	public enum TutorialSpecialID { CONTENTS_OPEN_MULTI = 100, BATTLE_DAILY = 101 };
 	
 	[System.Serializable]
 	public class BCR_TutorialWindowDataPopup

@@ -131,6 +131,7 @@ public class BCR_UIButton : UIButton
 	private UISprite m_overlayDecidedSprite;
 
 	public Action<BCR_UIButton> onClickBCR;
+	public delegate void OnClickDelegate();
 
 	public Action<BCR_UIButton, bool> onHoldBCR;
 

@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using OBMEREX;
 using OBMEREX.Network;
-using OBMEREX.Network.HttpConnection;
+using ResponseParamBase = OBMEREX.Network.HttpConnection.ResponseParamBase;
 using OBMEREX.Network.Task;
 using UnityEngine;
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using LitJson;
 using UnityEngine;
 using BCR.Network.Task;
-using OBMEREX.Network.HttpConnection;
+using ResponseParamBase = OBMEREX.Network.HttpConnection.ResponseParamBase;
 
 /// <summary>
 /// Base for the L, M and S draw buttons. Subclasses call Setup and then load their own banner

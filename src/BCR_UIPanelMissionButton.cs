@@ -30,6 +30,7 @@ public class BCR_UIPanelMissionButton : MonoBehaviour
     {
         Body = 0,
         Detail = 1,
+        Battle = Body, Decide = Body,
     }
 
     /// <summary>

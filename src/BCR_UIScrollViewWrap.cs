@@ -692,7 +692,7 @@ public class BCR_UIScrollViewWrap : MonoBehaviour
     /// <param name="_itemCnt">The item cnt</param>
     /// <param name="_onInitializeItem">The on initialize item</param>
     /// <param name="_onClickItem">The on click item</param>
-    public void Initialize(int _itemCnt, OnInitializeItem _onInitializeItem, OnClickItem _onClickItem, OnLoading _onLoading = null, int _maxCreateItemCnt = 0)
+    public void Initialize(int _itemCnt, OnInitializeItem _onInitializeItem, OnClickItem _onClickItem = null, OnLoading _onLoading = null, int _maxCreateItemCnt = 0)
     {
         // Once the owner is being destroyed, reinitialization is ignored.
         if (m_state == State.DestroyScrollView)

@@ -15,5 +15,6 @@ public class BCR_UI_DEFINE {
 	public static readonly Color LABEL_COLOR_WARNNING = new Color(1.0f,0.11764706f,0.11764706f);
 	public static readonly Color LABEL_COLOR_GIFT = new Color(0.0f,0.78431374f,0.9019608f);
 	public static readonly Color LABEL_COLOR_CORRECTION = new Color(0.0f,1.0f,0.41960785f);
+	public static readonly float ALPHA_BUTTON_DISAVLE = 0.23529412f;
 
 }

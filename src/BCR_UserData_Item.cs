@@ -4,6 +4,7 @@ using UnityEngine;
 /// ユーザーデータ:アイテム
 /// </summary>
 public class BCR_UserData_Item {
+	public enum ItemType { CAPACITY_UP = 5 }		// BCR_List_Item.type
 	private BCR.Network.Task.UserItem m_data = new BCR.Network.Task.UserItem();	// データ
 	private BCR_List_Item m_param;					// マスタ
 

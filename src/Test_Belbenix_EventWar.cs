@@ -5,7 +5,7 @@ using LitJson;
 using OBMEREX.Network;
 using BCR.Network.Task;
 using BCR.Network.WsTask;
-using BCR_MB_DEFINE;
+using STATE = BCR_MB_DEFINE.STATE;
 
 public class Test_Belbenix_EventWar : MonoBehaviour 
 {
@@ -71,7 +71,7 @@ public class Test_Belbenix_EventWar : MonoBehaviour
 
 	//----------------------------------------------------------------------------
 	// For WebSocket
-	private void CallbackCompleteWs( WebSocketParam.ResponseParamBase res )
+	private void CallbackCompleteWs( OBMEREX.Network.WebSocketParam.ResponseParamBase res )
 	{
 		Debug.Log( "*Ws* CallbackComplete = " + res );
 	}

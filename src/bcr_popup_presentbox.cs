@@ -604,7 +604,7 @@ public class BCR_Popup_PresentBox : MonoBehaviour
                 this.OnArmourExtend,
                 this.OnArmourCheckBuild,
                 this.OnArmourCheckSell,
-                isMasterData: true
+                _isPBox: true
             );
         } else {
             EndWindowArmourLimit();

@@ -9,6 +9,20 @@ using BCR.Main;
 
 namespace BCR.Network.Task
 {
+	public class EventInfo
+	{
+		// イベント種別 (EventJson.type)
+		public enum Type
+		{
+			SB_SCORE		= 0,
+			SB_COIN_ADD		= 1,
+			SB_SCORE_MULTI	= 2,
+			MB_POINT		= 3,	// MB個人
+			MB_SCORE		= 4,	// MBキャラ別
+			MB_COIN_ADD		= 5,	// MBギルド
+		}
+	}
+
 	/// <summary>
 	/// Serialised back to JSON by ToString, so field names must keep matching the server's keys.
 	/// </summary>

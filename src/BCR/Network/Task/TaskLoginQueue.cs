@@ -86,7 +86,7 @@ namespace BCR.Network.Task
 			if ( !IsError() )
             {
                 // SHA-256 of token_1 joined with the manager's hash key, in that order.
-                string kanitz = OBMEREX.Security.Cryptography.ComputeHash_SHA256( 
+                string kanitz = OBMEREX.Security.Cryptography.Hash.ComputeHash_SHA256( 
                                         (data.token_1 + OBMEREX_SingletonMonoBehaviour<OBMEREX_NetworkManager>.Instance.GetSHA256_HASH_KEY() )  );
                 
                 // The stored id has the form "token_2-hash", with a single hyphen between the

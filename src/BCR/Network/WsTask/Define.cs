@@ -338,6 +338,7 @@ namespace BCR.Network.WsTask
 
 	public class WsMbResultUser
 	{
+		public enum IsGood { No = 0 }
 		public int uid;
 		public int rank;
 		public int point;

@@ -1,0 +1,13 @@
+/// <summary>
+/// Scene to go to when the battle ends.
+/// </summary>
+public enum BCR_TPS_NextScene
+{
+	None,
+	Result,
+	BattleSelect,
+	Armour,
+	Loadout,
+	LoadoutShop,
+	Gacha,
+}

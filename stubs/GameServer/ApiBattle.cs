@@ -1,0 +1,206 @@
+// Stand-in for the game's server: single battles (list, support, start, clear, rewards, tickets), the battle
+// menu and multi-battle info, weekly and character rankings, and the event war (team cash investment).
+static partial class Api
+{
+	class SupportUser { public int uid; public string name; public int title; public int chara; public int lv; public int login; public List<Armour> eq_armours; public int bonus; public int relation; public string message; }
+	class RankRow { public int rank; public int point; public int uid; public string name; public int title; public int chara; public int lv; public string message; }
+
+	static List<Stage> Singles(User u)
+	{
+		var list = new List<Stage>();
+		foreach (int id in Master.Ids("BattleSingle", 10, 11))
+		{
+			var row = Master.Row("BattleSingle", id);
+			int unlock = Master.Int(row, "unlock_id");
+			if (unlock != 0 && !(u.stages.TryGetValue(unlock, out var need) && need.state == 2)) continue;
+			if (!u.stages.ContainsKey(id)) u.stages[id] = new Stage { id = id, stage = Master.Int(row, "stage_id") };
+			list.Add(u.stages[id]);
+		}
+		return list;
+	}
+
+	static List<Stage> Multis()
+	{
+		return Master.Ids("BattleMulti", 1).Select(id => new Stage { id = id, stage = Master.Int(Master.Row("BattleMulti", id), "stage_id"), state = 1 }).ToList();
+	}
+
+	// Waves and star rewards are the server's own tables (the client reads neither from the master data).
+	static readonly Dictionary<int, Reward> StarRewards = new Dictionary<int, Reward>
+	{
+		{ 1, new Reward { type = User.GOLD, value = 10 } }, { 2, new Reward { type = User.CASH, value = 500 } }, { 3, new Reward { type = User.ITEM, value = 3000 } },
+	};
+
+	public static Dictionary<string, object> Wave()
+	{
+		return new Dictionary<string, object> { { "wave_id", 1 }, { "enemy_id", new List<int> { 1, 2 } }, { "enemy_freq", new List<int> { 70, 30 } }, { "spawn_max", 3 },
+			{ "gold_enemy", new List<int>() }, { "gold_enemy_id", 3 }, { "goldenemy_goal", new List<int>() } };
+	}
+
+	static Reward RewardRow(int id)
+	{
+		Reward r;
+		return StarRewards.TryGetValue(id, out r) ? r : new Reward { type = User.GOLD, value = 10 };
+	}
+
+	// exp is the exp inside the current level (List_ChaExp required_exp to the next), up to LIMIT_CHARA_LEVEL.
+	public static void LevelUp(Chara c)
+	{
+		for (int need; c.clv < Master.Const(9, 10) && c.exp >= (need = Master.Int(Master.Rows("ChaExp").FirstOrDefault(x => Master.Int(x, "lv") == c.clv), "required_exp", 100 * c.clv)) && need > 0; c.clv++)
+			c.exp -= need;
+	}
+
+	// List_Shop rows 2 / 3: the gold price of refilling the single / multi tickets.
+	static int TicketPrice(int shop) { return Master.Int(Master.Row("Shop", shop), "gold", 5); }
+
+	static SupportUser Support(User me, User o)
+	{
+		var c = o.Cur();
+		return new SupportUser { uid = o.uid, name = o.name, title = o.title, chara = c.id, lv = c.clv, login = o.login,
+			eq_armours = o.armours.Where(a => c.eq_armours.Contains(a.dbid)).ToList(), relation = me.friends.Contains(o.uid) ? 1 : 0, message = o.message };
+	}
+
+	static object SbList(Req r) { return new { status = r.u.GetStatus(), battles = Singles(r.u), current_time = User.Now }; }
+
+	static object SbSupport(Req r)
+	{
+		var users = Store.Users.Values.Where(o => o.npc || r.u.friends.Contains(o.uid)).Select(o => Support(r.u, o)).ToList();
+		return new { users };
+	}
+
+	// continue_flag 1 (the next battle of a chain) costs no ticket.
+	static object SbStart(Req r)
+	{
+		var c = CharaOf(r);
+		int id = r.I("battle_id");
+		var row = Master.Row("BattleSingle", id);
+		if (r.I("continue_flag") != 1) Need(r.u.UseTicket(c.ticket_s, Master.Int(row, "ticket_cost", 1)), NoTicket);
+		r.u.sbBattle = id;
+		Singles(r.u);
+		if (r.u.stages.TryGetValue(id, out var st)) st.state = Math.Max(st.state, 1);
+		return new { gold = r.u.gold, ticket_s = c.ticket_s, cash = c.cash, wave = Wave(), current_time = User.Now, daily_mission = new { } };
+	}
+
+	// Stars add up on the battle; crossing a reward_time step gives its reward_id (List_Reward) as reward_star.
+	static object SbClear(Req r)
+	{
+		var u = r.u; var c = CharaOf(r);
+		int id = u.sbBattle;
+		var row = Master.Row("BattleSingle", id);
+		if (!u.stages.TryGetValue(id, out var st)) u.stages[id] = st = new Stage { id = id, stage = Master.Int(row, "stage_id") };
+		int before = st.star;
+		st.star += Math.Max(0, Master.Int(r.O("result"), "star"));
+		st.state = 2;
+		int cashBase = Master.Int(row, "cash_reward", 100);
+		c.cash += cashBase;
+		c.exp += Master.Int(row, "exp_reward", 10);
+		LevelUp(c);
+		u.progress = Math.Max(u.progress, Master.Int(row, "progress"));
+		var res = new RewardResult();
+		Reward star = null;
+		var steps = Master.Ints(row, "reward_time"); var rewards = Master.Ints(row, "reward_id");
+		for (int i = 0; i < steps.Count && i < rewards.Count; i++)
+			if (before < steps[i] && steps[i] <= st.star) { star = RewardRow(rewards[i]); u.Give(star, res); }
+		u.singles++;
+		DailyCount(u);
+		var full = u.Result(); full.loadout_sell = res.loadout_sell;
+		return new { cash_base = cashBase, cash_sub = 0, cash = c.cash, character = c, new_loadout = (object)null, reward_star = star, reward_result = full,
+			unlock_star_flag = 0, ep_result = (object)null, progress = u.progress, lottery_result = (object)null };
+	}
+
+	static object SbFinish(Req r) { return new { lottery_result = new { rewards = new List<Reward>(), reward_result = r.u.Result() } }; }
+
+	static object SbTicket(Req r)
+	{
+		var c = r.u.Cur();
+		Need(r.u.SpendGold(TicketPrice(2)), NoGold);
+		User.FillTicket(c.ticket_s);
+		return new { gold = r.u.gold, ticket_s = c.ticket_s };
+	}
+
+	static object SbContinue(Req r) { return new { gold = r.u.gold }; }
+
+	static object SbStarReward(Req r)
+	{
+		int id = r.I("battle_id");
+		var rewards = Master.Ints(Master.Row("BattleSingle", id), "reward_id").Select(RewardRow).ToList();
+		return new { rewards, star = r.u.stages.TryGetValue(id, out var st) ? st.star : 0 };
+	}
+
+	static string WsUrl(Req r) { return "wss" + r.Base.Substring(5) + "/ws"; }
+
+	static object BattleInfo(Req r)
+	{
+		return new { status = r.u.GetStatus(), single_battles = Singles(r.u), multi_battles = Multis(), wsurl = WsUrl(r), events = new List<object>(), current_time = User.Now };
+	}
+
+	static object MbInfo(Req r)
+	{
+		return new { status = r.u.GetStatus(), battles = Multis(), wsurl = WsUrl(r), current_time = User.Now, info = RankInfo(r.u) };
+	}
+
+	static object MbTicket(Req r)
+	{
+		var c = r.u.Cur();
+		Need(r.u.SpendGold(TicketPrice(3)), NoGold);
+		User.FillTicket(c.ticket_m);
+		return new { gold = r.u.gold, ticket_m = c.ticket_m };
+	}
+
+	// Weekly ranking of the points won in multi battles; the week ends on Monday 00:00 UTC.
+	public static int Week { get { return (User.Now / 86400 + 3) / 7; } }
+
+	static int WeekPoints(User u) { return u.week == Week ? u.weekPoints : 0; }
+
+	static object RankInfo(User u)
+	{
+		int p = WeekPoints(u);
+		int rank = p > 0 ? 1 + Store.Users.Values.Count(o => WeekPoints(o) > p) : 0;
+		return new { my_point = p, my_rank = new { rank, range = 0, rewards = new List<Reward>() }, week_agg_time = ((Week + 1) * 7 - 3) * 86400 };
+	}
+
+	static object RankingBorder(Req r)
+	{
+		var points = Store.Users.Values.Select(WeekPoints).OrderByDescending(p => p).ToList();
+		var table = new[] { 10, 50, 100 }.Select(pc => new { percentile = pc, point = points[Math.Max(0, points.Count * pc / 100 - 1)] }).ToList();
+		return new { info = RankInfo(r.u), table };
+	}
+
+	static object RankingReward(Req r)
+	{
+		var table = new[] { new { rank_a = 1, rank_b = 1, percentile_a = 0, percentile_b = 0, rewards = new List<Reward> { new Reward { type = User.GOLD, value = 100 } } },
+			new { rank_a = 2, rank_b = 10, percentile_a = 0, percentile_b = 0, rewards = new List<Reward> { new Reward { type = User.GOLD, value = 50 } } },
+			new { rank_a = 0, rank_b = 0, percentile_a = 0, percentile_b = 100, rewards = new List<Reward> { new Reward { type = User.CASH, value = 1000 } } } };
+		return new { info = RankInfo(r.u), table };
+	}
+
+	static object RankingChara(Req r)
+	{
+		var totals = r.u.charas.Select(c => new { chara = c.id, point = Store.Users.Values.Sum(o => o.charaPoints.GetValueOrDefault(c.id)) })
+			.OrderByDescending(x => x.point).ToList();
+		var list = totals.Select((x, i) => new { x.chara, rank = i + 1, x.point, my_rank = r.u.charaPoints.GetValueOrDefault(x.chara) > 0 ? i + 1 : 0, my_range = 0 }).ToList();
+		return new { list };
+	}
+
+	static object WarInfo(Req r)
+	{
+		return new { my_team = 1, battles = new List<object>(), weapon_infos = new List<object>(), logs = new List<object>(), next_weapon_time = 0, team_cash = r.u.teamCash };
+	}
+
+	static object WarInvest(Req r)
+	{
+		var c = r.u.Cur();
+		int cash = r.I("cash");
+		Need(cash > 0, BadInput);
+		SpendCash(c, cash);
+		r.u.teamCash += cash;
+		return new { cash = c.cash, team_cash = r.u.teamCash };
+	}
+
+	static object WarRanking(Req r)
+	{
+		var order = Store.Users.Values.Where(o => !o.npc).OrderByDescending(o => o.teamCash).ToList();
+		Func<User, RankRow> row = o => new RankRow { rank = order.IndexOf(o) + 1, point = o.teamCash, uid = o.uid, name = o.name, title = o.title,
+			chara = o.Cur().id, lv = o.Cur().clv, message = o.message };
+		return new { my_rank = row(r.u), table = order.Take(20).Select(row).ToList() };
+	}
+}

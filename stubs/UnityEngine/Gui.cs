@@ -1,0 +1,60 @@
+// Stand-in for the Unity engine: the immediate-mode GUI. Nothing is drawn: the texts are kept for the host
+// (EngineHost.GuiTexts), and a button returns true once when the host pressed it (EngineHost.PressButton).
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class GUIStyle { public TextAnchor alignment { get; set; } }
+	public sealed class GUISkin { public GUIStyle button { get; } = new GUIStyle(); }
+	public sealed class GUILayoutOption { }
+
+	public static class GUI
+	{
+		internal static List<string> s_pressed = new List<string>();
+		internal static List<string> s_texts = new List<string>(), s_lastTexts = new List<string>();
+		static GUISkin s_skin = new GUISkin();
+
+		internal static void BeginFrame() { s_texts.Clear(); }
+		internal static void EndFrame() { s_lastTexts = new List<string>(s_texts); }
+		internal static void Text(string t) { s_texts.Add(t ?? ""); }
+		internal static bool Pressed(string text)
+		{
+			s_texts.Add("[" + text + "]");
+			int i = s_pressed.FindIndex(p => p == text || p.Trim() == (text ?? "").Trim());
+			if (i < 0) return false;
+			s_pressed.RemoveAt(i);
+			return true;
+		}
+
+		public static Color color { get; set; } = Color.white;
+		public static Color contentColor { get; set; } = Color.white;
+		public static GUISkin skin { get { return s_skin; } }
+		public static bool Button(Rect position, string text) { return Pressed(text); }
+		public static void Label(Rect position, string text) { Text(text); }
+		public static void Box(Rect position, string text) { Text(text); }
+		public static string TextArea(Rect position, string text) { Text(text); return text; }
+	}
+
+	public static class GUILayout
+	{
+		public static GUILayoutOption Width(float width) { return new GUILayoutOption(); }
+		public static GUILayoutOption Height(float height) { return new GUILayoutOption(); }
+		public static bool Button(string text, params GUILayoutOption[] options) { return GUI.Pressed(text); }
+		public static void Label(string text, params GUILayoutOption[] options) { GUI.Text(text); }
+		public static void Box(string text, params GUILayoutOption[] options) { GUI.Text(text); }
+		public static string TextArea(string text, params GUILayoutOption[] options) { GUI.Text(text); return text; }
+		public static string TextField(string text, params GUILayoutOption[] options) { GUI.Text(text); return text; }
+		public static bool Toggle(bool value, string text, params GUILayoutOption[] options) { return GUI.Pressed(text) ? !value : value; }
+		public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options) { return scrollPosition; }
+		public static Vector2 BeginScrollView(Vector2 scrollPosition, bool alwaysShowHorizontal, bool alwaysShowVertical, params GUILayoutOption[] options) { return scrollPosition; }
+		public static void EndScrollView() { }
+		public static void BeginHorizontal(params GUILayoutOption[] options) { }
+		public static void EndHorizontal() { }
+		public static void BeginVertical(params GUILayoutOption[] options) { }
+		public static void EndVertical() { }
+		public static void BeginArea(Rect screenRect) { }
+		public static void EndArea() { }
+		public static void FlexibleSpace() { }
+		public static void Space(float pixels) { }
+	}
+}

@@ -1,0 +1,400 @@
+// Stand-in for the Unity engine: its serializer, as the scripts see it (which fields are serialized,
+// Instantiate's copy of an object tree, default values, placeholders for missing art, assets from JSON).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Runtime.Serialization;
+using System.Text;
+
+namespace UnityEngine
+{
+	internal static class Serializer
+	{
+		const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+		static Assembly Engine_ { get { return typeof(Object).Assembly; } }
+
+		internal class RefEq : IEqualityComparer<Object>
+		{
+			public bool Equals(Object a, Object b) { return ReferenceEquals(a, b); }
+			public int GetHashCode(Object o) { return RuntimeHelpers.GetHashCode(o); }
+		}
+
+		internal static bool IsSerializableType(Type t)
+		{
+			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
+			if (t.IsArray) return t.GetArrayRank() == 1 && IsElement(t.GetElementType());
+			if (t.IsGenericType) return t.GetGenericTypeDefinition() == typeof(List<>) && IsElement(t.GetGenericArguments()[0]);
+			if (t.Assembly == Engine_) return t.IsValueType || t.IsDefined(typeof(SerializableAttribute), false);
+			if ((t.Namespace ?? "").StartsWith("System") || typeof(Delegate).IsAssignableFrom(t) || t.IsAbstract || t.IsInterface) return false;
+			return t.IsDefined(typeof(SerializableAttribute), false);
+		}
+		static bool IsElement(Type e)
+		{
+			return !e.IsArray && !(e.IsGenericType && e.GetGenericTypeDefinition() == typeof(List<>)) && IsSerializableType(e);
+		}
+		internal static bool IsSerialized(FieldInfo f)
+		{
+			return !f.IsStatic && !f.IsInitOnly && !f.IsLiteral && !f.IsNotSerialized
+				&& (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && IsSerializableType(f.FieldType);
+		}
+		// Serialized fields of the script's own classes (not the engine's bases), most derived first.
+		static Dictionary<Type, List<FieldInfo>> s_fields = new Dictionary<Type, List<FieldInfo>>();
+		internal static List<FieldInfo> SerializedFields(Type type)
+		{
+			List<FieldInfo> l;
+			if (s_fields.TryGetValue(type, out l)) return l;
+			l = new List<FieldInfo>();
+			for (Type t = type; t != null && t != typeof(object) && t.Assembly != Engine_; t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(Fields)) if (IsSerialized(f)) l.Add(f);
+			return s_fields[type] = l;
+		}
+		// The fields Instantiate copies: the serialized ones of scripts, all of the engine's own components.
+		static Dictionary<Type, List<FieldInfo>> s_copied = new Dictionary<Type, List<FieldInfo>>();
+		static List<FieldInfo> CopiedFields(Type type)
+		{
+			List<FieldInfo> l;
+			if (s_copied.TryGetValue(type, out l)) return l;
+			l = new List<FieldInfo>();
+			for (Type t = type; t != null && t != typeof(object) && t != typeof(Object) && t != typeof(Component)
+				&& t != typeof(Behaviour) && t != typeof(MonoBehaviour) && t != typeof(ScriptableObject); t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(Fields))
+					if (!f.IsStatic && !f.IsLiteral && (t.Assembly == Engine_ || IsSerialized(f))) l.Add(f);
+			return s_copied[type] = l;
+		}
+		static object NewInstance(Type t)
+		{
+			try { return Activator.CreateInstance(t, true); }
+			catch (MissingMethodException) { return FormatterServices.GetUninitializedObject(t); }
+		}
+
+		// ---- Unity's defaults for serialized fields: "" for strings, empty arrays and lists, new [Serializable] objects ----
+		internal static void FillDefaults(object target) { FillDefaults(target, 0); }
+		static void FillDefaults(object target, int depth)
+		{
+			if (depth > 7) return;
+			foreach (FieldInfo f in SerializedFields(target.GetType()))
+			{
+				if (f.GetValue(target) != null) continue;
+				object v = DefaultValue(f.FieldType, depth);
+				if (v != null) f.SetValue(target, v);
+			}
+		}
+		static object DefaultValue(Type t, int depth)
+		{
+			if (t == typeof(string)) return "";
+			if (t.IsArray) return Array.CreateInstance(t.GetElementType(), 0);
+			if (t.IsGenericType) return Activator.CreateInstance(t);
+			if (t.IsValueType || typeof(Object).IsAssignableFrom(t) || depth >= 7) return null;
+			object o;
+			try { o = NewInstance(t); }
+			catch (Exception e) { Debug.LogException(e); return null; }
+			FillDefaults(o, depth + 1);
+			return o;
+		}
+
+		// ---- blank placeholders for the serialized references of objects the host builds ----
+		internal static int s_placeholderBudget;
+		internal static void FillPlaceholders(Object target, GameObject owner, int depth)
+		{
+			if (depth >= EngineHost.PlaceholderDepth) return;
+			foreach (FieldInfo f in SerializedFields(target.GetType()))
+			{
+				Type t = f.FieldType;
+				if (!typeof(Object).IsAssignableFrom(t) || t.IsAbstract || f.GetValue(target) as Object != null) continue;
+				if (s_placeholderBudget-- <= 0) return;
+				bool prefab = f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0 || owner == null || owner.m_isAsset;
+				try { f.SetValue(target, Placeholder(t, Clean(f.Name), prefab ? null : owner, prefab, depth + 1)); }
+				catch (Exception e) { Debug.LogException(e); }
+			}
+		}
+		static string Clean(string n) { return n.StartsWith("m_") ? n.Substring(2) : n.TrimStart('_'); }
+
+		internal static Object Placeholder(Type t, string name, GameObject parent, bool asset, int depth)
+		{
+			if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
+			{
+				if (asset) Engine.s_assetScope++;
+				GameObject go;
+				try { go = new GameObject(name); }
+				finally { if (asset) Engine.s_assetScope--; }
+				if (parent != null) go.transform.SetParent(parent.transform, false);
+				if (t == typeof(GameObject)) return go;
+				Component c = go.AddComponentQuiet(t);
+				foreach (Component each in go.m_components.ToArray()) FillPlaceholders(each, go, depth);
+				if (!asset) Engine.RefreshTree(go);
+				return c;
+			}
+			if (typeof(ScriptableObject).IsAssignableFrom(t))
+			{
+				ScriptableObject so = ScriptableObject.CreateInstance(t);
+				so.name = name;
+				FillPlaceholders(so, null, depth);
+				return so;
+			}
+			return Blank(t, name);
+		}
+
+		// A blank object of an engine asset type (texture, clip, material...): missing art.
+		internal static Object Blank(Type t, string name)
+		{
+			if (t == typeof(Object)) t = typeof(GameObject);
+			if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t) || typeof(ScriptableObject).IsAssignableFrom(t))
+				return Placeholder(t, name, null, true, EngineHost.PlaceholderDepth);
+			Object o = (Object)NewInstance(t);
+			o.name = name;
+			return o;
+		}
+
+		// ---- Instantiate ----
+		internal static Object Instantiate(Object original, bool hasPose, Vector3 pos, Quaternion rot)
+		{
+			if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
+			Dictionary<Object, Object> map = new Dictionary<Object, Object>(new RefEq());
+			if (original is GameObject || original is Component)
+			{
+				GameObject src = original is GameObject ? (GameObject)original : ((Component)original).gameObject;
+				GameObject clone = CloneTree(src, null, map);
+				foreach (KeyValuePair<Object, Object> p in new List<KeyValuePair<Object, Object>>(map))
+					if (p.Key is Component && !(p.Key is Transform)) CopyFields(p.Key, p.Value, map, 0);
+				clone.m_name = src.m_name + "(Clone)";
+				clone.transform.position = hasPose ? pos : src.transform.position;
+				clone.transform.rotation = hasPose ? rot : src.transform.rotation;
+				clone.m_activeSelf = src.m_activeSelf;
+				Engine.RefreshTree(clone);
+				return map[original];
+			}
+			Object o = (Object)NewInstance(original.GetType());
+			map[original] = o;
+			CopyFields(original, o, map, 0);
+			o.m_name = original.m_name + "(Clone)";
+			if (o is ScriptableObject) { Engine.Send(o, "Awake"); Engine.Send(o, "OnEnable"); }
+			return o;
+		}
+
+		static GameObject CloneTree(GameObject src, Transform parent, Dictionary<Object, Object> map)
+		{
+			GameObject g = new GameObject(src.m_name);
+			g.m_activeSelf = parent != null && src.m_activeSelf;
+			g.layer = src.layer;
+			g.tag = src.tag;
+			g.m_transform.CopyPose(src.m_transform);
+			map[src] = g;
+			map[src.m_transform] = g.m_transform;
+			if (parent != null) { g.m_transform.m_parent = parent; parent.m_children.Add(g.m_transform); }
+			foreach (Component c in src.m_components)
+			{
+				if (c is Transform || c.m_destroyed) continue;
+				Component n = (Component)NewInstance(c.GetType());
+				n.m_gameObject = g;
+				if (c is Behaviour) ((Behaviour)n).m_enabled = ((Behaviour)c).m_enabled;
+				g.m_components.Add(n);
+				Engine.Register(n);
+				map[c] = n;
+			}
+			foreach (Transform t in src.m_transform.m_children) CloneTree(t.m_gameObject, g.m_transform, map);
+			return g;
+		}
+
+		static void CopyFields(object src, object dst, Dictionary<Object, Object> map, int depth)
+		{
+			foreach (FieldInfo f in CopiedFields(src.GetType()))
+			{
+				object v = f.GetValue(src);
+				if (f.DeclaringType.Assembly == Engine_) f.SetValue(dst, v is Object ? Remap((Object)v, map) : v);
+				else f.SetValue(dst, CopyValue(v, map, depth));
+			}
+			if (dst is Object) ((Object)dst).OnCloned();
+		}
+
+		static Object Remap(Object o, Dictionary<Object, Object> map) { Object n; return map.TryGetValue(o, out n) ? n : o; }
+
+		static object CopyValue(object v, Dictionary<Object, Object> map, int depth)
+		{
+			if (v == null || v is string || v.GetType().IsValueType) return v;
+			if (v is Object) return Remap((Object)v, map);
+			if (v is Array)
+			{
+				Array a = (Array)v, n = Array.CreateInstance(v.GetType().GetElementType(), a.Length);
+				for (int i = 0; i < a.Length; i++) n.SetValue(CopyValue(a.GetValue(i), map, depth), i);
+				return n;
+			}
+			if (v is IList)
+			{
+				IList n = (IList)Activator.CreateInstance(v.GetType());
+				foreach (object e in (IList)v) n.Add(CopyValue(e, map, depth));
+				return n;
+			}
+			if (depth > 7 || !IsSerializableType(v.GetType())) return v;
+			object o = NewInstance(v.GetType());
+			CopyFields(v, o, map, depth + 1);
+			return o;
+		}
+
+		// ---- assets from JSON (the asset bundle format), as Unity deserializes an asset ----
+		internal static Object FromJson(object json, Type type, string name)
+		{
+			if (type == typeof(TextAsset) || (type == typeof(Object) && json is string))
+			{
+				TextAsset ta = new TextAsset();
+				ta.m_text = json as string ?? (json == null ? "" : Json.Write(json));
+				ta.name = name;
+				return ta;
+			}
+			Object o = Blank(type, name);
+			Object target = o;
+			if (json is Dictionary<string, object>) Populate(target, (Dictionary<string, object>)json);
+			return o;
+		}
+
+		// While a bundle loads an asset: a string in a ScriptableObject-typed field names another asset of the bundle.
+		internal static Func<string, Type, Object> s_resolve;
+
+		internal static void Populate(object target, Dictionary<string, object> json)
+		{
+			Type type = target.GetType();
+			List<FieldInfo> fields = type.Assembly == Engine_ ? new List<FieldInfo>(type.GetFields(BindingFlags.Instance | BindingFlags.Public)) : SerializedFields(type);
+			foreach (FieldInfo f in fields)
+			{
+				object j;
+				if (!json.TryGetValue(f.Name, out j)) continue;
+				object v = Convert(j, f.FieldType);
+				if (v != null || !f.FieldType.IsValueType) f.SetValue(target, v);
+			}
+			if (type.Assembly == Engine_ && type.IsValueType)
+				foreach (PropertyInfo p in type.GetProperties(BindingFlags.Instance | BindingFlags.Public))
+				{
+					object j;
+					if (p.CanWrite && p.GetIndexParameters().Length == 0 && json.TryGetValue(p.Name, out j)) p.SetValue(target, Convert(j, p.PropertyType), null);
+				}
+		}
+
+		static object Convert(object j, Type t)
+		{
+			if (j == null) return t.IsValueType ? Activator.CreateInstance(t) : DefaultValue(t, 0);
+			if (t == typeof(string)) return j as string ?? System.Convert.ToString(j, CultureInfo.InvariantCulture);
+			if (t.IsEnum) return j is string ? Enum.Parse(t, (string)j) : Enum.ToObject(t, System.Convert.ToInt64(j, CultureInfo.InvariantCulture));
+			if (t.IsPrimitive) return System.Convert.ChangeType(j is string && t != typeof(char) ? double.Parse((string)j, CultureInfo.InvariantCulture) : j, t, CultureInfo.InvariantCulture);
+			if (t.IsArray || t.IsGenericType)
+			{
+				Type e = t.IsArray ? t.GetElementType() : t.GetGenericArguments()[0];
+				List<object> items = j as List<object> ?? new List<object>();
+				if (t.IsArray)
+				{
+					Array a = Array.CreateInstance(e, items.Count);
+					for (int i = 0; i < items.Count; i++) a.SetValue(Convert(items[i], e), i);
+					return a;
+				}
+				IList l = (IList)Activator.CreateInstance(t);
+				foreach (object i in items) l.Add(Convert(i, e));
+				return l;
+			}
+			if (typeof(Object).IsAssignableFrom(t))
+			{
+				if (j is string && s_resolve != null && typeof(ScriptableObject).IsAssignableFrom(t)) return s_resolve((string)j, t);
+				if (t == typeof(TextAsset) || typeof(ScriptableObject).IsAssignableFrom(t)) return FromJson(j, t, "");
+				return null;
+			}
+			Dictionary<string, object> d = j as Dictionary<string, object>;
+			if (d == null) return t.IsValueType ? Activator.CreateInstance(t) : null;
+			object o = NewInstance(t);
+			FillDefaults(o);
+			Populate(o, d);
+			return o;
+		}
+	}
+
+	// A small JSON reader and writer: objects -> Dictionary<string, object>, arrays -> List<object>,
+	// numbers -> double, strings, bools and null.
+	internal static class Json
+	{
+		internal static object Parse(string s) { int i = 0; object v = Value(s, ref i); return v; }
+
+		static void Ws(string s, ref int i) { while (i < s.Length && char.IsWhiteSpace(s[i])) i++; }
+
+		static object Value(string s, ref int i)
+		{
+			Ws(s, ref i);
+			if (i >= s.Length) throw new FormatException("JSON: unexpected end");
+			char c = s[i];
+			if (c == '{')
+			{
+				Dictionary<string, object> d = new Dictionary<string, object>();
+				i++; Ws(s, ref i);
+				if (s[i] == '}') { i++; return d; }
+				while (true)
+				{
+					Ws(s, ref i);
+					string k = Str(s, ref i);
+					Ws(s, ref i); i++; // ':'
+					d[k] = Value(s, ref i);
+					Ws(s, ref i);
+					if (s[i++] == '}') return d;
+				}
+			}
+			if (c == '[')
+			{
+				List<object> l = new List<object>();
+				i++; Ws(s, ref i);
+				if (s[i] == ']') { i++; return l; }
+				while (true)
+				{
+					l.Add(Value(s, ref i));
+					Ws(s, ref i);
+					if (s[i++] == ']') return l;
+				}
+			}
+			if (c == '"') return Str(s, ref i);
+			if (s.Substring(i).StartsWith("true")) { i += 4; return true; }
+			if (s.Substring(i).StartsWith("false")) { i += 5; return false; }
+			if (s.Substring(i).StartsWith("null")) { i += 4; return null; }
+			int start = i;
+			while (i < s.Length && "+-0123456789.eE".IndexOf(s[i]) >= 0) i++;
+			if (i == start) throw new FormatException("JSON: unexpected '" + c + "' at " + i);
+			return double.Parse(s.Substring(start, i - start), CultureInfo.InvariantCulture);
+		}
+
+		static string Str(string s, ref int i)
+		{
+			StringBuilder b = new StringBuilder();
+			i++; // opening quote
+			while (s[i] != '"')
+			{
+				char c = s[i++];
+				if (c != '\\') { b.Append(c); continue; }
+				c = s[i++];
+				switch (c)
+				{
+					case 'n': b.Append('\n'); break;
+					case 't': b.Append('\t'); break;
+					case 'r': b.Append('\r'); break;
+					case 'b': b.Append('\b'); break;
+					case 'f': b.Append('\f'); break;
+					case 'u': b.Append((char)int.Parse(s.Substring(i, 4), NumberStyles.HexNumber)); i += 4; break;
+					default: b.Append(c); break;
+				}
+			}
+			i++;
+			return b.ToString();
+		}
+
+		internal static string Write(object v)
+		{
+			if (v == null) return "null";
+			if (v is bool) return (bool)v ? "true" : "false";
+			if (v is double) return ((double)v).ToString("R", CultureInfo.InvariantCulture);
+			if (v is string) return "\"" + ((string)v).Replace("\\", "\\\\").Replace("\"", "\\\"").Replace("\n", "\\n") + "\"";
+			StringBuilder b = new StringBuilder();
+			if (v is Dictionary<string, object>)
+			{
+				foreach (KeyValuePair<string, object> p in (Dictionary<string, object>)v)
+					b.Append(b.Length == 0 ? "{" : ",").Append(Write(p.Key)).Append(':').Append(Write(p.Value));
+				return b.Length == 0 ? "{}" : b.Append('}').ToString();
+			}
+			foreach (object e in (List<object>)v) b.Append(b.Length == 0 ? "[" : ",").Append(Write(e));
+			return b.Length == 0 ? "[]" : b.Append(']').ToString();
+		}
+	}
+}
