@@ -14,19 +14,13 @@ static partial class Api
 
 	static object ShopGold(Req r) { throw new ApiError(Unpaid); }
 
-	static void AddItem(User u, int id, int num)
-	{
-		var it = u.items.FirstOrDefault(i => i.id == id);
-		if (it == null) u.items.Add(new Item { id = id, num = num }); else it.num += num;
-	}
-
 	static object ItemBuy(Req r)
 	{
 		int id = r.I("item_id");
 		var row = Master.Row("Item", id);
 		Need(row != null || Master.Rows("Item").Count == 0, BadInput);
 		Need(r.u.SpendGold(Master.Int(row, "gold", 10)), NoGold);
-		AddItem(r.u, id, 1);
+		r.u.AddItem(id, 1);
 		return new { gold = r.u.gold, items = r.u.items };
 	}
 
@@ -35,7 +29,7 @@ static partial class Api
 		var row = Master.Row("ShopItem", r.I("id"));
 		Need(row != null, BadInput);
 		Need(r.u.SpendGold(Master.Int(row, "gold")), NoGold);
-		AddItem(r.u, Master.Int(row, "item_id"), Math.Max(1, Master.Int(row, "num", 1)));
+		r.u.AddItem(Master.Int(row, "item_id"), Math.Max(1, Master.Int(row, "num", 1)));
 		return new { gold = r.u.gold, items = r.u.items };
 	}
 

@@ -11,7 +11,7 @@ using System.Text.Json.Nodes;
 
 static class MultiBattle
 {
-	const int FRIEND = 0, ALL = 1, READY = 2, BATTLE = 3, RESULT = 4, FINISH = 5;
+	const int FRIEND = 0, ALL = 1, READY = 2, BATTLE = 3, RESULT = 4, FINISH = 5, STORY = 1;
 	const int FriendWait = 60, ReadyWait = 30, ResultWait = 15, RespawnWait = 10;
 
 	class Conn { public WebSocket ws; public int uid; public Room room; public readonly SemaphoreSlim gate = new SemaphoreSlim(1, 1); }
@@ -143,6 +143,7 @@ static class MultiBattle
 	// room 0: random matching, 1: create a room, any other: join the room of that code.
 	static object Entry(Conn conn, JsonObject q, List<(Conn, string)> o)
 	{
+		if (conn.room != null) Leave(conn, o);
 		var u = Store.Users[conn.uid];
 		int bid = Master.Int(q, "bid"), code = Master.Int(q, "room");
 		var c = u.GetChara(Master.Int(q, "m_cid")) ?? u.Cur();
@@ -152,7 +153,6 @@ static class MultiBattle
 		else { room = Rooms.FirstOrDefault(r => r.code == code && r.state == FRIEND && r.members.Count < 4); if (room == null) throw new ApiError(Api.NoRoom); }
 		var row = Master.Row("BattleMulti", room?.bid ?? bid);
 		if (!u.UseTicket(c.ticket_m, Master.Int(row, "ticket_cost", 1))) throw new ApiError(Api.NoTicket);
-		if (conn.room != null) Leave(conn, o);
 		if (room == null)
 		{
 			room = new Room { bid = bid, row = row, state = code == 1 ? FRIEND : ALL, roomCode = 1 };
@@ -259,7 +259,7 @@ static class MultiBattle
 			case READY: if (--room.counter[2] <= 0) StartBattle(room, o); else Notify(room, "notify_ready", o); break;
 			case BATTLE:
 				foreach (var m in room.members.Where(m => m.st.hp == 0 && m.deadAt + RespawnWait <= User.Now)) m.st.hp = m.maxHp;
-				if (--room.counter[3] <= 0) End(room, Master.Int(room.row, "bossenemy") == 0 && Master.Int(room.row, "type", 1) != 2, o);
+				if (--room.counter[3] <= 0) End(room, Master.Int(room.row, "bossenemy") == 0 && Master.Int(room.row, "type") != STORY, o);
 				else Notify(room, "notify_battle", o);
 				break;
 			case RESULT: if (--room.counter[2] <= 0) Finish(room, o); break;
@@ -280,7 +280,7 @@ static class MultiBattle
 		if (list.Count > 100) list.RemoveAt(0);
 	}
 
-	// send_battle: apply what the sender reports; the boss down (bossenemy) or the kill count of a story battle wins.
+	// send_battle: apply what the sender reports; the boss down (bossenemy) or the kill count of a story battle (type 1) wins.
 	static void Battle(Room room, JsonObject q, List<(Conn, string)> o)
 	{
 		foreach (var d in Arr(q, "damages").OfType<JsonObject>())
@@ -308,7 +308,7 @@ static class MultiBattle
 				room.kills++;
 				if (owner != null) owner.kills++;
 				int boss = Master.Int(room.row, "bossenemy"), kill = Master.Int(room.row, "killvalue");
-				if ((boss != 0 && Master.Int(e, "enemy_id") == boss) || (Master.Int(room.row, "type", 1) == 2 && kill > 0 && room.kills >= kill)) { End(room, true, o); return; }
+				if ((boss != 0 && Master.Int(e, "enemy_id") == boss) || (Master.Int(room.row, "type") == STORY && kill > 0 && room.kills >= kill)) { End(room, true, o); return; }
 			}
 		}
 		if (q["burst"] is JsonObject burst) Add(room, room.burst, burst);

@@ -66,6 +66,12 @@ class User
 		return true;
 	}
 
+	public void AddItem(int id, int num)
+	{
+		var it = items.FirstOrDefault(i => i.id == id);
+		if (it == null) items.Add(new Item { id = id, num = num }); else it.num += num;
+	}
+
 	public int ItemNum(int id) { return items.FirstOrDefault(i => i.id == id)?.num ?? 0; }
 
 	public bool UseItem(int id, int n)
@@ -109,10 +115,7 @@ class User
 				}
 				else loadouts.Add(new Loadout { id = r.value, time = Now });
 				break;
-			case ITEM:
-				var it = items.FirstOrDefault(i => i.id == r.value);
-				if (it == null) items.Add(new Item { id = r.value, num = 1 }); else it.num++;
-				break;
+			case ITEM: AddItem(r.value, 1); break;
 		}
 	}
 
