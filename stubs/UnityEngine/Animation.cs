@@ -46,6 +46,7 @@ namespace UnityEngine
 		public WrapMode wrapMode { get { return m_wrap != WrapMode.Default ? m_wrap : clip.wrapMode != WrapMode.Default ? clip.wrapMode : m_owner.wrapMode; } set { m_wrap = value; } }
 		public float length { get { return clip.length; } }
 		public float normalizedTime { get { return length > 0f ? time / length : 0f; } set { time = value * length; } }
+		internal int m_playFrame = -1;	// a state played this frame starts stepping in the next one
 	}
 
 	public sealed class Animation : Behaviour, IEnumerable
@@ -108,6 +109,7 @@ namespace UnityEngine
 				if (o != s && (mode == PlayMode.StopAll || o.layer == s.layer)) Stop(o);
 			s.enabled = true;
 			s.weight = 1f;
+			s.m_playFrame = Time.frameCount;
 			return true;
 		}
 		public void CrossFade(string animation, float fadeLength) { Play(animation); }
@@ -135,7 +137,7 @@ namespace UnityEngine
 		{
 			foreach (AnimationState s in m_states.ToArray())
 			{
-				if (!s.enabled) continue;
+				if (!s.enabled || s.m_playFrame == Time.frameCount) continue;
 				s.time += dt * s.speed;
 				float len = s.length;
 				WrapMode w = s.wrapMode;

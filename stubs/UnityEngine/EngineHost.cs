@@ -22,6 +22,13 @@ namespace UnityEngine
 		public static void SetScreenSize(int width, int height) { Screen.s_width = width; Screen.s_height = height; }
 		// What the Android application context answers to getPackageName.
 		public static string PackageName { get { return AndroidJavaObject.s_packageName; } set { AndroidJavaObject.s_packageName = value; } }
+		// Where WWW fetches a URL that starts with a mapped prefix (an address the code names, pointed at this machine).
+		public static readonly Dictionary<string, string> UrlMap = new Dictionary<string, string>();
+		internal static string MapUrl(string url)
+		{
+			foreach (KeyValuePair<string, string> m in UrlMap) if (url.StartsWith(m.Key)) return m.Value + url.Substring(m.Key.Length);
+			return url;
+		}
 		public static string LastOpenedUrl { get { return Application.s_lastUrl; } }
 		public static bool QuitRequested { get { return Application.s_quit; } }
 
@@ -58,26 +65,34 @@ namespace UnityEngine
 		public static T Create<T>(string name) where T : Component { return Create<T>(name, null); }
 		public static T Create<T>(string name, Action<T> setup) where T : Component
 		{
+			return (T)Create(typeof(T), name, setup == null ? (Action<Component>)null : c => setup((T)c));
+		}
+		public static Component Create(Type type, string name, Action<Component> setup)
+		{
 			GameObject go = new GameObject(name);
 			go.m_activeSelf = false;
-			T c = (T)go.AddComponentQuiet(typeof(T));
+			Component c = go.AddComponentQuiet(type);
 			Fill(go);
 			if (setup != null) setup(c);
 			go.SetActive(true);
 			return c;
 		}
 		// The same as an asset (a prefab: not in the scene, never updated; Instantiate makes live copies).
-		public static T Prefab<T>(string name) where T : Component
+		public static T Prefab<T>(string name) where T : Component { return (T)Prefab(typeof(T), name); }
+		public static Component Prefab(Type type, string name)
 		{
 			Engine.s_assetScope++;
 			try
 			{
-				T c = (T)new GameObject(name).AddComponentQuiet(typeof(T));
+				Component c = new GameObject(name).AddComponentQuiet(type);
 				Fill(c.gameObject);
 				return c;
 			}
 			finally { Engine.s_assetScope--; }
 		}
+		// What the host puts in a serialized reference field instead of a blank
+		// placeholder, as a scene or prefab would have set it in the inspector; null = a blank placeholder.
+		public static Func<System.Reflection.FieldInfo, Object> FieldValue;
 		// A blank prefab: an empty asset GameObject.
 		public static GameObject Placeholder(string name) { return (GameObject)Serializer.Blank(typeof(GameObject), name); }
 
@@ -94,7 +109,15 @@ namespace UnityEngine
 		}
 
 		// An asset of the type from its JSON (the asset bundle format's asset entry), as Unity deserializes it.
-		public static Object FromJson(string json, Type type) { return Serializer.FromJson(Json.Parse(json), type, type.Name); }
+		public static Object FromJson(string json, Type type) { return FromJson(json, type, null); }
+		// resolve (if given) loads the asset a string names in a ScriptableObject-typed field (an asset reference).
+		public static Object FromJson(string json, Type type, Func<string, Type, Object> resolve)
+		{
+			Func<string, Type, Object> outer = Serializer.s_resolve;
+			Serializer.s_resolve = resolve ?? outer;
+			try { return Serializer.FromJson(Json.Parse(json), type, type.Name); }
+			finally { Serializer.s_resolve = outer; }
+		}
 		// Fills the object's serialized fields from a JSON object.
 		public static void FromJsonOverwrite(string json, object target) { Serializer.Populate(target, (Dictionary<string, object>)Json.Parse(json)); }
 
@@ -120,7 +143,7 @@ namespace UnityEngine
 			PlayerPrefs.Forget();
 			Input.Reset();
 			Application.s_quit = false; Application.s_lastUrl = null;
-			SceneLoaded = null;
+			SceneLoaded = null; FieldValue = null; UrlMap.Clear();
 		}
 	}
 }

@@ -1,4 +1,8 @@
 // Stand-in for the Unity engine: GameObject.
+// Design rule for missing art: a placeholder GameObject (blank art: EngineHost.Placeholder, a placeholder the engine put
+// in a serialized reference field, a Resources/bundle asset that is not here, and their Instantiate copies) answers
+// GetComponent/GetComponentInChildren of a concrete component it lacks with a new blank one (its own references filled
+// with placeholders), so the blank prefab holds what the code asks of it. Abstract types are not answered.
 using System;
 using System.Collections.Generic;
 
@@ -13,6 +17,7 @@ namespace UnityEngine
 		internal bool m_activeSelf = true;
 		internal bool m_isAsset;		// a prefab or loaded asset: not in the scene, never updated
 		internal bool m_dontDestroy;
+		internal bool m_placeholder;	// blank art: answers GetComponent of a component it lacks with a new blank one
 		int m_layer;
 		string m_tag = "Untagged";
 
@@ -80,7 +85,17 @@ namespace UnityEngine
 		{
 			foreach (Component c in m_components)
 				if (type.IsInstanceOfType(c) && !c.m_destroyed) return c;
-			return null;
+			return m_placeholder ? AddBlank(type) : null;
+		}
+		// The placeholder rule: a new blank component of a concrete type, its references filled with placeholders.
+		Component AddBlank(Type type)
+		{
+			if (m_destroyed || type.IsAbstract || !typeof(Component).IsAssignableFrom(type)) return null;
+			Component c = AddComponentQuiet(type);
+			Serializer.s_placeholderBudget = 500;
+			Serializer.FillPlaceholders(c, this, EngineHost.PlaceholderDepth - 2);
+			foreach (Component each in m_components.ToArray()) if (each is Behaviour) Engine.Refresh((Behaviour)each);
+			return c;
 		}
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
 		public Component[] GetComponents(Type type)
@@ -94,7 +109,7 @@ namespace UnityEngine
 		public Component GetComponentInChildren(Type type)
 		{
 			Component[] all = GetComponentsInChildren(type, false);
-			return all.Length > 0 ? all[0] : null;
+			return all.Length > 0 ? all[0] : m_placeholder ? GetComponent(type) : null;
 		}
 		public T GetComponentInChildren<T>() { return (T)(object)GetComponentInChildren(typeof(T)); }
 		public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }

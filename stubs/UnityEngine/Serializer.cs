@@ -1,5 +1,9 @@
 // Stand-in for the Unity engine: its serializer, as the scripts see it (which fields are serialized,
 // Instantiate's copy of an object tree, default values, placeholders for missing art, assets from JSON).
+// Placeholders: a serialized reference the host left null gets what EngineHost.FieldValue gives (the host's inspector
+// value), else a script reference back to a script of an owner above (a child's link to its manager) is that owner,
+// else a blank placeholder (a child of its owner, or an asset of its own for a "...prefab..." field); nested
+// [Serializable] objects are filled the same way. See GameObject.cs for what a placeholder answers.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -97,18 +101,36 @@ namespace UnityEngine
 
 		// ---- blank placeholders for the serialized references of objects the host builds ----
 		internal static int s_placeholderBudget;
-		internal static void FillPlaceholders(Object target, GameObject owner, int depth)
+		internal static void FillPlaceholders(object target, GameObject owner, int depth) { FillPlaceholders(target, owner, depth, 0); }
+		static void FillPlaceholders(object target, GameObject owner, int depth, int nest)
 		{
 			if (depth >= EngineHost.PlaceholderDepth) return;
 			foreach (FieldInfo f in SerializedFields(target.GetType()))
 			{
 				Type t = f.FieldType;
-				if (!typeof(Object).IsAssignableFrom(t) || t.IsAbstract || f.GetValue(target) as Object != null) continue;
+				object v = f.GetValue(target);
+				// A nested [Serializable] object (inline in Unity's data) gets its placeholders too.
+				if (v != null && !(v is Object) && !(v is string) && !(v is IList) && !t.IsValueType) { if (nest < 7) FillPlaceholders(v, owner, depth, nest + 1); continue; }
+				if (!typeof(Object).IsAssignableFrom(t) || t.IsAbstract || v as Object != null) continue;
 				if (s_placeholderBudget-- <= 0) return;
-				bool prefab = f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0 || owner == null || owner.m_isAsset;
-				try { f.SetValue(target, Placeholder(t, Clean(f.Name), prefab ? null : owner, prefab, depth + 1)); }
+				// A "...prefab..." field holds an asset of its own; another is a child of its owner (in a prefab too).
+				bool prefab = f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0 || owner == null;
+				Object set = EngineHost.FieldValue != null ? EngineHost.FieldValue(f) : null;
+				if (set is Component && t == typeof(GameObject)) set = ((Component)set).gameObject;
+				else if (set is GameObject && t != typeof(GameObject)) set = ((GameObject)set).GetComponent(t);
+				if (set != null && t.IsInstanceOfType(set)) { f.SetValue(target, set); continue; }
+				// A script reference back to a script of an owner above (a child's link to its manager) is that owner.
+				Component up = typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsInstanceOfType(target) ? Above(owner, t) : null;
+				if (up != null) { f.SetValue(target, up); continue; }
+				try { f.SetValue(target, Placeholder(t, Clean(f.Name), prefab ? null : owner, prefab || owner.m_isAsset, depth + 1)); }
 				catch (Exception e) { Debug.LogException(e); }
 			}
+		}
+		static Component Above(GameObject go, Type t)
+		{
+			for (Transform p = go != null ? go.m_transform : null; p != null; p = p.m_parent)
+				foreach (Component c in p.m_gameObject.m_components) if (t.IsInstanceOfType(c) && !c.m_destroyed) return c;
+			return null;
 		}
 		static string Clean(string n) { return n.StartsWith("m_") ? n.Substring(2) : n.TrimStart('_'); }
 
@@ -120,6 +142,7 @@ namespace UnityEngine
 				GameObject go;
 				try { go = new GameObject(name); }
 				finally { if (asset) Engine.s_assetScope--; }
+				go.m_placeholder = true;
 				if (parent != null) go.transform.SetParent(parent.transform, false);
 				if (t == typeof(GameObject)) return go;
 				Component c = go.AddComponentQuiet(t);
@@ -177,6 +200,7 @@ namespace UnityEngine
 		static GameObject CloneTree(GameObject src, Transform parent, Dictionary<Object, Object> map)
 		{
 			GameObject g = new GameObject(src.m_name);
+			g.m_placeholder = src.m_placeholder;
 			g.m_activeSelf = parent != null && src.m_activeSelf;
 			g.layer = src.layer;
 			g.tag = src.tag;

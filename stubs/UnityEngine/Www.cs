@@ -36,7 +36,7 @@ namespace UnityEngine
 				else if (m_url.StartsWith("file://")) m_bytes = File.ReadAllBytes(new Uri(m_url).LocalPath);
 				else
 				{
-					using (HttpResponseMessage r = await s_client.GetAsync(m_url, m_cancel.Token))
+					using (HttpResponseMessage r = await s_client.GetAsync(EngineHost.MapUrl(m_url), m_cancel.Token))
 					{
 						if (!r.IsSuccessStatusCode) m_error = (int)r.StatusCode + " " + r.ReasonPhrase;
 						else m_bytes = await r.Content.ReadAsByteArrayAsync();

@@ -1,0 +1,58 @@
+// The Player: starts the game as the engine would and runs it in real time, reading commands from stdin, one a line:
+// wait SECONDS | tap Class.Method | click TEXT | screen | quit.
+// Usage: dotnet run --project Player -- [Boot | DebugSceneBehaviour] [--host 127.0.0.1:5443] [--data DIR]
+using System;
+using System.Collections.Concurrent;
+using System.Globalization;
+using System.Threading;
+using UnityEngine;
+
+namespace Player
+{
+	static class Program
+	{
+		static int Main(string[] args)
+		{
+			string scene = "Boot", host = "127.0.0.1:5443";
+			for (int i = 0; i < args.Length; i++)
+			{
+				if (args[i] == "--host" && i + 1 < args.Length) host = args[++i];
+				else if (args[i] == "--data" && i + 1 < args.Length) EngineHost.PersistentDataPath = args[++i];
+				else scene = args[i];
+			}
+			BlockingCollection<string> commands = new BlockingCollection<string>();
+			Thread reader = new Thread(() =>
+			{
+				string line;
+				while ((line = Console.ReadLine()) != null) commands.Add(line);
+				commands.Add("quit");
+			});
+			reader.IsBackground = true;
+			reader.Start();
+
+			Game.Setup(host);
+			Game.Start(scene);
+			double waitUntil = 0;
+			while (true)
+			{
+				string line;
+				while (Game.Clock >= waitUntil && commands.TryTake(out line))
+				{
+					string[] c = line.Trim().Split(new[] { ' ' }, 2);
+					string arg = c.Length > 1 ? c[1].Trim() : "";
+					switch (c[0])
+					{
+						case "": break;
+						case "wait": waitUntil = Game.Clock + double.Parse(arg, CultureInfo.InvariantCulture); break;
+						case "tap": Console.WriteLine(Game.Tap(arg)); break;
+						case "click": Game.Click(arg); break;
+						case "screen": Console.WriteLine(Game.Screen()); break;
+						case "quit": EngineHost.Quit(); return 0;
+						default: Console.WriteLine("commands: wait SECONDS | tap Class.Method | click TEXT | screen | quit"); break;
+					}
+				}
+				Game.Frame();
+			}
+		}
+	}
+}
