@@ -1,6 +1,6 @@
 // The Player: starts the game as the engine would and runs it in real time, reading commands from stdin, one a line:
 // wait SECONDS | tap Class.Method | click TEXT | screen | quit.
-// Usage: dotnet run --project Player -- [Boot | DebugSceneBehaviour] [--host 127.0.0.1:5443] [--data DIR]
+// Usage: dotnet run --project Player -- [Boot | DebugSceneBehaviour] [--host 127.0.0.1:5443] [--data DIR] [--skip-tutorial-battle]
 using System;
 using System.Collections.Concurrent;
 using System.Globalization;
@@ -18,6 +18,7 @@ namespace Player
 			{
 				if (args[i] == "--host" && i + 1 < args.Length) host = args[++i];
 				else if (args[i] == "--data" && i + 1 < args.Length) EngineHost.PersistentDataPath = args[++i];
+				else if (args[i] == "--skip-tutorial-battle") Game.SkipTutorialBattle = true;
 				else scene = args[i];
 			}
 			BlockingCollection<string> commands = new BlockingCollection<string>();
