@@ -340,7 +340,7 @@ public class BCF_OutGame_Matching : BCR_OutGame_Base
 		if(m_end == false)
 		{
             // ロード終了
-            if(mp_data.GetMbState() >= BCR_MB_DEFINE.STATE.Result
+            if(mp_data.GetMbState() >= BCR_MB_DEFINE.STATE.BattleReady
 				&& mp_data.m_wave != null
 				&& mp_data.m_users.Count >= 4
 				&& mp_data.m_matching_users.Count >= 4

@@ -25,6 +25,28 @@ public class Test_Belbenix_EventWar : MonoBehaviour
 
 	}
 
+	// The pages below were drawn from nowhere (no OnGUI).
+	void OnGUI()
+	{
+		if( !m_debug_gui )
+		{
+			return;
+		}
+		OnGUI_Common();
+		OnGUI_Login();
+		if( !BCR_LoginManager.Instance.IsLoggedIn() )
+		{
+			return;
+		}
+		GUILayout.Label( m_infomation );
+		OnGUI_War();
+		if( BCR_WebSocketManager.Instance.IsConnect() )
+		{
+			OnGUI_MBPost();
+			OnGUI_MBDatabase();
+		}
+	}
+
 	private void DrawTitle( string title, Color color )
 	{
 		GUI.color = color;

@@ -104,6 +104,42 @@ public class Test_Belbenix_Network : MonoBehaviour
 	void Update()
 	{
 	}
+
+	//--------------------------------------------
+	// ■描画 (the pages above were drawn from nowhere: no OnGUI, opt never set)
+	//--------------------------------------------
+	void OnGUI()
+	{
+		if ( !m_debug_gui )
+		{
+			return;
+		}
+		opt = GUILayout.Height( Screen.height / 24 );
+		if ( !BCR_LoginManager.Instance.IsLoggedIn() )
+		{
+			if ( GUILayout.Button( "Login", opt ) )
+			{
+				BCR_LoginManager.Instance.RequestLogin();
+			}
+			return;
+		}
+		GUILayout.BeginHorizontal();
+		string[] pages = { "Net", "Status", "MB" };
+		for ( int i = 0; i < pages.Length; ++i )
+		{
+			if ( GUILayout.Button( pages[ i ], opt ) )
+			{
+				m_page = i;
+			}
+		}
+		GUILayout.EndHorizontal();
+		switch ( m_page )
+		{
+			case 0: OnGUI_Net(); break;
+			case 1: OnGUI_Status(); OnGUI_Chara(); break;
+			case 2: OnGUI_MB(); break;
+		}
+	}
 	
 	//---------------------------------------
 	private void DrawTitle( string title, Color color )

@@ -30,11 +30,12 @@ static partial class Api
 		return new { uid = u.uid, baseurl = r.Base + "/api/", api = "start.cgi" };
 	}
 
-	// character is null until the player has picked one (character_set); the title then asks for the list.
+	// character: the picked one (character_set), else the first (the client's user data always holds a character:
+	// the title's character select and Top2 build it without asking for the list).
 	static object Start(Req r)
 	{
 		var u = r.u;
-		return new { uname = u.name, status = u.GetStatus(), character = u.current == 0 ? null : u.Cur(), armours = u.armours, loadouts = u.loadouts,
+		return new { uname = u.name, status = u.GetStatus(), character = u.Cur(), armours = u.armours, loadouts = u.loadouts,
 			titles = u.titles, items = u.items, current_time = User.Now, push_off = u.push_off };
 	}
 

@@ -122,7 +122,7 @@ static class MultiBattle
 			case "send_ready":
 				if (me == null || room.state != READY) return null;
 				me.st.progress = Master.Int(q, "progress");
-				if (room.Humans.All(m => m.st.progress >= 100)) StartBattle(room, o); else Notify(room, "notify_ready", o);
+				if (room.Humans.All(m => m.st.progress >= 10000)) StartBattle(room, o); else Notify(room, "notify_ready", o);
 				return null;
 			case "send_battle":
 				if (me != null && room.state == BATTLE) { Battle(room, q, o); if (room.state == BATTLE) Notify(room, "notify_battle", o); }

@@ -125,6 +125,8 @@ namespace UnityEngine
 		public static void Tick(float deltaTime) { Engine.Tick(deltaTime); }
 		// The next GUI.Button / GUILayout.Button drawn with this text returns true (once).
 		public static void PressButton(string text) { GUI.s_pressed.Add(text); }
+		// The next GUI text field drawn right after the label `label` returns `text` (once), as typing into it does.
+		public static void TypeText(string label, string text) { GUI.s_typed.Add(new KeyValuePair<string, string>(label, text)); }
 		// The texts the IMGUI drew in the last frame: labels, boxes and fields as they are, buttons as "[text]".
 		public static string[] GuiTexts { get { return GUI.s_lastTexts.ToArray(); } }
 		// The mouse (button 0) as the next frames read it; a tap is down for one frame, then up.
@@ -139,7 +141,7 @@ namespace UnityEngine
 			Engine.Clear();
 			Time.Reset();
 			s_resources.Clear(); s_loaded.Clear();
-			GUI.s_pressed.Clear(); GUI.s_lastTexts.Clear();
+			GUI.s_pressed.Clear(); GUI.s_typed.Clear(); GUI.s_lastTexts.Clear();
 			PlayerPrefs.Forget();
 			Input.Reset();
 			Application.s_quit = false; Application.s_lastUrl = null;

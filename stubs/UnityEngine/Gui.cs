@@ -11,12 +11,22 @@ namespace UnityEngine
 	public static class GUI
 	{
 		internal static List<string> s_pressed = new List<string>();
+		internal static List<KeyValuePair<string, string>> s_typed = new List<KeyValuePair<string, string>>();
 		internal static List<string> s_texts = new List<string>(), s_lastTexts = new List<string>();
 		static GUISkin s_skin = new GUISkin();
 
 		internal static void BeginFrame() { s_texts.Clear(); }
 		internal static void EndFrame() { s_lastTexts = new List<string>(s_texts); }
 		internal static void Text(string t) { s_texts.Add(t ?? ""); }
+		// A text field returns what the host typed into it: the field drawn right after the label it was typed for.
+		internal static string Field(string text)
+		{
+			string label = s_texts.Count > 0 ? s_texts[s_texts.Count - 1] : null;
+			int i = s_typed.FindIndex(p => p.Key == label);
+			if (i >= 0) { text = s_typed[i].Value; s_typed.RemoveAt(i); }
+			Text(text);
+			return text;
+		}
 		internal static bool Pressed(string text)
 		{
 			s_texts.Add("[" + text + "]");
@@ -32,7 +42,7 @@ namespace UnityEngine
 		public static bool Button(Rect position, string text) { return Pressed(text); }
 		public static void Label(Rect position, string text) { Text(text); }
 		public static void Box(Rect position, string text) { Text(text); }
-		public static string TextArea(Rect position, string text) { Text(text); return text; }
+		public static string TextArea(Rect position, string text) { return Field(text); }
 	}
 
 	public static class GUILayout
@@ -42,8 +52,8 @@ namespace UnityEngine
 		public static bool Button(string text, params GUILayoutOption[] options) { return GUI.Pressed(text); }
 		public static void Label(string text, params GUILayoutOption[] options) { GUI.Text(text); }
 		public static void Box(string text, params GUILayoutOption[] options) { GUI.Text(text); }
-		public static string TextArea(string text, params GUILayoutOption[] options) { GUI.Text(text); return text; }
-		public static string TextField(string text, params GUILayoutOption[] options) { GUI.Text(text); return text; }
+		public static string TextArea(string text, params GUILayoutOption[] options) { return GUI.Field(text); }
+		public static string TextField(string text, params GUILayoutOption[] options) { return GUI.Field(text); }
 		public static bool Toggle(bool value, string text, params GUILayoutOption[] options) { return GUI.Pressed(text) ? !value : value; }
 		public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options) { return scrollPosition; }
 		public static Vector2 BeginScrollView(Vector2 scrollPosition, bool alwaysShowHorizontal, bool alwaysShowVertical, params GUILayoutOption[] options) { return scrollPosition; }

@@ -111,6 +111,8 @@ namespace UnityEngine
 				object v = f.GetValue(target);
 				// A nested [Serializable] object (inline in Unity's data) gets its placeholders too.
 				if (v != null && !(v is Object) && !(v is string) && !(v is IList) && !t.IsValueType) { if (nest < 7) FillPlaceholders(v, owner, depth, nest + 1); continue; }
+				// A [Serializable] struct of the scripts: filled as a boxed copy and stored back.
+				if (t.IsValueType && !t.IsPrimitive && !t.IsEnum && t.Assembly != Engine_) { if (nest < 7) { FillPlaceholders(v, owner, depth, nest + 1); f.SetValue(target, v); } continue; }
 				if (!typeof(Object).IsAssignableFrom(t) || t.IsAbstract || v as Object != null) continue;
 				if (s_placeholderBudget-- <= 0) return;
 				// A "...prefab..." field holds an asset of its own; another is a child of its owner (in a prefab too).
@@ -267,10 +269,89 @@ namespace UnityEngine
 				ta.name = name;
 				return ta;
 			}
+			Dictionary<string, object> d = json as Dictionary<string, object>;
+			if (d != null && (d.ContainsKey("components") || d.ContainsKey("children")) && (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)))
+				return PrefabFromJson(d, type, name);
+			if (d != null && typeof(ScriptableObject).IsAssignableFrom(type))
+			{
+				// As Unity: the asset's data is in before its Awake and OnEnable.
+				ScriptableObject so = (ScriptableObject)NewInstance(type);
+				so.m_name = name;
+				FillDefaults(so);
+				Populate(so, d);
+				Engine.Send(so, "Awake");
+				Engine.Send(so, "OnEnable");
+				return so;
+			}
 			Object o = Blank(type, name);
 			Object target = o;
-			if (json is Dictionary<string, object>) Populate(target, (Dictionary<string, object>)json);
+			if (d != null) Populate(target, d);
 			return o;
+		}
+
+		// A GameObject asset that names what its prefab holds: {"components": {"<script or engine class>": {fields}},
+		// "children": {"<name>": {the same}}}. Blank art otherwise (a placeholder). In its fields a string in a
+		// GameObject/Component field is the path of an object of the same prefab ("" the root, "Body/Head").
+		static GameObject s_prefabRoot;
+		static Object PrefabFromJson(Dictionary<string, object> json, Type type, string name)
+		{
+			List<KeyValuePair<Component, Dictionary<string, object>>> fields = new List<KeyValuePair<Component, Dictionary<string, object>>>();
+			GameObject outer = s_prefabRoot;
+			Engine.s_assetScope++;
+			try
+			{
+				GameObject root = s_prefabRoot = PrefabNode(json, name, null, fields);
+				foreach (KeyValuePair<Component, Dictionary<string, object>> f in fields) Populate(f.Key, f.Value);
+				s_placeholderBudget = 3000;
+				foreach (KeyValuePair<Component, Dictionary<string, object>> f in fields)
+				{
+					FillPlaceholders(f.Key, f.Key.gameObject, 0);
+					// A reference the prefab leaves empty on purpose (null) stays empty.
+					foreach (FieldInfo fi in SerializedFields(f.Key.GetType()))
+						if (!fi.FieldType.IsValueType && f.Value.ContainsKey(fi.Name) && f.Value[fi.Name] == null) fi.SetValue(f.Key, null);
+				}
+				return type == typeof(GameObject) ? (Object)root : root.GetComponent(type);
+			}
+			finally { Engine.s_assetScope--; s_prefabRoot = outer; }
+		}
+		static GameObject PrefabNode(Dictionary<string, object> json, string name, GameObject parent, List<KeyValuePair<Component, Dictionary<string, object>>> fields)
+		{
+			GameObject go = new GameObject(name);
+			go.m_placeholder = true;
+			if (parent != null) go.transform.SetParent(parent.transform, false);
+			object v;
+			if (json.TryGetValue("components", out v) && v is Dictionary<string, object>)
+				foreach (KeyValuePair<string, object> c in (Dictionary<string, object>)v)
+				{
+					Type t = ScriptType(c.Key);
+					if (t == null) { Debug.LogError("prefab " + name + ": no class " + c.Key); continue; }
+					fields.Add(new KeyValuePair<Component, Dictionary<string, object>>(go.AddComponentQuiet(t), c.Value as Dictionary<string, object> ?? new Dictionary<string, object>()));
+				}
+			if (json.TryGetValue("children", out v) && v is Dictionary<string, object>)
+				foreach (KeyValuePair<string, object> c in (Dictionary<string, object>)v)
+					PrefabNode(c.Value as Dictionary<string, object> ?? new Dictionary<string, object>(), c.Key, go, fields);
+			return go;
+		}
+		static Transform PrefabPath(Transform t, string path)
+		{
+			if (path == "") return t;
+			foreach (string part in path.Split('/'))
+			{
+				Transform found = null;
+				foreach (Transform c in t.m_children) if (c.name == part) { found = c; break; }
+				if (found == null) return null;
+				t = found;
+			}
+			return t;
+		}
+		static Dictionary<string, Type> s_types = new Dictionary<string, Type>();
+		static Type ScriptType(string name)
+		{
+			Type t;
+			if (s_types.TryGetValue(name, out t)) return t;
+			t = Engine_.GetType("UnityEngine." + name);
+			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies()) if (t == null && !a.IsDynamic) t = a.GetType(name);
+			return s_types[name] = t != null && typeof(Component).IsAssignableFrom(t) ? t : null;
 		}
 
 		// While a bundle loads an asset: a string in a ScriptableObject-typed field names another asset of the bundle.
@@ -287,7 +368,7 @@ namespace UnityEngine
 				object v = Convert(j, f.FieldType);
 				if (v != null || !f.FieldType.IsValueType) f.SetValue(target, v);
 			}
-			if (type.Assembly == Engine_ && type.IsValueType)
+			if (type.Assembly == Engine_)
 				foreach (PropertyInfo p in type.GetProperties(BindingFlags.Instance | BindingFlags.Public))
 				{
 					object j;
@@ -318,7 +399,21 @@ namespace UnityEngine
 			if (typeof(Object).IsAssignableFrom(t))
 			{
 				if (j is string && s_resolve != null && typeof(ScriptableObject).IsAssignableFrom(t)) return s_resolve((string)j, t);
+				if (j is string && (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t)))
+				{
+					// An object of the same prefab, else another asset of the bundle (a prefab).
+					Transform n = s_prefabRoot == null ? null : PrefabPath(s_prefabRoot.transform, (string)j);
+					if (n != null) return t == typeof(GameObject) ? (Object)n.gameObject : n.GetComponent(t);
+					return s_resolve != null ? s_resolve((string)j, t) : null;
+				}
 				if (t == typeof(TextAsset) || typeof(ScriptableObject).IsAssignableFrom(t)) return FromJson(j, t, "");
+				// Art the data names (a clip...): a blank of that name, or with the values given.
+				if (t.Assembly == Engine_ && t != typeof(GameObject) && !typeof(Component).IsAssignableFrom(t))
+				{
+					Object a = Blank(t, j as string ?? "");
+					if (j is Dictionary<string, object>) Populate(a, (Dictionary<string, object>)j);
+					return a;
+				}
 				return null;
 			}
 			Dictionary<string, object> d = j as Dictionary<string, object>;

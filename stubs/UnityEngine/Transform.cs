@@ -85,6 +85,8 @@ namespace UnityEngine
 				Transform found = null;
 				foreach (Transform c in t.m_children)
 					if (c.name == part) { found = c; break; }
+				// Blank art answers the child asked of it with a blank child of that name.
+				if (found == null && t.m_gameObject.m_placeholder) found = ((GameObject)Serializer.Placeholder(typeof(GameObject), part, t.m_gameObject, t.m_gameObject.m_isAsset, 0)).transform;
 				if (found == null) return null;
 				t = found;
 			}
