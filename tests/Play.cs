@@ -26,7 +26,7 @@ namespace Tests
 			var watch = Stopwatch.StartNew();
 			while (!done())
 			{
-				if (watch.Elapsed.TotalSeconds > seconds) throw new TimeoutException("the game did not get there in " + seconds + " s");
+				if (watch.Elapsed.TotalSeconds > seconds) throw new TimeoutException("the game did not get there in " + seconds + " s; the screen:\n" + Player.Game.Screen());
 				Player.Game.Frame();
 			}
 		}
@@ -34,6 +34,54 @@ namespace Tests
 		public static string Scene()
 		{
 			return UnityEngine.Application.loadedLevelName;
+		}
+
+		// A fresh install, past the tutorial battle: logs in as a new user, registers the name in the greeting talk,
+		// declines the tutorial, closes the news and returns once Top2 is idle (the home checks done).
+		public static void Top2(string name)
+		{
+			Start("Boot", true);
+			Press("BCR_OutGame_Title.OnButtonStart", Shown<BCR_Popup_UserPolicy>, 60);
+			Press("BCR_Popup_UserPolicy.OnButtonWindowUserPolicyOK", () => Scene() == "Top2", 60);
+			Until(() => !OBMEREX_SingletonMonoBehaviour<BCR_SceneManager>.Instance.IsSceneChange(), 60);
+			Press("BCF_OutGame_Top2.OnButtonTalkNext", Shown<BCR_Popup_UserSignup>);
+			Until(() => Player.Game.Input("0 " + name).StartsWith("typed"));
+			Press("BCR_Popup_UserSignup.OnInputSubmit", () => BCR_UserData.Instance.Status().IsRegistName());
+			Until(Shown<BCR_Popup_WindowS>);
+			Press("BCR_Popup_UserSignup.OnWindowSignup", () => !Shown<BCR_Popup_WindowS>());
+			Until(() => BCR_PopupManager.Instance.IsOpen() && OBMEREX_SingletonMonoBehaviour<BCR_SceneManager>.Instance.GetCurrentSceneId() == BCR_SceneManager.SCENE_ID.TOP_TUTORIAL);
+			Press("BCF_OutGame_Top2.NoTutorial", () => OBMEREX_SingletonMonoBehaviour<BCR_TutorialWindowManager>.Instance.IsTutorialOpen());
+			Until(() => { Player.Game.Touch(); return !OBMEREX_SingletonMonoBehaviour<BCR_TutorialWindowManager>.Instance.IsTutorialOpen(); });
+			Until(() =>
+			{
+				if (Shown<BCR_Popup_Information>()) Player.Game.Tap("BCR_Popup_Information.OnClosePopup");
+				return Idle();
+			});
+		}
+
+		// Top2 waits for the player: no scene change, no popup, the status bar takes input.
+		public static bool Idle()
+		{
+			return Scene() == "Top2" && !OBMEREX_SingletonMonoBehaviour<BCR_SceneManager>.Instance.IsSceneChange()
+				&& BCR_PopupManager.Instance.IsClose() && BCF_OutGame_StatusBar.Input();
+		}
+
+		public static bool Shown<T>() where T : UnityEngine.Component
+		{
+			return UnityEngine.Object.FindObjectOfType(typeof(T)) != null;
+		}
+
+		// Taps Class.Method (again each second, as a person tries again) until the condition holds.
+		public static void Press(string spec, Func<bool> done, double seconds = 30)
+		{
+			var watch = Stopwatch.StartNew();
+			double next = 0;
+			Until(() =>
+			{
+				if (done()) return true;
+				if (watch.Elapsed.TotalSeconds >= next) { Player.Game.Tap(spec); next = watch.Elapsed.TotalSeconds + 1; }
+				return false;
+			}, seconds);
 		}
 	}
 }

@@ -10,10 +10,12 @@ static partial class Api
 
 	static List<Gacha> Gachas()
 	{
-		Func<int, int, int, int, Gacha> g = (id, price, type, multi) => new Gacha { id = id, price = price, type_price = type,
-			assets = JsonSerializer.Serialize(new { item_id = type == GOLD ? 3000 : 0, item_num = type == GOLD ? 1 + 9 * multi : 0, group_id = id, multi_gacha = multi,
-				bannar_type = 0, priority = id, _assets = "", url = "" }, Json) };
-		return new List<Gacha> { g(1, 1000, CASH, 0), g(2, 30, GOLD, 0), g(3, 270, GOLD, 1) };
+		// The 10-draw shares its group with the single draw: the client shows it as that banner's right button.
+		// Banner type 1 (M) for the cash gacha, 0 (S) for the gold one.
+		Func<int, int, int, int, int, Gacha> g = (id, price, type, multi, group) => new Gacha { id = id, price = price, type_price = type,
+			assets = JsonSerializer.Serialize(new { item_id = type == GOLD ? 3000 : 0, item_num = type == GOLD ? 1 + 9 * multi : 0, group_id = group, multi_gacha = multi,
+				bannar_type = type == CASH ? 1 : 0, priority = 10 - id, _assets = "", url = "" }, Json) };
+		return new List<Gacha> { g(1, 1000, CASH, 0, 1), g(2, 30, GOLD, 0, 2), g(3, 270, GOLD, 1, 2) };
 	}
 
 	static Chara CharaOf(Req r, string key = "cid")

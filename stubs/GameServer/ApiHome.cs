@@ -11,13 +11,16 @@ static partial class Api
 	};
 	const int DailyGoal = 3;
 
+	// A banner (BCR_UIBannerSlide.BannerJson) that opens the gacha window (5003).
+	static readonly object GachaBanner = new { data = JsonSerializer.Serialize(new { prio = "1", asset = "", function = "WINDOW", arg = "5003", arg2 = "" }, Json) };
+
 	static object TopPage(Req r)
 	{
 		var u = r.u;
 		Daily(u);
-		var top = new { present_num = Presents(u).Count, friend_offer = u.offers.Count, banners = new List<object>(), login_bonus = (object)null,
+		var top = new { present_num = Presents(u).Count, friend_offer = u.offers.Count, banners = new List<object> { GachaBanner }, login_bonus = (object)null,
 			events = new List<object>(), infos = new List<int> { 1 } };
-		return new { status = u.GetStatus(), character = u.current == 0 ? null : u.Cur(), top, dailymission = DailyShort(u), gacha = Gachas(), current_time = User.Now };
+		return new { status = u.GetStatus(), character = u.Cur(), top, dailymission = DailyShort(u), gacha = Gachas(), current_time = User.Now };
 	}
 
 	static object InfoList(Req r)

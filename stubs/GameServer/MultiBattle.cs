@@ -100,8 +100,8 @@ static class MultiBattle
 		}
 		catch (ApiError e) { res = new JsonObject { ["error"] = e.Code.ToString() }; }
 		Console.WriteLine("ws " + name + " uid=" + conn.uid + " error=" + res["error"]);
-		outbox.Add((conn, Message(name, id, res)));
 		outbox.AddRange(pushes);
+		outbox.Add((conn, Message(name, id, res)));
 	}
 
 	static Member Me(Conn conn) { return conn.room?.members.FirstOrDefault(m => m.conn == conn); }
@@ -116,7 +116,7 @@ static class MultiBattle
 			case "mb_entry": return Entry(conn, q, o);
 			case "send_matching":
 				if (me == null) return null;
-				if (Master.Int(q, "all_matching") == 1) { if (room.state == FRIEND) GoAll(room); Notify(room, "notify_matching", o); }
+				if (Master.Int(q, "all_matching") != 0) { if (room.state == FRIEND) GoAll(room); Notify(room, "notify_matching", o); }
 				else Leave(conn, o);
 				return null;
 			case "send_ready":
@@ -130,7 +130,7 @@ static class MultiBattle
 			case "send_result":
 				if (me == null || room.state < RESULT) return null;
 				Reward(room, me);
-				if (room.Humans.All(m => m.done)) Finish(room, o);
+				if (room.Humans.All(m => m.done)) Finish(room, o); else Results(room, o, me);
 				return new { result_res = new { reward_star = (object)null, reward_result = me.u.Result() } };
 			case "send_good":
 				var target = room?.members.FirstOrDefault(m => m.u.uid == Master.Int(q, "target_uid"));
@@ -371,11 +371,11 @@ static class MultiBattle
 		}
 	}
 
-	static void Results(Room room, List<(Conn, string)> o)
+	static void Results(Room room, List<(Conn, string)> o, Member only = null)
 	{
 		var order = room.members.OrderByDescending(m => m.st.point).ThenBy(m => m.place).ToList();
 		var users = room.members.OrderBy(m => m.place).Select(m => new { uid = m.u.uid, rank = 1 + order.Count(x => x.st.point > m.st.point), point = m.st.point, good = m.good }).ToList();
-		foreach (var m in room.Humans)
+		foreach (var m in room.Humans.Where(m => only == null || m == only))
 		{
 			var result = new { kill_enemy = room.members.OrderBy(x => x.place).Select(x => x.kills).ToList(), point = m.st.point,
 				point_calc = new { boss_dmg = 0, boss_dmg_p = 0, zako_kill = m.kills, zako_kill_p = m.st.point, down_dmg = 0, down_dmg_p = 0, rescue = 0, rescue_p = 0, last_shot = 0, last_shot_p = 0, first_contact_p = 0 },

@@ -86,6 +86,7 @@ namespace UnityEngine
 			{
 				Component c = new GameObject(name).AddComponentQuiet(type);
 				Fill(c.gameObject);
+				if (Made != null) Made(c);
 				return c;
 			}
 			finally { Engine.s_assetScope--; }
@@ -93,6 +94,13 @@ namespace UnityEngine
 		// What the host puts in a serialized reference field instead of a blank
 		// placeholder, as a scene or prefab would have set it in the inspector; null = a blank placeholder.
 		public static Func<System.Reflection.FieldInfo, Object> FieldValue;
+		// The host's number of elements for an empty serialized array or list (the layout of a prefab or scene; 0: none).
+		public static Func<System.Reflection.FieldInfo, int> ListSize;
+		// Whether the host's layout puts a reference field's object in a group of its own below the owner (not right below it).
+		public static Func<System.Reflection.FieldInfo, bool> InGroup;
+		// Runs on each component of the host's art (a placeholder, a blank component a placeholder answers with, a
+		// component of Prefab): what the prefab would hold beyond blank fields, as the editor set it up.
+		public static Action<Component> Made;
 		// A blank prefab: an empty asset GameObject.
 		public static GameObject Placeholder(string name) { return (GameObject)Serializer.Blank(typeof(GameObject), name); }
 
@@ -145,7 +153,7 @@ namespace UnityEngine
 			PlayerPrefs.Forget();
 			Input.Reset();
 			Application.s_quit = false; Application.s_lastUrl = null;
-			SceneLoaded = null; FieldValue = null; UrlMap.Clear();
+			SceneLoaded = null; FieldValue = null; ListSize = null; InGroup = null; Made = null; UrlMap.Clear();
 		}
 	}
 }

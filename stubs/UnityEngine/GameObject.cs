@@ -94,6 +94,7 @@ namespace UnityEngine
 			Component c = AddComponentQuiet(type);
 			Serializer.s_placeholderBudget = 500;
 			Serializer.FillPlaceholders(c, this, EngineHost.PlaceholderDepth - 2);
+			if (EngineHost.Made != null) EngineHost.Made(c);
 			foreach (Component each in m_components.ToArray()) if (each is Behaviour) Engine.Refresh((Behaviour)each);
 			return c;
 		}

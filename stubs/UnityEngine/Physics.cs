@@ -7,19 +7,45 @@ namespace UnityEngine
 	public enum ForceMode { Impulse = 1, Acceleration = 5 }
 	public enum CollisionDetectionMode { Discrete = 0, Continuous = 1 }
 
+	// A collider of no shape (blank art) is hit by nothing; a box is hit where a ray crosses it.
 	public class Collider : Component
 	{
 		public bool enabled { get; set; } = true;
 		public bool isTrigger { get; set; }
-		public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
-		public Vector3 ClosestPointOnBounds(Vector3 position) { return transform.position; }
-		public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { hitInfo = new RaycastHit(); return false; }
+		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
+		public Vector3 ClosestPointOnBounds(Vector3 position) { Bounds b = bounds; return Vector3.Max(b.min, Vector3.Min(b.max, position)); }
+		public virtual bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { hitInfo = new RaycastHit(); return false; }
 	}
 
 	public class BoxCollider : Collider
 	{
 		public Vector3 size { get; set; } = Vector3.one;
 		public Vector3 center { get; set; }
+		public override Bounds bounds { get { return new Bounds(transform.TransformPoint(center), Vector3.Scale(size, transform.lossyScale)); } }
+		// The ray in the box's local space, crossed with the box's slabs; the distance is measured in the world.
+		public override bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
+		{
+			hitInfo = new RaycastHit();
+			Vector3 o = transform.InverseTransformPoint(ray.origin), d = transform.InverseTransformPoint(ray.origin + ray.direction) - o;
+			Vector3 a = center - size * 0.5f, b = center + size * 0.5f;
+			float tmin = 0f, tmax = float.PositiveInfinity;
+			int axis = -1;
+			for (int i = 0; i < 3; i++)
+			{
+				if (Mathf.Abs(d[i]) < 1e-8f) { if (o[i] < a[i] || o[i] > b[i]) return false; continue; }
+				float t1 = (a[i] - o[i]) / d[i], t2 = (b[i] - o[i]) / d[i];
+				if (Mathf.Min(t1, t2) > tmin) { tmin = Mathf.Min(t1, t2); axis = i; }
+				tmax = Mathf.Min(tmax, Mathf.Max(t1, t2));
+			}
+			if (tmax < tmin || tmin > maxDistance) return false;
+			Vector3 n = Vector3.zero;
+			if (axis >= 0) n[axis] = d[axis] > 0 ? -1f : 1f;
+			hitInfo.point = ray.origin + ray.direction * tmin;
+			hitInfo.normal = axis >= 0 ? transform.TransformDirection(n) : -ray.direction;
+			hitInfo.distance = tmin;
+			hitInfo.collider = this;
+			return true;
+		}
 	}
 
 	public sealed class Rigidbody : Component

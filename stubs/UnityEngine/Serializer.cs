@@ -81,6 +81,9 @@ namespace UnityEngine
 			if (depth > 7) return;
 			foreach (FieldInfo f in SerializedFields(target.GetType()))
 			{
+				// A [Serializable] struct of the scripts: its fields get the defaults in a boxed copy stored back.
+				Type st = f.FieldType;
+				if (st.IsValueType && !st.IsPrimitive && !st.IsEnum && st.Assembly != Engine_) { object s = f.GetValue(target); FillDefaults(s, depth + 1); f.SetValue(target, s); continue; }
 				if (f.GetValue(target) != null) continue;
 				object v = DefaultValue(f.FieldType, depth);
 				if (v != null) f.SetValue(target, v);
@@ -109,6 +112,13 @@ namespace UnityEngine
 			{
 				Type t = f.FieldType;
 				object v = f.GetValue(target);
+				// An array or list the host lays out with some elements (EngineHost.ListSize): blank elements, filled too.
+				if (v is IList && ((IList)v).Count == 0 && EngineHost.ListSize != null)
+				{
+					int n = EngineHost.ListSize(f);
+					if (n > 0 && nest < 7) f.SetValue(target, Elements(f, n, owner, depth, nest));
+					continue;
+				}
 				// A nested [Serializable] object (inline in Unity's data) gets its placeholders too.
 				if (v != null && !(v is Object) && !(v is string) && !(v is IList) && !t.IsValueType) { if (nest < 7) FillPlaceholders(v, owner, depth, nest + 1); continue; }
 				// A [Serializable] struct of the scripts: filled as a boxed copy and stored back.
@@ -124,9 +134,25 @@ namespace UnityEngine
 				// A script reference back to a script of an owner above (a child's link to its manager) is that owner.
 				Component up = typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsInstanceOfType(target) ? Above(owner, t) : null;
 				if (up != null) { f.SetValue(target, up); continue; }
-				try { f.SetValue(target, Placeholder(t, Clean(f.Name), prefab ? null : owner, prefab || owner.m_isAsset, depth + 1)); }
+				// The host may lay the object out in a group of its own below the owner (the code shows/hides it by its parent).
+				GameObject parent = prefab ? null : EngineHost.InGroup != null && EngineHost.InGroup(f) ? (GameObject)Placeholder(typeof(GameObject), Clean(f.Name) + "Group", owner, owner.m_isAsset, depth + 1) : owner;
+				try { f.SetValue(target, Placeholder(t, Clean(f.Name), parent, prefab || owner.m_isAsset, depth + 1)); }
 				catch (Exception e) { Debug.LogException(e); }
 			}
+		}
+		static IList Elements(FieldInfo f, int n, GameObject owner, int depth, int nest)
+		{
+			Type t = f.FieldType, e = t.IsArray ? t.GetElementType() : t.GetGenericArguments()[0];
+			bool prefab = f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0 || owner == null;
+			IList l = t.IsArray ? (IList)Array.CreateInstance(e, n) : (IList)Activator.CreateInstance(t);
+			for (int i = 0; i < n; i++)
+			{
+				object x;
+				if (typeof(Object).IsAssignableFrom(e)) x = Placeholder(e, Clean(f.Name) + i, prefab ? null : owner, prefab || owner.m_isAsset, depth + 1);
+				else { x = NewInstance(e); FillDefaults(x); FillPlaceholders(x, owner, depth, nest + 1); }
+				if (t.IsArray) l[i] = x; else l.Add(x);
+			}
+			return l;
 		}
 		static Component Above(GameObject go, Type t)
 		{
@@ -149,6 +175,7 @@ namespace UnityEngine
 				if (t == typeof(GameObject)) return go;
 				Component c = go.AddComponentQuiet(t);
 				foreach (Component each in go.m_components.ToArray()) FillPlaceholders(each, go, depth);
+				if (EngineHost.Made != null) EngineHost.Made(c);
 				if (!asset) Engine.RefreshTree(go);
 				return c;
 			}
@@ -302,9 +329,9 @@ namespace UnityEngine
 			{
 				GameObject root = s_prefabRoot = PrefabNode(json, name, null, fields);
 				foreach (KeyValuePair<Component, Dictionary<string, object>> f in fields) Populate(f.Key, f.Value);
-				s_placeholderBudget = 3000;
 				foreach (KeyValuePair<Component, Dictionary<string, object>> f in fields)
 				{
+					s_placeholderBudget = 3000;
 					FillPlaceholders(f.Key, f.Key.gameObject, 0);
 					// A reference the prefab leaves empty on purpose (null) stays empty.
 					foreach (FieldInfo fi in SerializedFields(f.Key.GetType()))
@@ -399,12 +426,14 @@ namespace UnityEngine
 			if (typeof(Object).IsAssignableFrom(t))
 			{
 				if (j is string && s_resolve != null && typeof(ScriptableObject).IsAssignableFrom(t)) return s_resolve((string)j, t);
-				if (j is string && (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t)))
+				if (j is string && (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t) || t == typeof(Object)))
 				{
-					// An object of the same prefab, else another asset of the bundle (a prefab).
+					// An object of the same prefab (for an Object field: its first script, else the GameObject), else another
+					// asset of the bundle (a prefab).
 					Transform n = s_prefabRoot == null ? null : PrefabPath(s_prefabRoot.transform, (string)j);
+					if (n != null && t == typeof(Object)) { MonoBehaviour[] m = n.gameObject.GetComponents<MonoBehaviour>(); return m.Length > 0 ? (Object)m[0] : n.gameObject; }
 					if (n != null) return t == typeof(GameObject) ? (Object)n.gameObject : n.GetComponent(t);
-					return s_resolve != null ? s_resolve((string)j, t) : null;
+					return s_resolve != null && t != typeof(Object) ? s_resolve((string)j, t) : null;
 				}
 				if (t == typeof(TextAsset) || typeof(ScriptableObject).IsAssignableFrom(t)) return FromJson(j, t, "");
 				// Art the data names (a clip...): a blank of that name, or with the values given.

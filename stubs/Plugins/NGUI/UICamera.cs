@@ -4,6 +4,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
+[RequireComponent(typeof(Camera))]
 public class UICamera : MonoBehaviour
 {
 	public delegate void VoidDelegate(GameObject go);

@@ -251,7 +251,7 @@ namespace OBMEREX.Network.WsTask
             }
             catch (System.Exception e)
             {
-                UnityEngine.Debug.LogError(" Error! Deserialize Response\n" + e);
+                Debug.LogError(" Error! Deserialize Response\n" + e);
                 SetError("999");
             }
         }
