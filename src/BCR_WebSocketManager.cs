@@ -366,7 +366,7 @@ public class BCR_WebSocketManager : OBMEREX_SingletonMonoBehaviour<BCR_WebSocket
 
 	private void OnSendError( string code )
 	{
-		UnityEngine.Debug.LogWarning( "WebSocket error: " + code );
+		Debug.LogWarning( "WebSocket error: " + code );
 		Disconnect();
 		if( m_errorCallback != null )
 		{

@@ -10,6 +10,9 @@ namespace Tests
 	{
 		static string s_host;
 
+		// The game server stand-in's "address:port".
+		public static string Host { get { return s_host; } }
+
 		public static void Start(string scene = "Boot", bool skipTutorialBattle = false)
 		{
 			if (s_host == null) s_host = new Uri(GameServer.Start(0).Urls.First()).Authority;
@@ -18,6 +21,17 @@ namespace Tests
 			Player.Game.SkipTutorialBattle = skipTutorialBattle;
 			Player.Game.Setup(s_host);
 			Player.Game.Start(scene);
+		}
+
+		// The app started again on the same install: its prefs and save data are kept (the same user logs in).
+		public static void Restart()
+		{
+			string dir = UnityEngine.EngineHost.PersistentDataPath;
+			UnityEngine.EngineHost.Reset();
+			UnityEngine.EngineHost.PersistentDataPath = dir;
+			OBMEREX.Network.NetworkTaskManager.DeleteAllTask();
+			Player.Game.Setup(s_host);
+			Player.Game.Start("Boot");
 		}
 
 		// Runs the game in real time, as the Player does, until the condition holds.
@@ -37,10 +51,11 @@ namespace Tests
 		}
 
 		// A fresh install, past the tutorial battle: logs in as a new user, registers the name in the greeting talk,
-		// declines the tutorial, closes the news and returns once Top2 is idle (the home checks done).
-		public static void Top2(string name)
+		// declines the tutorial, closes the news and returns once Top2 is idle (the home checks done). log: the Player's log.
+		public static void Top2(string name, Action<string> log = null)
 		{
 			Start("Boot", true);
+			if (log != null) Player.Game.Log = log;
 			Press("BCR_OutGame_Title.OnButtonStart", Shown<BCR_Popup_UserPolicy>, 60);
 			Press("BCR_Popup_UserPolicy.OnButtonWindowUserPolicyOK", () => Scene() == "Top2", 60);
 			Until(() => !OBMEREX_SingletonMonoBehaviour<BCR_SceneManager>.Instance.IsSceneChange(), 60);
@@ -52,11 +67,9 @@ namespace Tests
 			Until(() => BCR_PopupManager.Instance.IsOpen() && OBMEREX_SingletonMonoBehaviour<BCR_SceneManager>.Instance.GetCurrentSceneId() == BCR_SceneManager.SCENE_ID.TOP_TUTORIAL);
 			Press("BCF_OutGame_Top2.NoTutorial", () => OBMEREX_SingletonMonoBehaviour<BCR_TutorialWindowManager>.Instance.IsTutorialOpen());
 			Until(() => { Player.Game.Touch(); return !OBMEREX_SingletonMonoBehaviour<BCR_TutorialWindowManager>.Instance.IsTutorialOpen(); });
-			Until(() =>
-			{
-				if (Shown<BCR_Popup_Information>()) Player.Game.Tap("BCR_Popup_Information.OnClosePopup");
-				return Idle();
-			});
+			Until(() => Shown<BCR_Popup_Information>() || Idle());
+			Press("BCR_Popup_Information.OnClosePopup", () => !Shown<BCR_Popup_Information>());
+			Until(Idle);
 		}
 
 		// Top2 waits for the player: no scene change, no popup, the status bar takes input.

@@ -32,9 +32,12 @@ static partial class Api
 
 	public static Dictionary<string, object> Wave()
 	{
+		// The gold (special) enemy 3 comes as the 3rd spawn; its kills over a chain of battles reach the goals' levels.
 		return new Dictionary<string, object> { { "wave_id", 1 }, { "enemy_id", new List<int> { 1, 2 } }, { "enemy_freq", new List<int> { 70, 30 } }, { "spawn_max", 3 },
-			{ "gold_enemy", new List<int>() }, { "gold_enemy_id", 3 }, { "goldenemy_goal", new List<int>() } };
+			{ "gold_enemy", new List<int> { 2 } }, { "gold_enemy_id", 3 }, { "goldenemy_goal", GoldGoals } };
 	}
+
+	static readonly List<int> GoldGoals = new List<int> { 1, 2, 3 };
 
 	static Reward RewardRow(int id)
 	{
@@ -67,13 +70,14 @@ static partial class Api
 		return new { users };
 	}
 
-	// continue_flag 1 (the next battle of a chain) costs no ticket.
+	// continue_flag 1 (the next battle of a chain, after a gold enemy) costs List_Shop 1's gold instead of a ticket.
 	static object SbStart(Req r)
 	{
 		var c = CharaOf(r);
 		int id = r.I("battle_id");
 		var row = Master.Row("BattleSingle", id);
-		if (r.I("continue_flag") != 1) Need(r.u.UseTicket(c.ticket_s, Master.Int(row, "ticket_cost", 1)), NoTicket);
+		if (r.I("continue_flag") != 1) { Need(r.u.UseTicket(c.ticket_s, Master.Int(row, "ticket_cost", 1)), NoTicket); r.u.sbGoldKills = 0; }
+		else Need(r.u.SpendGold(TicketPrice(1)), NoGold);
 		r.u.sbBattle = id;
 		Singles(r.u);
 		if (r.u.stages.TryGetValue(id, out var st)) st.state = Math.Max(st.state, 1);
@@ -89,6 +93,7 @@ static partial class Api
 		if (!u.stages.TryGetValue(id, out var st)) u.stages[id] = st = new Stage { id = id, stage = Master.Int(row, "stage_id") };
 		int before = st.star;
 		st.star += Math.Max(0, Master.Int(r.O("result"), "star"));
+		u.sbGoldKills += Math.Max(0, Master.Int(r.O("result"), "gold_enemy"));
 		st.state = 2;
 		int cashBase = Master.Int(row, "cash_reward", 100);
 		c.cash += cashBase;
@@ -107,7 +112,16 @@ static partial class Api
 			unlock_star_flag = 0, ep_result = (object)null, progress = u.progress, lottery_result = (object)null };
 	}
 
-	static object SbFinish(Req r) { return new { lottery_result = new { rewards = new List<Reward>(), reward_result = r.u.Result() } }; }
+	// The end of a chain: one prize (the star reward table) for each gold enemy goal the chain's kills reached.
+	static object SbFinish(Req r)
+	{
+		var rewards = Enumerable.Range(1, GoldGoals.Count(g => g <= r.u.sbGoldKills)).Select(RewardRow).ToList();
+		var res = new RewardResult();
+		foreach (var w in rewards) r.u.Give(w, res);
+		r.u.sbGoldKills = 0;
+		var full = r.u.Result(); full.loadout_sell = res.loadout_sell;
+		return new { lottery_result = new { rewards, reward_result = full } };
+	}
 
 	static object SbTicket(Req r)
 	{

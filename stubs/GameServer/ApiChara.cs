@@ -1,6 +1,7 @@
 // Stand-in for the game's server: characters, equipment, loadouts and abilities, armour build-up and sale, gacha.
 // Prices come from the master tables (Loadout, Ability, Physical, Armour); cash belongs to a character, gold to the user.
 using System.Text.Json;
+using System.Text.Json.Nodes;
 
 static partial class Api
 {
@@ -90,35 +91,67 @@ static partial class Api
 		return new { character = c, loadouts = r.u.loadouts, dailymission = DailyShort(r.u), cash = c.cash, titles = r.u.titles };
 	}
 
-	// Reinforce: each material costs ceil(lv * cmb_cash / 100) * 100 cash and gives cmb_exp (+ half its own exp,
-	// x1.5 for the same armour); exp is counted inside the level, 100 a level, up to max_lv (+5 a limit over).
+	// Reinforce, by the client's rules (BCR_UserData_ArmourList.CalcCombineCash / CalcCombineExp): each material costs
+	// ceil((base lv * ARMOUR_COMBINE/1000) ^ base cmb_fx * its cmb_cash / 100) * 100 cash and gives floor(its total exp *
+	// ARMOUR_COMBINE_TOTAL_EXP_RATE%) + its cmb_exp, times ARMOUR_COMBINE_EXP_RATE/1000 for the same armour; levels follow
+	// List_ArmExp up to max_lv + evo * ARMOUR_LV_OVER_SIZE.
 	static object ArmourReinforce(Req r)
 	{
 		var c = r.u.Cur();
 		var a = ArmourOf(r.u, r.I("dbid"), false);
 		var mats = r.L("materials").Distinct().Where(d => d != a.dbid).Select(d => ArmourOf(r.u, d, true)).ToList();
 		Need(mats.Count > 0, BadInput);
+		var baseRow = Master.Row("Armour", a.id);
+		float scale = (float)Math.Pow(a.lv * (Master.Const(34, 1000) * 0.001f), Master.Float(baseRow, "cmb_fx", 1f));
 		int cost = 0, exp = 0;
 		foreach (var m in mats)
 		{
 			var row = Master.Row("Armour", m.id);
-			cost += (a.lv * Master.Int(row, "cmb_cash", 100) + 99) / 100 * 100;
-			exp += (Master.Int(row, "cmb_exp", 100) + m.exp / 2) * (m.id == a.id ? 3 : 2) / 2;
+			float cash = scale * Master.Int(row, "cmb_cash", 100);
+			cost += (int)(Math.Ceiling(cash / 100.0) * 100.0);
+			int own = (int)Math.Floor(ExpTotal(m) * (Master.Const(36, 50) * 0.01f)) + Master.Int(row, "cmb_exp", 100);
+			exp += (int)(own * (m.id == a.id ? Master.Const(35, 1500) * 0.001f : 1f));
 		}
 		SpendCash(c, cost);
 		mats.ForEach(m => r.u.armours.Remove(m));
-		int max = Master.Int(Master.Row("Armour", a.id), "max_lv", 5) + 5 * a.evo;
-		for (a.exp += exp; a.exp >= 100 && a.lv < max; a.lv++) a.exp -= 100;
+		int max = MaxLv(a);
+		for (a.exp += exp; a.lv < max && a.exp >= NextExp(a); a.lv++) a.exp -= NextExp(a);
 		if (a.lv >= max) a.exp = 0;
 		return new { armours = r.u.armours, cash = c.cash, titles = r.u.titles };
 	}
 
+	static int MaxLv(Armour a) { return Master.Int(Master.Row("Armour", a.id), "max_lv", 5) + a.evo * Master.Const(38, 5); }
+
+	static List<JsonObject> ArmExp(Armour a)
+	{
+		int table = Master.Int(Master.Row("Armour", a.id), "lv_table", 1);
+		return Master.Rows("ArmExp").Where(x => Master.Int(x, "id") == table).ToList();
+	}
+
+	static int NextExp(Armour a) { return Master.Int(ArmExp(a).FirstOrDefault(x => Master.Int(x, "level") == a.lv), "next_exp", 100); }
+
+	static int ExpTotal(Armour a) { return ArmExp(a).Where(x => Master.Int(x, "level") < a.lv).Sum(x => Master.Int(x, "next_exp")) + a.exp; }
+
+	// Limit over (EX build-up), by the client's rules: at the level cap, fewer than limit_count evolutions and the cap below
+	// ARMOUR_LIMIT_MAX_LV; the materials are, per material slot k of the List_ArmLimitOver row, each of its armour ids
+	// armour_id_k_1st + armour_id_k_cnt * evo times, then same_armour copies of the armour itself; it costs lv_over_cash * (evo + 1).
 	static object ArmourEvolve(Req r)
 	{
 		var c = r.u.Cur();
 		var a = ArmourOf(r.u, r.I("dbid"), false);
 		var mats = r.L("materials").Distinct().Where(d => d != a.dbid).Select(d => ArmourOf(r.u, d, true)).ToList();
-		SpendCash(c, Master.Int(Master.Row("Armour", a.id), "lv_over_cash", 1000) * (a.evo + 1));
+		var row = Master.Row("Armour", a.id);
+		var over = Master.Row("ArmLimitOver", Master.Int(row, "lv_over_id", 1));
+		Need(a.lv >= MaxLv(a) && a.evo < Master.Int(over, "limit_count", 3) && MaxLv(a) < Master.Const(37, 20), BadInput);
+		var need = new List<int>();
+		for (int k = 1; k <= 3; k++)
+		{
+			int n = Master.Int(over, "armour_id_" + k + "_1st") + Master.Int(over, "armour_id_" + k + "_cnt") * a.evo;
+			foreach (int id in Master.Ints(over, "armour_id_" + k).Where(id => id != 0 && n > 0)) need.AddRange(Enumerable.Repeat(id, n));
+		}
+		need.AddRange(Enumerable.Repeat(a.id, Master.Int(over, "same_armour")));
+		Need(need.OrderBy(x => x).SequenceEqual(mats.Select(m => m.id).OrderBy(x => x)), BadInput);
+		SpendCash(c, Master.Int(row, "lv_over_cash", 1000) * (a.evo + 1));
 		mats.ForEach(m => r.u.armours.Remove(m));
 		a.evo++;
 		return new { armours = r.u.armours, cash = c.cash };
@@ -146,7 +179,8 @@ static partial class Api
 		else if (g.type_price == CASH) { Need(c.cash >= g.price, NoGachaCoin); c.cash -= g.price; }
 		else Need(r.u.SpendGold(g.price), NoGold);
 		var prizes = new List<int> { 1104, 1204, 1304 };
-		var rewards = Enumerable.Range(0, draws).Select(i => new Reward { type = User.ARMOUR, value = prizes[Random.Shared.Next(prizes.Count)] }).ToList();
+		// The 10-draw's last prize is always the limit-over material 1401 (the EX build-up needs it).
+		var rewards = Enumerable.Range(0, draws).Select(i => new Reward { type = User.ARMOUR, value = i == 9 ? 1401 : prizes[Random.Shared.Next(prizes.Count)] }).ToList();
 		var res = new RewardResult();
 		rewards.ForEach(x => r.u.Give(x, res));
 		var full = r.u.Result(); full.loadout_sell = res.loadout_sell;

@@ -14,14 +14,31 @@ static partial class Api
 	// A banner (BCR_UIBannerSlide.BannerJson) that opens the gacha window (5003).
 	static readonly object GachaBanner = new { data = JsonSerializer.Serialize(new { prio = "1", asset = "", function = "WINDOW", arg = "5003", arg2 = "" }, Json) };
 
+	// The home: the first visit of a (UTC) day after the day of joining gives the login bonus into the present box.
 	static object TopPage(Req r)
 	{
 		var u = r.u;
 		Daily(u);
-		var top = new { present_num = Presents(u).Count, friend_offer = u.offers.Count, banners = new List<object> { GachaBanner }, login_bonus = (object)null,
-			events = new List<object>(), infos = new List<int> { 1 } };
+		object bonus = null;
+		if (u.bonusDay != User.Now / 86400)
+		{
+			u.bonusDay = User.Now / 86400;
+			u.loginDays++;
+			var reward = LoginBonus(u.loginDays);
+			u.AddPresent(reward.type, reward.value, "Login bonus");
+			bonus = new { day = u.loginDays, reward, next_reward = LoginBonus(u.loginDays + 1) };
+		}
+		var top = new { present_num = Presents(u).Count, friend_offer = u.offers.Count, banners = new List<object> { GachaBanner, NewsBanner, PageBanner(r) },
+			login_bonus = bonus, events = new List<object>(), infos = new List<int> { 1 } };
 		return new { status = u.GetStatus(), character = u.Cur(), top, dailymission = DailyShort(u), gacha = Gachas(), current_time = User.Now };
 	}
+
+	// 10 gold a day, 50 every 7th day.
+	static Reward LoginBonus(int day) { return new Reward { type = User.GOLD, value = day % 7 == 0 ? 50 : 10 }; }
+
+	// Banners that open the news 1 (window 1002) and a page in the web view.
+	static readonly object NewsBanner = new { data = JsonSerializer.Serialize(new { prio = "2", asset = "Bn_MB_0001", function = "WINDOW", arg = "1002", arg2 = "1" }, Json) };
+	static object PageBanner(Req r) { return new { data = JsonSerializer.Serialize(new { prio = "3", asset = "Bn_MB_0002", function = "WEBVIEW", arg = r.Base + "/text/banner", arg2 = "" }, Json) }; }
 
 	static object InfoList(Req r)
 	{

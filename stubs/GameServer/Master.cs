@@ -21,6 +21,13 @@ static class Master
 
 	public static int Int(JsonNode row, string key, int fallback = 0) { return Num(row?[key], fallback); }
 
+	public static float Float(JsonNode row, string key, float fallback)
+	{
+		var v = row?[key] as JsonValue;
+		double d;
+		return v != null && v.TryGetValue(out d) ? (float)d : fallback;
+	}
+
 	static int Num(JsonNode node, int fallback)
 	{
 		var v = node as JsonValue;

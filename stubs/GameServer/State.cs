@@ -27,13 +27,14 @@ class User
 	public const int CASH = 1, GOLD = 2, TITLE = 3, ARMOUR = 4, LOADOUT = 5, ITEM = 6;
 
 	public int uid; public string cid; public string name = ""; public string message = ""; public bool npc;
-	public Gold gold = new Gold(); public int progress; public int title = 1; public int tutorial_state; public int push_off = 1;
+	public Gold gold = new Gold(); public int progress; public int title = 1; public int tutorial_state; public int push_off;
 	public int current; public int login = Now;
 	public List<Chara> charas = new List<Chara>(); public List<Armour> armours = new List<Armour>();
 	public List<Loadout> loadouts = new List<Loadout>(); public List<Item> items = new List<Item>(); public List<int> titles = new List<int>();
 	public List<Present> presents = new List<Present>(); public List<int> friends = new List<int>(); public List<int> offers = new List<int>();
 	public Dictionary<int, Stage> stages = new Dictionary<int, Stage>(); public HashSet<string> serials = new HashSet<string>();
-	public int singles, multis, dailyDay, dailyNow, dailyDone, sbBattle, teamCash, week, weekPoints;
+	public int singles, multis, dailyDay, dailyNow, dailyDone, sbBattle, sbGoldKills, teamCash, week, weekPoints;
+	public int bonusDay = Now / 86400, loginDays;	// the day of the last login bonus (none on the day of joining) and the days counted
 	public Dictionary<int, int> charaPoints = new Dictionary<int, int>();
 	public string handId, handPass; public int handLimit;
 	int nextDbid = 1, nextPid = 1;
@@ -172,7 +173,7 @@ static class Store
 	public static readonly object Lock = new object();
 	public static readonly Dictionary<int, User> Users = new Dictionary<int, User>();
 	public static readonly Dictionary<string, int> Devices = new Dictionary<string, int>();
-	static int nextUid = 100001;
+	static int nextUid = 100000001;	// player IDs have nine digits (the friend search takes exactly nine)
 
 	public static User Login(string cid)
 	{
@@ -191,7 +192,7 @@ static class Store
 		string[] names = { "Alpha", "Bravo", "Charlie" };
 		for (int i = 0; i < names.Length; i++)
 		{
-			var u = User.Create(900001 + i, null);
+			var u = User.Create(900000001 + i, null);
 			u.npc = true; u.name = names[i]; u.tutorial_state = 902; u.message = "Stand-in player";
 			u.current = u.charas[i % u.charas.Count].id;
 			Users[u.uid] = u;

@@ -89,7 +89,9 @@ namespace UnityEngine
 		public static void Log(object message) { Write(LogType.Log, message); }
 		public static void LogWarning(object message) { Write(LogType.Warning, message); }
 		public static void LogError(object message) { Write(LogType.Error, message); }
-		public static void LogException(Exception e) { Write(LogType.Exception, e); }
+		// An exception thrown again at the same place (e.g. every frame in an Update) is printed the first time only.
+		static readonly System.Collections.Generic.HashSet<string> s_thrown = new System.Collections.Generic.HashSet<string>();
+		public static void LogException(Exception e) { lock (s_thrown) if (!s_thrown.Add(e.ToString())) return; Write(LogType.Exception, e); }
 		static void Write(LogType type, object message)
 		{
 			Console.Error.WriteLine("[" + type + "] " + (message == null ? "Null" : message.ToString()));

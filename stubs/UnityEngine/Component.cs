@@ -8,6 +8,7 @@ namespace UnityEngine
 	{
 		internal GameObject m_gameObject;
 		internal bool m_awoken, m_live, m_started, m_startQueued, m_wasActive;
+		internal bool m_answered;	// made blank to answer a GetComponent on a placeholder (not part of a layout)
 
 		internal override bool IsAlive { get { return !m_destroyed && (object)m_gameObject != null; } }
 		internal override string GetName() { return m_gameObject != null ? m_gameObject.name : ""; }

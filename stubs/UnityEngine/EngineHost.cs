@@ -96,8 +96,8 @@ namespace UnityEngine
 		public static Func<System.Reflection.FieldInfo, Object> FieldValue;
 		// The host's number of elements for an empty serialized array or list (the layout of a prefab or scene; 0: none).
 		public static Func<System.Reflection.FieldInfo, int> ListSize;
-		// Whether the host's layout puts a reference field's object in a group of its own below the owner (not right below it).
-		public static Func<System.Reflection.FieldInfo, bool> InGroup;
+		// How many blank groups the host's layout puts between an owner and a reference field's object (0: right below it).
+		public static Func<System.Reflection.FieldInfo, int> GroupDepth;
 		// Runs on each component of the host's art (a placeholder, a blank component a placeholder answers with, a
 		// component of Prefab): what the prefab would hold beyond blank fields, as the editor set it up.
 		public static Action<Component> Made;
@@ -153,7 +153,7 @@ namespace UnityEngine
 			PlayerPrefs.Forget();
 			Input.Reset();
 			Application.s_quit = false; Application.s_lastUrl = null;
-			SceneLoaded = null; FieldValue = null; ListSize = null; InGroup = null; Made = null; UrlMap.Clear();
+			SceneLoaded = null; FieldValue = null; ListSize = null; GroupDepth = null; Made = null; UrlMap.Clear();
 		}
 	}
 }

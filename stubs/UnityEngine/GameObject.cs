@@ -92,8 +92,12 @@ namespace UnityEngine
 		{
 			if (m_destroyed || type.IsAbstract || !typeof(Component).IsAssignableFrom(type)) return null;
 			Component c = AddComponentQuiet(type);
+			c.m_answered = true;
+			// Its own budget; a fill this happens inside of goes on with what it had left.
+			int budget = Serializer.s_placeholderBudget;
 			Serializer.s_placeholderBudget = 500;
 			Serializer.FillPlaceholders(c, this, EngineHost.PlaceholderDepth - 2);
+			Serializer.s_placeholderBudget = budget;
 			if (EngineHost.Made != null) EngineHost.Made(c);
 			foreach (Component each in m_components.ToArray()) if (each is Behaviour) Engine.Refresh((Behaviour)each);
 			return c;

@@ -134,8 +134,10 @@ namespace UnityEngine
 				// A script reference back to a script of an owner above (a child's link to its manager) is that owner.
 				Component up = typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsInstanceOfType(target) ? Above(owner, t) : null;
 				if (up != null) { f.SetValue(target, up); continue; }
-				// The host may lay the object out in a group of its own below the owner (the code shows/hides it by its parent).
-				GameObject parent = prefab ? null : EngineHost.InGroup != null && EngineHost.InGroup(f) ? (GameObject)Placeholder(typeof(GameObject), Clean(f.Name) + "Group", owner, owner.m_isAsset, depth + 1) : owner;
+				// The host may lay the object out some groups below the owner (the code reaches it or its group through parents).
+				GameObject parent = prefab ? null : owner;
+				for (int g = prefab || EngineHost.GroupDepth == null ? 0 : EngineHost.GroupDepth(f); g > 0; g--)
+					parent = (GameObject)Placeholder(typeof(GameObject), Clean(f.Name) + "Group", parent, owner.m_isAsset, depth + 1);
 				try { f.SetValue(target, Placeholder(t, Clean(f.Name), parent, prefab || owner.m_isAsset, depth + 1)); }
 				catch (Exception e) { Debug.LogException(e); }
 			}
@@ -156,8 +158,9 @@ namespace UnityEngine
 		}
 		static Component Above(GameObject go, Type t)
 		{
+			// A blank answered on the object itself is no layout: its other reference fields are children of their own.
 			for (Transform p = go != null ? go.m_transform : null; p != null; p = p.m_parent)
-				foreach (Component c in p.m_gameObject.m_components) if (t.IsInstanceOfType(c) && !c.m_destroyed) return c;
+				foreach (Component c in p.m_gameObject.m_components) if (t.IsInstanceOfType(c) && !c.m_destroyed && !(c.m_answered && p == go.m_transform)) return c;
 			return null;
 		}
 		static string Clean(string n) { return n.StartsWith("m_") ? n.Substring(2) : n.TrimStart('_'); }

@@ -52,7 +52,12 @@ namespace UnityEngine
 		public Transform parent { get { return m_parent; } set { SetParent(value, true); } }
 		public Transform root { get { Transform t = this; while (t.m_parent != null) t = t.m_parent; return t; } }
 		public int childCount { get { return m_children.Count; } }
-		public Transform GetChild(int index) { return m_children[index]; }
+		public Transform GetChild(int index)
+		{
+			// Blank art answers the first missing child asked of it with a blank child.
+			if (index == m_children.Count && m_gameObject.m_placeholder) Serializer.Placeholder(typeof(GameObject), "child" + index, m_gameObject, m_gameObject.m_isAsset, 0);
+			return m_children[index];
+		}
 		public IEnumerator GetEnumerator() { return m_children.ToArray().GetEnumerator(); }
 		public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.m_parent) if (t == p) return true; return false; }
 

@@ -47,8 +47,14 @@ public static class NGUITools
 		return go != null ? FindInParents<T>(go.transform) : null;
 	}
 
+	// The nearest one the object or a parent holds; only when none holds one does blank art answer (the engine's rule).
 	public static T FindInParents<T>(Transform trans) where T : Component
 	{
+		for (Transform t = trans; t != null; t = t.parent)
+		{
+			T[] comps = t.GetComponents<T>();
+			if (comps.Length > 0) return comps[0];
+		}
 		for (Transform t = trans; t != null; t = t.parent)
 		{
 			T comp = t.GetComponent<T>();

@@ -3,6 +3,7 @@
 // step. There is no pointer here, so no drag ever starts and the drag callbacks are only kept.
 using UnityEngine;
 
+[RequireComponent(typeof(UIPanel))]
 public class UIScrollView : MonoBehaviour
 {
 	public enum Movement { Horizontal, Vertical, Unrestricted, Custom }
