@@ -193,6 +193,38 @@ public class Test_Belbenix_MultiBattle : MonoBehaviour
     //-----------------------------------------------
     // 描画処理
 
+    // The pages below were drawn from nowhere (no OnGUI; the settings, the start and m_go_to_ingame never set).
+    void OnGUI()
+    {
+        if( !m_debug_gui )
+        {
+            return;
+        }
+        GUILayout.Label( m_infomation );
+        if( !OBMEREX_SingletonMonoBehaviour<BCR_WebSocketManager>.Instance.IsConnect() )
+        {
+            DrawInputStr( "device_id" , ref m_device_id );
+            DrawInputInt( "battle_id" , ref m_battle_id );
+            DrawInputInt( "room_matching" , ref m_room_matching );
+            DrawInputInt( "room_code" , ref m_room_code );
+            DrawInputInt( "support" , ref m_support );
+            if( GUILayout.Button( "Start" , GUILayout.Height( Screen.height / 32 ) ) )
+            {
+                PlayerPrefs.SetString( _key_did , m_device_id );
+                if( !OBMEREX_SingletonMonoBehaviour<BCR_LoginManager>.Instance.IsLoggedIn() )
+                {
+                    OBMEREX_SingletonMonoBehaviour<BCR_LoginManager>.Instance.DebugDeviceId( _preset_did + m_device_id );
+                    OBMEREX_SingletonMonoBehaviour<BCR_LoginManager>.Instance.RequestLogin();
+                }
+                StartCoroutine( Coroutine_StartMultibattle() );
+            }
+            return;
+        }
+        m_go_to_ingame = GUILayout.Toggle( m_go_to_ingame , "Go to InGame" );
+        OnGUI_MBPost();
+        OnGUI_MBDatabase();
+    }
+
     /// <summary>
     /// タイトルを描画する
     /// </summary>

@@ -1,5 +1,7 @@
 // Stand-in for the game's server: single battles (list, support, start, clear, rewards, tickets), the battle
 // menu and multi-battle info, weekly and character rankings, and the event war (team cash investment).
+using System.Text.Json;
+
 static partial class Api
 {
 	class SupportUser { public int uid; public string name; public int title; public int chara; public int lv; public int login; public List<Armour> eq_armours; public int bonus; public int relation; public string message; }
@@ -19,9 +21,10 @@ static partial class Api
 		return list;
 	}
 
-	static List<Stage> Multis()
+	// A multi battle the user has won is state 2 (cleared): its entry is ticket-free (support 1 in mb_entry).
+	static List<Stage> Multis(User u)
 	{
-		return Master.Ids("BattleMulti", 1).Select(id => new Stage { id = id, stage = Master.Int(Master.Row("BattleMulti", id), "stage_id"), state = 1 }).ToList();
+		return Master.Ids("BattleMulti", 1).Select(id => new Stage { id = id, stage = Master.Int(Master.Row("BattleMulti", id), "stage_id"), state = u.mbCleared.Contains(id) ? 2 : 1 }).ToList();
 	}
 
 	// Waves and star rewards are the server's own tables (the client reads neither from the master data).
@@ -93,6 +96,7 @@ static partial class Api
 		if (!u.stages.TryGetValue(id, out var st)) u.stages[id] = st = new Stage { id = id, stage = Master.Int(row, "stage_id") };
 		int before = st.star;
 		st.star += Math.Max(0, Master.Int(r.O("result"), "star"));
+		u.sbKills += Math.Max(0, Master.Int(r.O("result"), "kill"));
 		u.sbGoldKills += Math.Max(0, Master.Int(r.O("result"), "gold_enemy"));
 		st.state = 2;
 		int cashBase = Master.Int(row, "cash_reward", 100);
@@ -144,12 +148,12 @@ static partial class Api
 
 	static object BattleInfo(Req r)
 	{
-		return new { status = r.u.GetStatus(), single_battles = Singles(r.u), multi_battles = Multis(), wsurl = WsUrl(r), events = new List<object>(), current_time = User.Now };
+		return new { status = r.u.GetStatus(), single_battles = Singles(r.u), multi_battles = Multis(r.u), wsurl = WsUrl(r), events = EventDetails(r.u), current_time = User.Now };
 	}
 
 	static object MbInfo(Req r)
 	{
-		return new { status = r.u.GetStatus(), battles = Multis(), wsurl = WsUrl(r), current_time = User.Now, info = RankInfo(r.u) };
+		return new { status = r.u.GetStatus(), battles = Multis(r.u), wsurl = WsUrl(r), current_time = User.Now, info = RankInfo(r.u) };
 	}
 
 	static object MbTicket(Req r)
@@ -165,18 +169,30 @@ static partial class Api
 
 	static int WeekPoints(User u) { return u.week == Week ? u.weekPoints : 0; }
 
-	static object RankInfo(User u)
+	// A user's points in a ranking (TaskMultiWeekRankingBorder.RANKING_ID): 0 stars won in single battles, 1 enemies beaten in
+	// them, 2 multi-battle points of the week, 11.. those won with character id - 10, 21 the event war's (the week's multi
+	// points), 22 the cash invested in the war.
+	static int Points(User u, int id)
 	{
-		int p = WeekPoints(u);
-		int rank = p > 0 ? 1 + Store.Users.Values.Count(o => WeekPoints(o) > p) : 0;
+		if (id == 0) return u.stages.Values.Sum(s => s.star);
+		if (id == 1) return u.sbKills;
+		if (id > 10 && id < 20) return u.charaPoints.GetValueOrDefault(id - 10);
+		return id == 22 ? u.teamCash : WeekPoints(u);
+	}
+
+	static object RankInfo(User u, int id = 2)
+	{
+		int p = Points(u, id);
+		int rank = p > 0 ? 1 + Store.Users.Values.Count(o => Points(o, id) > p) : 0;
 		return new { my_point = p, my_rank = new { rank, range = 0, rewards = new List<Reward>() }, week_agg_time = ((Week + 1) * 7 - 3) * 86400 };
 	}
 
 	static object RankingBorder(Req r)
 	{
-		var points = Store.Users.Values.Select(WeekPoints).OrderByDescending(p => p).ToList();
+		int id = r.I("id");
+		var points = Store.Users.Values.Select(o => Points(o, id)).OrderByDescending(p => p).ToList();
 		var table = new[] { 10, 50, 100 }.Select(pc => new { percentile = pc, point = points[Math.Max(0, points.Count * pc / 100 - 1)] }).ToList();
-		return new { info = RankInfo(r.u), table };
+		return new { info = RankInfo(r.u, id), table };
 	}
 
 	static object RankingReward(Req r)
@@ -184,7 +200,26 @@ static partial class Api
 		var table = new[] { new { rank_a = 1, rank_b = 1, percentile_a = 0, percentile_b = 0, rewards = new List<Reward> { new Reward { type = User.GOLD, value = 100 } } },
 			new { rank_a = 2, rank_b = 10, percentile_a = 0, percentile_b = 0, rewards = new List<Reward> { new Reward { type = User.GOLD, value = 50 } } },
 			new { rank_a = 0, rank_b = 0, percentile_a = 0, percentile_b = 100, rewards = new List<Reward> { new Reward { type = User.CASH, value = 1000 } } } };
-		return new { info = RankInfo(r.u), table };
+		return new { info = RankInfo(r.u, r.I("id")), table };
+	}
+
+	// The stand-in's events (EventInfo.Type), a week long: 3 the multi-battle points of the week, 5 the event war (two teams);
+	// GameServer.Events picks others (4 points a character, 0-2 single-battle events on stage 1). data_detail is the client's
+	// EventJson; ranking_info the user's place in the event's ranking.
+	public static int[] Events = { 3, 5 };
+
+	static List<object> EventDetails(User u)
+	{
+		var multis = Multis(u);
+		return Events.Select(type => (object)new
+		{
+			data_detail = JsonSerializer.Serialize(new { id = type, type, not_after = ((Week + 1) * 7 - 3) * 86400, url = "", ranking = type == 0 ? 0 : 1, banner = 1,
+				stage_id = type <= 2 ? new List<int> { 1 } : type == 5 ? multis.Select(b => b.id).ToList() : multis.Select(b => b.stage).Distinct().ToList(),
+				pts_name_key = "", team_name_a = "", team_name_b = "", team_img_a = "", team_img_b = "", team_color_a = "[FF0000]", team_color_b = "[2495FF]",
+				massive_ev_name = "", map = "" }, Json),
+			armour_table = new List<object>(),
+			ranking_info = RankInfo(u, type == 1 ? 0 : type == 2 ? 1 : type == 4 ? 10 + u.Cur().id : type == 5 ? 21 : 2)
+		}).ToList();
 	}
 
 	static object RankingChara(Req r)
@@ -195,9 +230,21 @@ static partial class Api
 		return new { list };
 	}
 
+	// The event war: users of odd and even uid are the red (0) and blue (1) teams. The three fields are the multi battles (in
+	// turn); the teams' points in each are their members' multi points of the week; one weapon takes the team's investments.
+	static readonly List<object> WarLog = new List<object>();
+	static int Team(User u) { return u.uid % 2; }
+
 	static object WarInfo(Req r)
 	{
-		return new { my_team = 1, battles = new List<object>(), weapon_infos = new List<object>(), logs = new List<object>(), next_weapon_time = 0, team_cash = r.u.teamCash };
+		var members = Store.Users.Values.Where(o => !o.npc).ToList();
+		int red = members.Where(o => Team(o) == 0).Sum(WeekPoints), blue = members.Where(o => Team(o) == 1).Sum(WeekPoints);
+		var ids = Multis(r.u).Select(b => b.id).ToList();
+		var battles = Enumerable.Range(0, 3).Select(i => new { battle_id = ids[i % ids.Count], point_red = red, point_blue = blue, weapon_stack = new List<object>() }).ToList();
+		long cash = members.Where(o => Team(o) == Team(r.u)).Sum(o => (long)o.teamCash);
+		var weapon = new { weapon_id = 1, battle_id_red = ids[0], battle_id_blue = ids[0], cash, kill_num = 0,
+			data = JsonSerializer.Serialize(new { atlas = "UI_Atlas_Item", texture = "UI_Item_3000", atlas_icon = "UI_Atlas_Item", icon = "UI_Item_3000", name = "", help = "" }, Json) };
+		return new { my_team = Team(r.u), battles, weapon_infos = new[] { weapon }, logs = WarLog, next_weapon_time = (User.Now / 3600 + 1) * 3600, team_cash = cash };
 	}
 
 	static object WarInvest(Req r)
@@ -207,13 +254,16 @@ static partial class Api
 		Need(cash > 0, BadInput);
 		SpendCash(c, cash);
 		r.u.teamCash += cash;
-		return new { cash = c.cash, team_cash = r.u.teamCash };
+		WarLog.Insert(0, new { time = User.Now, msg = r.u.name + " " + cash });
+		if (WarLog.Count > 20) WarLog.RemoveAt(20);
+		return new { cash = c.cash, team_cash = Store.Users.Values.Where(o => !o.npc && Team(o) == Team(r.u)).Sum(o => (long)o.teamCash) };
 	}
 
+	// The war's battle ranking: the week's multi points (21).
 	static object WarRanking(Req r)
 	{
-		var order = Store.Users.Values.Where(o => !o.npc).OrderByDescending(o => o.teamCash).ToList();
-		Func<User, RankRow> row = o => new RankRow { rank = order.IndexOf(o) + 1, point = o.teamCash, uid = o.uid, name = o.name, title = o.title,
+		var order = Store.Users.Values.Where(o => !o.npc).OrderByDescending(WeekPoints).ToList();
+		Func<User, RankRow> row = o => new RankRow { rank = order.IndexOf(o) + 1, point = WeekPoints(o), uid = o.uid, name = o.name, title = o.title,
 			chara = o.Cur().id, lv = o.Cur().clv, message = o.message };
 		return new { my_rank = row(r.u), table = order.Take(20).Select(row).ToList() };
 	}

@@ -8,6 +8,7 @@ static partial class Api
 	{
 		{ "STANDIN000000001", new Reward { type = User.GOLD, value = 100 } },
 		{ "STANDIN000000002", new Reward { type = User.ITEM, value = 3000 } },
+		{ "STANDIN000000003", new Reward { type = User.ITEM, value = 301 } },
 	};
 	const int DailyGoal = 3;
 
@@ -29,7 +30,7 @@ static partial class Api
 			bonus = new { day = u.loginDays, reward, next_reward = LoginBonus(u.loginDays + 1) };
 		}
 		var top = new { present_num = Presents(u).Count, friend_offer = u.offers.Count, banners = new List<object> { GachaBanner, NewsBanner, PageBanner(r) },
-			login_bonus = bonus, events = new List<object>(), infos = new List<int> { 1 } };
+			login_bonus = bonus, events = EventDetails(u), infos = new List<int> { 1 } };
 		return new { status = u.GetStatus(), character = u.Cur(), top, dailymission = DailyShort(u), gacha = Gachas(), current_time = User.Now };
 	}
 

@@ -152,7 +152,8 @@ static class MultiBattle
 		else if (code == 1) room = null;
 		else { room = Rooms.FirstOrDefault(r => r.code == code && r.state == FRIEND && r.members.Count < 4); if (room == null) throw new ApiError(Api.NoRoom); }
 		var row = Master.Row("BattleMulti", room?.bid ?? bid);
-		if (!u.UseTicket(c.ticket_m, Master.Int(row, "ticket_cost", 1))) throw new ApiError(Api.NoTicket);
+		bool free = Master.Int(q, "support") == 1 && u.mbCleared.Contains(room?.bid ?? bid);
+		if (!free && !u.UseTicket(c.ticket_m, Master.Int(row, "ticket_cost", 1))) throw new ApiError(Api.NoTicket);
 		if (room == null)
 		{
 			room = new Room { bid = bid, row = row, state = code == 1 ? FRIEND : ALL, roomCode = 1 };
@@ -232,6 +233,7 @@ static class MultiBattle
 		if (m.u.npc) return;
 		if (room.result == 1)
 		{
+			m.u.mbCleared.Add(room.bid);
 			m.cashBase = Master.Int(room.row, "cash_reward", 100);
 			m.c.cash += m.cashBase;
 			m.c.exp += Master.Int(room.row, "exp_reward", 10);

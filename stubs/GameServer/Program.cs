@@ -1,7 +1,7 @@
 // Stand-in for the game's server: listens on 127.0.0.1 only, HTTPS with the certificate that install-cert.sh made.
 // POST .../<command>.cgi: the commands (Api); GET /assets/AssetManagement.bytes and /assets/<bundle>.bundle: the asset
 // files (Assets); GET /text/<id>: the pages clienttext points at; /ws: the multi-battle WebSocket (MultiBattle).
-// Usage: dotnet run --project stubs/GameServer -- [--port 5443] [--bundles DIR]
+// Usage: dotnet run --project stubs/GameServer -- [--port 5443] [--bundles DIR] [--events 3,5]
 using System.Net;
 using System.Reflection;
 using System.Text;
@@ -16,12 +16,16 @@ public static class GameServer
 		{
 			if (args[i] == "--port") port = int.Parse(args[i + 1]);
 			else if (args[i] == "--bundles") bundles = args[i + 1];
+			else if (args[i] == "--events") Events = args[i + 1].Split(',').Where(e => e != "").Select(int.Parse).ToArray();
 		}
 		WebApplication app = Start(port, bundles);
 		if (app == null) return 1;
 		app.WaitForShutdown();
 		return 0;
 	}
+
+	// The event types running (EventInfo.Type; the battle select shows one big multi event, 4 or 5, at a time).
+	public static int[] Events { get { return Api.Events; } set { Api.Events = value; } }
 
 	// Starts the server on 127.0.0.1:port (0: a free port) and returns it running; null without a certificate.
 	public static WebApplication Start(int port, string bundles = null)

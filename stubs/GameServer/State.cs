@@ -33,7 +33,8 @@ class User
 	public List<Loadout> loadouts = new List<Loadout>(); public List<Item> items = new List<Item>(); public List<int> titles = new List<int>();
 	public List<Present> presents = new List<Present>(); public List<int> friends = new List<int>(); public List<int> offers = new List<int>();
 	public Dictionary<int, Stage> stages = new Dictionary<int, Stage>(); public HashSet<string> serials = new HashSet<string>();
-	public int singles, multis, dailyDay, dailyNow, dailyDone, sbBattle, sbGoldKills, teamCash, week, weekPoints;
+	public HashSet<int> mbCleared = new HashSet<int>();
+	public int singles, multis, dailyDay, dailyNow, dailyDone, sbBattle, sbGoldKills, sbKills, teamCash, week, weekPoints;
 	public int bonusDay = Now / 86400, loginDays;	// the day of the last login bonus (none on the day of joining) and the days counted
 	public Dictionary<int, int> charaPoints = new Dictionary<int, int>();
 	public string handId, handPass; public int handLimit;

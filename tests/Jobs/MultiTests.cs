@@ -31,15 +31,14 @@ namespace Tests.Jobs
 			int tickets = BCR_UserData.Instance.Character().GetMBTicketNow();
 			Play.Press("BCF_OutGame_Matching.OnButtonRandom", () => Db().m_matching_users.Count == 1);
 			Assert.Equal(tickets - 1, BCR_UserData.Instance.Character().GetMBTicketNow());
-			Play.Until(() => Play.Scene() == "TPS", 60);
-			Assert.True(BCR_TPS_Main.IsMultiBattle());
+			Play.Until(() => BCR_TPS_Manager.Instance != null && BCR_TPS_Manager.Instance.IsMultiPlayMode(), 60);
 			Assert.Equal(new[] { "Alpha", "Bravo", "Charlie" }, Db().m_matching_users.Select(u => u.name).Where(n => n != "Mb1").OrderBy(n => n));
 			Play.Until(() => Db().GetMbState() == BCR_MB_DEFINE.STATE.Battle, 60);
 		}
 
 		// Job 24: the battle ends when the server's time is up (no boss: a win), the result comes over the socket
-		// (send_result's rewards, notify_result's ranking) and the result screen shows the four players; a "good"
-		// and a friend request go out from a player's card.
+		// (send_result's rewards, notify_result's ranking) and the result screen shows the four players; a "good",
+		// a friend request and the player's profile (user_detail) go out from a player's card.
 		[Fact]
 		public void MultiBattleResultComesOverTheSocket()
 		{
@@ -51,10 +50,12 @@ namespace Tests.Jobs
 			Assert.Equal(cash + 200, BCR_UserData.Instance.Status().GetCash());
 			Assert.Equal(4, Db().m_result_users.Count);
 			Play.Press("BCF_OutGame_Result2.OnButton", Play.Shown<BCR_Popup_MBPtsRank>, 60);
-			Assert.Contains("userNameLabel: Bravo", Player.Game.Screen());
+			Play.Until(() => Player.Game.Screen().Contains("userNameLabel: Bravo"));
 			int bravo = Db().m_matching_users.First(u => u.name == "Bravo").uid;
 			Press(Card(bravo, "OnButtonGood"), () => Db().m_result_users.First(u => u.uid == bravo).good != 0);
 			Press(Card(bravo, "OnButtonRequestFriend"), Play.Shown<BCR_Popup_WindowS>);
+			Play.Press("BCF_OutGame_Matching_MatchingUserResult.OnClosePopup", () => !Play.Shown<BCR_Popup_WindowS>());
+			Press(Card(bravo, "OnButtonCharaIcon"), Play.Shown<BCR_Popup_UserStatus>);
 		}
 
 		// The rules of a room: another player's room is joined by its code (BCR_PopupRoomCode); a code that names no
@@ -108,6 +109,7 @@ namespace Tests.Jobs
 		static string Nth<T>(string method, Func<T, bool> which) where T : UnityEngine.Component
 		{
 			T[] all = UnityEngine.Object.FindObjectsOfType(typeof(T)).Cast<T>().OrderBy(c => Listened(c.gameObject) ? 0 : 1).ToArray();
+			foreach (T c in all) Console.Error.WriteLine("DBG " + c.name + " " + Listened(c.gameObject) + " " + which(c) + " " + ((c as BCR_UIPanelMissionButton)?.GetBattle()?.id));
 			return typeof(T).Name + "." + method + " " + Array.FindIndex(all, c => which(c));
 		}
 
@@ -119,7 +121,7 @@ namespace Tests.Jobs
 
 		static bool Under<T>(UnityEngine.Component c) where T : UnityEngine.Component
 		{
-			for (UnityEngine.Transform t = c.transform.parent; t != null; t = t.parent) if (t.GetComponent<T>() != null) return true;
+			for (UnityEngine.Transform t = c.transform.parent; t != null; t = t.parent) if (t.GetComponents<T>().Length > 0) return true;
 			return false;
 		}
 
@@ -142,7 +144,7 @@ namespace Tests.Jobs
 			Play.Until(() =>
 			{
 				if (done()) return true;
-				if (DateTime.Now >= next) { string sp = spec(); Console.Error.WriteLine("DBG " + sp + " -> " + Player.Game.Tap(sp)); next = DateTime.Now.AddSeconds(1); }
+				if (DateTime.Now >= next) { Player.Game.Tap(spec()); next = DateTime.Now.AddSeconds(1); }
 				return false;
 			}, seconds);
 		}
@@ -150,8 +152,8 @@ namespace Tests.Jobs
 		static void JoinByCode(string code)
 		{
 			Play.Press("BCF_OutGame_Matching.ButtonRoomCodeWindow", Play.Shown<BCR_PopupRoomCode>);
-			Assert.StartsWith("typed", Player.Game.Input("0 " + code));
-			Assert.StartsWith("tapped", Player.Game.Tap("BCR_PopupRoomCode.OnButtonOk"));
+			Play.Until(() => Player.Game.Input("0 " + code).StartsWith("typed"));
+			Play.Until(() => Player.Game.Tap("BCR_PopupRoomCode.OnButtonOk").StartsWith("tapped"));
 		}
 
 		// Alpha makes a room over its own socket (mb_entry room 1) and the code comes in its notify_matching.

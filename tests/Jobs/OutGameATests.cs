@@ -21,7 +21,8 @@ namespace Tests.Jobs
 		// 7 daily missions, 8 other).
 		static void Menu(int entry)
 		{
-			Player.Game.Tap("BCR_UI_SlideMenu.OnClickDragDropMenuButton");
+			BCR_UI_SlideMenu menu = (BCR_UI_SlideMenu)UnityEngine.Object.FindObjectOfType(typeof(BCR_UI_SlideMenu));
+			Play.Press("BCR_UI_SlideMenu.OnClickDragDropMenuButton", () => menu.GetState() == BCR_UI_SlideMenu.State.Open);
 			Play.Until(() => Player.Game.Tap("BCR_UIMenuButton.OnClickButton " + entry).StartsWith("tapped"));
 		}
 
@@ -32,11 +33,10 @@ namespace Tests.Jobs
 			Play.Until(() => OBMEREX_SingletonMonoBehaviour<BCR_SceneManager>.Instance.IsSceneChange());
 		}
 
-		// Presses the button wired to Class.Method once it is shown (a popup's button, a list's row).
+		// Presses the button wired to Class.Method once it is shown and takes taps (a popup's button, a list's row).
 		static void Answer(string spec)
 		{
-			Play.Until(() => Player.Game.Wired(spec));
-			Player.Game.Tap(spec);
+			Play.Until(() => Player.Game.Wired(spec) && Player.Game.Tap(spec).StartsWith("tapped"));
 		}
 
 		// The app started again on this install: the title logs the same user in and goes to the home.
@@ -134,7 +134,7 @@ namespace Tests.Jobs
 			Answer("BCF_OutGame_Top2.OnArmourExtend");
 			Play.Until(Play.Shown<BCR_Popup_Shop>);
 			Assert.True(Data.Armour().IsCapacityOver());
-			Answer("BCF_OutGame_Top2.OnEndShopWindow");
+			Answer("BCR_Popup_Shop.OnButtonBack");
 			Play.Until(() => Player.Game.Wired("BCF_OutGame_Top2.OnArmourExtend"));
 		}
 
@@ -148,11 +148,215 @@ namespace Tests.Jobs
 			Play.Until(() => WebPage() != null);
 			Assert.Equal("about:blank", WebPage());
 			Assert.True(OBMEREX_SingletonMonoBehaviour<BCR_LocalSaveManager>.Instance.IsProgressWebViewID(1));
-			Player.Game.Tap("BCR_WebView.OnCloseButton");
+			Play.Until(() => Player.Game.Tap("BCR_WebView.OnCloseButton").StartsWith("called"));
 			Play.Until(Play.Idle);
 			Home();
 			Play.Until(Play.Idle);
 			Assert.Null(WebPage());
+		}
+
+		// ---- job 8: talk ----
+
+		// Job 8: the balloon starts a talk (TOP_TALK) that goes back home at its page's end; with the character's title and
+		// the progress of the review unlock (12), the next start of the app asks for a store review: "yes" opens the
+		// store page of clienttext 5 (Android).
+		[Fact]
+		public void TalkAndTheStoreReviewPrompt()
+		{
+			Play.Top2("Talk1");
+			BCR_SceneManager scenes = OBMEREX_SingletonMonoBehaviour<BCR_SceneManager>.Instance;
+			Play.Press("BCF_OutGame_Top2.OnButtonBallon", () => scenes.GetCurrentSceneId() == BCR_SceneManager.SCENE_ID.TOP_TALK);
+			Play.Until(() => !scenes.IsSceneChange());
+			Play.Press("BCF_OutGame_Top2.OnButtonTalkNext", () => scenes.GetCurrentSceneId() == BCR_SceneManager.SCENE_ID.TOP2);
+			Server(u => { u.progress = 12; u.titles.Add(11); });
+			Relaunch();
+			Assert.Equal(BCR_SceneManager.SCENE_ID.TOP_TALK, scenes.GetCurrentSceneId());
+			Play.Press("BCF_OutGame_Top2.OnButtonTalkNext", () => Player.Game.Wired("BCR_OutGame_TalkManager.YesReview"));
+			Answer("BCR_OutGame_TalkManager.YesReview");
+			Play.Until(() => UnityEngine.EngineHost.LastOpenedUrl != null);
+			Assert.EndsWith("/text/5", UnityEngine.EngineHost.LastOpenedUrl);
+			Assert.True(OBMEREX_SingletonMonoBehaviour<BCR_LocalSaveManager>.Instance.IsReview());
+			Play.Until(() => scenes.GetCurrentSceneId() == BCR_SceneManager.SCENE_ID.TOP2 && Play.Idle());
+		}
+
+		// ---- job 9: status bar and slide menu ----
+
+		// Job 9: the status bar shows the user's money and tickets; the slide menu's entries open their windows (shop,
+		// friends, daily missions) and scenes.
+		[Fact]
+		public void StatusBarShowsTheMoneyAndTheMenuOpensEachEntry()
+		{
+			Play.Top2("Menu1");
+			Assert.True(Label("3,000") && Label("300") && Label("5"));
+			Menu(5);
+			Play.Until(Play.Shown<BCR_Popup_Shop>);
+			Answer("BCR_Popup_Shop.OnButtonBack");
+			Play.Until(Play.Idle);
+			Menu(6);
+			Play.Until(Play.Shown<BCR_Popup_Friend>);
+			Answer("BCR_Popup_Friend.OnButtonBack");
+			Play.Until(Play.Idle);
+			Menu(7);
+			Play.Until(Play.Shown<BCR_Popup_DailyMission>);
+			Answer("BCR_PopupManager.Close");
+			Play.Until(Play.Idle);
+			Menu(4);
+			Play.Until(() => Play.Scene() == "LoadoutShop");
+		}
+
+		// ---- job 10: profile and titles ----
+
+		// Job 10: a title received (a present) can be chosen in the profile's title list (user_title_progress,
+		// user_title_set); the profile's message is saved on closing it (user_message_set).
+		[Fact]
+		public void ProfileSavesTheTitleAndTheMessage()
+		{
+			Play.Top2("Profile1");
+			Server(u => u.AddPresent(User.TITLE, 11, "Title"));
+			Player.Game.Tap("BCF_OutGame_Top2.OnButtonPresent");
+			Answer("BCR_Popup_PresentBox.OnClickItem Title");
+			Answer("BCR_Popup_PresentBox.BeginWindowPresentBoxResponse");
+			Play.Until(() => Data.GetTitles().Contains(11));
+			Answer("BCF_OutGame_Top2.EndPresent");
+			Play.Until(Play.Idle);
+			Player.Game.Tap("BCF_OutGame_StatusBar.OnButtonUserStatus");
+			Play.Until(() => Player.Game.Input("0 Hello").StartsWith("typed"));
+			Answer("BCR_Popup_UserStatus.OnButtonTitle");
+			Answer("BCR_Popup_UserTitle.Setup UI_Title_0011");
+			Answer("BCR_Popup_UserTitle.OnPopupButtonDecide");
+			Play.Until(() => Data.Status().GetTitleId() == 11);
+			Answer("BCR_Popup_UserStatus.OnButtonClose");
+			Play.Until(Play.Idle);
+			Assert.Equal(11, Server(u => u.title));
+			Assert.Equal("Hello", Server(u => u.message));
+		}
+
+		// ---- job 11: news and banners ----
+
+		// Job 11: the banners open what their data names: the news (window 1002 with its id: home_info_list, the detail)
+		// and a page in the web view.
+		[Fact]
+		public void BannersOpenTheNewsAndAPage()
+		{
+			Play.Top2("Banner1");
+			Player.Game.Tap("BCR_UIPanelBanner.OnButton 1");
+			Play.Until(() => Label("This server is a stand-in that lets the client run."));
+			Answer("BCR_Information.OnCloseInfoDetails");
+			Play.Until(Play.Idle);
+			Player.Game.Tap("BCR_UIPanelBanner.OnButton 0");
+			Play.Until(() => WebPage() != null);
+			Assert.EndsWith("/text/banner", WebPage());
+		}
+
+		// ---- job 12: presents ----
+
+		// Job 12: a present received alone and the rest received all at once (home_present_list, home_present_receive)
+		// reach the user data and the status bar; the box is empty after.
+		[Fact]
+		public void PresentsReachTheUserDataAndTheStatusBar()
+		{
+			Play.Top2("Present1");
+			Server(u => { u.AddPresent(User.CASH, 500, "Cash"); u.AddPresent(User.ITEM, 3000, "Ticket"); });
+			Player.Game.Tap("BCF_OutGame_Top2.OnButtonPresent");
+			Answer("BCR_Popup_PresentBox.OnClickItem Welcome");
+			Answer("BCR_Popup_PresentBox.BeginWindowPresentBoxResponse");
+			Play.Until(() => Label("400"));
+			Answer("BCR_Popup_PresentBox.OnButtonAllReceive");
+			Answer("BCR_Popup_PresentBox.OnButtonWindowAllReciveYes");
+			Answer("BCR_Popup_PresentBox.BeginWindowPresentBoxResponse");
+			Play.Until(() => Label("3,500"));
+			Assert.Equal(400, Data.Status().GetGold());
+			Assert.Equal(1, Data.GetItemNum(3000));
+			Assert.Equal(0, Server(u => u.presents.Count));
+			Assert.Equal(0, BCF_OutGame_Database.Instance.GetTop().GetPresentNum());
+		}
+
+		// A present that would take an item over its limit (99) is not received: the code's notice (1023), and the present
+		// stays in the box.
+		[Fact]
+		public void PresentOverTheItemLimitIsNotReceived()
+		{
+			Play.Top2("Present2");
+			Server(u => { u.AddItem(3000, 99); u.AddPresent(User.ITEM, 3000, "Ticket"); });
+			Relaunch();
+			Play.Until(Play.Idle);
+			Player.Game.Tap("BCF_OutGame_Top2.OnButtonPresent");
+			Answer("BCR_Popup_PresentBox.OnClickItem Ticket");
+			Play.Until(() => Popup(510));
+			Assert.Equal(2, Server(u => u.presents.Count));
+			Assert.Equal(99, Data.GetItemNum(3000));
+		}
+
+		// ---- job 13: friends ----
+
+		// Job 13: a friend offer is accepted (friend_request_list, friend_request_accept) and the friend released again
+		// (friend_list, friend_release).
+		[Fact]
+		public void FriendOfferIsAcceptedAndTheFriendReleased()
+		{
+			Play.Top2("Friend1");
+			Player.Game.Tap("BCF_OutGame_Top2.OnButtonFriend");
+			Answer("BCR_Popup_Friend.OnTabOffer");
+			Answer("BCR_UIPanelUserStatusButton.OnClickOK 0");
+			Answer("BCR_Popup_Friend.OnFriendAgreeYes");
+			Play.Until(() => Server(u => u.friends.Count) == 1);
+			Answer("BCR_Popup_Friend.OnPopupClose");
+			Answer("BCR_Popup_Friend.OnTabFriend");
+			Play.Until(() => Label("Alpha"));
+			Answer("BCR_UIPanelUserStatusButton.OnClickCancel 0");
+			Answer("BCR_Popup_Friend.OnWindow1013");
+			Play.Until(() => Server(u => u.friends.Count) == 0);
+			Assert.Equal(0, BCF_OutGame_Database.Instance.GetTop().GetFriendOfferNum());
+		}
+
+		// Job 13: a player found by ID (user_detail) gets a friend request from the profile (friend_request); one whose
+		// friend list is full refuses it (703040) and the code closes the profile; an unknown ID shows the search error.
+		[Fact]
+		public void FriendRequestsFromTheProfileOfAPlayerFound()
+		{
+			Play.Top2("Friend2");
+			int other = 0, full = 0;
+			lock (Store.Lock)
+			{
+				User o = Store.Login("friend2-other"); o.name = "Other"; other = o.uid;
+				User f = Store.Login("friend2-full"); f.name = "Full"; full = f.uid;
+				for (int i = 0; i < 50; i++) f.friends.Add(0);
+			}
+			Player.Game.Tap("BCF_OutGame_Top2.OnButtonFriend");
+			Answer("BCR_Popup_Friend.OnTabSearch");
+			Play.Until(() => Player.Game.Input("0 999999999").StartsWith("typed"));
+			Answer("BCR_Popup_Friend.OnInputSubmit");
+			Play.Until(() => UnityEngine.Object.FindObjectsOfType(typeof(UILabel)).Cast<UILabel>().Any(l => l.name == "BCR_Label_error"));
+			foreach (int uid in new[] { other, full })
+			{
+				Player.Game.Input("0 " + uid);
+				Answer("BCR_Popup_Friend.OnInputSubmit");
+				Play.Until(Play.Shown<BCR_Popup_UserStatus>);
+				Answer("BCR_Popup_UserStatus.OnButtonNetworkFriend");
+				if (uid == other) Answer("BCR_Popup_UserStatus.OnCloseFriendRequestEnd");
+				Play.Until(() => !Play.Shown<BCR_Popup_UserStatus>() || Player.Game.Wired("BCR_Popup_UserStatus.OnButtonClose"));
+				if (Play.Shown<BCR_Popup_UserStatus>()) Answer("BCR_Popup_UserStatus.OnButtonClose");
+				Play.Until(() => !Play.Shown<BCR_Popup_UserStatus>());
+			}
+			lock (Store.Lock)
+			{
+				Assert.Contains(Data.GetUserId(), Store.Users[other].offers);
+				Assert.DoesNotContain(Data.GetUserId(), Store.Users[full].offers);
+			}
+		}
+
+		// ---- job 20: daily missions ----
+
+		// Job 20: the daily missions window shows the day's progress (home_dailymission): 2 of 3 battles.
+		[Fact]
+		public void DailyMissionsShowTheDaysProgress()
+		{
+			Play.Top2("Daily1");
+			Server(u => u.dailyNow = 2);
+			Menu(7);
+			Play.Until(Play.Shown<BCR_Popup_DailyMission>);
+			UISlider gauge = ((BCR_Popup_DailyMission)UnityEngine.Object.FindObjectOfType(typeof(BCR_Popup_DailyMission))).GetComponentInChildren<UISlider>();
+			Play.Until(() => Math.Abs(gauge.value - 2f / 3f) < 0.001f);
 		}
 	}
 }

@@ -101,5 +101,136 @@ namespace Tests.Jobs
 			Play.Press("BCF_OutGame_Battle.OnButtonMarshaling", InBattle, 60);
 			Assert.Equal(4, Chara().GetSBTicketNow());
 		}
+
+		static BCR_LocalSaveManager Save { get { return OBMEREX_SingletonMonoBehaviour<BCR_LocalSaveManager>.Instance; } }
+
+		// Top2 -> the slide menu's Other entry -> the Other menu (its rows: List_Other for this OS).
+		static void OpenOther()
+		{
+			Play.Top2("OutC" + ++s_names);
+			Play.Press("BCR_UI_SlideMenu.OnClickDragDropMenuButton", BCF_OutGame_StatusBar.IsOpenMenu);
+			Play.Press("BCR_UIMenuButton.OnClickButton 8", () => Play.Scene() == "Other");
+			Play.Until(() => Ready() && Play.Shown<BCR_UiOtherButton>());
+		}
+
+		// Opens the Nth row of the Other menu and waits for the popup it opens.
+		static void OtherRow<T>(int n) where T : UnityEngine.Component
+		{
+			Play.Press("BCR_UiOtherButton.OnClick " + n, Play.Shown<T>);
+		}
+
+		// Jobs 27, 28: the Other menu lists the rows of this OS (the iOS purchase history is left out on Android); the config
+		// row's switches write the local save (cut-scene skip, left/right swap) and the push switch goes to the server
+		// (setting_push_off) when the config closes.
+		[Fact]
+		public void ConfigSwitchesAreSavedAndThePushSettingIsSent()
+		{
+			OpenOther();
+			Assert.Equal(5, UnityEngine.Object.FindObjectsOfType(typeof(BCR_UiOtherButton)).Length);
+			OtherRow<BCR_Popup_Config>(0);
+			bool skip = Save.GetCutSceneSkip();
+			Play.Press("BCR_UiConfigButton." + (skip ? "OnOffClick" : "OnOkClick") + " 2", () => Save.GetCutSceneSkip() != skip);
+			Play.Press("BCR_UiConfigButton.OnOkClick 3", Save.IsInGameUiChange);
+			Assert.Equal(0, BCR_UserData.Instance.GetPushOff());
+			Player.Game.Tap("BCR_UiConfigButton.OnOffClick 0");
+			Play.Press("BCR_Popup_Config.ConfigServer", () => !Play.Shown<BCR_Popup_Config>());
+			Assert.Equal(1, BCR_UserData.Instance.GetPushOff());
+		}
+
+		// Jobs 29, 29a: the Other menu's data transfer shows the hand-over id (user_handover_id) and sets a password
+		// (user_handover_passwd_set); a new device enters them from the title (login_queue, user_handover) and logs in as
+		// that user; a wrong password shows the popup's error and logs in nobody.
+		[Fact]
+		public void AccountTransferMovesTheUserToANewDevice()
+		{
+			OpenOther();
+			string name = BCR_UserData.Instance.Status().GetName();
+			OtherRow<BCR_Popup_DataSetup>(1);
+			OBMEREX_UILabel id = null;
+			Play.Until(() => (id = UnityEngine.Object.FindObjectsOfType(typeof(OBMEREX_UILabel)).Cast<OBMEREX_UILabel>().FirstOrDefault(l => l.name == "user_inheritance_id" && l.text != "")) != null);
+			Play.Until(() => Player.Game.Input("0 pass1234").StartsWith("typed"));
+			Player.Game.Input("1 pass1234");
+			Play.Press("BCR_Popup_DataSetup.NetworkSendPass", Play.Shown<BCR_Popup_WindowS>);
+			string handover = id.text;
+
+			Play.Start();
+			Play.Press("BCR_OutGame_Title.OnButtonDataUpdate", Play.Shown<BCR_Popup_DataUpdate>, 60);
+			Play.Until(() => Player.Game.Input("0 " + handover).StartsWith("typed"));
+			Player.Game.Input("1 wrong999");
+			Player.Game.Tap("BCR_Popup_DataUpdate.DataUpdate");
+			Play.Until(() => Error() != null);
+			Assert.False(Play.Shown<BCR_Popup_WindowS>());
+			Player.Game.Input("1 pass1234");
+			Play.Press("BCR_Popup_DataUpdate.DataUpdate", Play.Shown<BCR_Popup_WindowS>);
+			Play.Press("BCR_Popup_DataUpdate.GoTop", Play.Shown<BCR_Popup_UserPolicy>, 60);
+			Assert.Equal(name, BCR_UserData.Instance.Status().GetName());
+			Assert.True(Save.IsReview());
+		}
+
+		// Job 30: the Other menu's serial code popup (serialcode_list) takes a code: an unknown one shows the popup's error,
+		// a good one is accepted (serialcode_use, its reward goes to the present box), the same code again is refused.
+		[Fact]
+		public void SerialCodeIsUsedOnceAndAnUnknownOneShowsTheError()
+		{
+			OpenOther();
+			OtherRow<BCR_Popup_Serial>(2);
+			Play.Until(() => Player.Game.Input("0 NOSUCHCODE000001").StartsWith("typed"));
+			Player.Game.Tap("BCR_Popup_Serial.NetworkSendPass");
+			Play.Until(() => Error() != null);
+			Player.Game.Input("0 STANDIN000000001");
+			Play.Press("BCR_Popup_Serial.NetworkSendPass", Play.Shown<BCR_Popup_WindowS>);
+			Assert.Null(Error());
+			Play.Press("BCR_Popup_Serial.OnCloseButton", () => !Play.Shown<BCR_Popup_WindowS>());
+			Play.Press("BCR_Popup_Serial.NetworkSendPass", Play.Shown<BCR_Popup_WindowS>);
+			Assert.Null(Error());
+			Assert.Equal(900030, Request(done => BCR_NetworkInterface.RequestOtherSerialcodeRegist(0, "STANDIN000000001", r => done(0), c => done(c))));
+		}
+
+		// A popup's error label, when it shows.
+		static UnityEngine.GameObject Error()
+		{
+			return UnityEngine.Object.FindObjectsOfType(typeof(OBMEREX_UILabel)).Cast<OBMEREX_UILabel>().Select(l => l.gameObject).FirstOrDefault(g => g.name == "BCR_Label_error");
+		}
+
+		static string Host { get { return "https://" + OBMEREX_SingletonMonoBehaviour<BCR_LoginManager>.Instance.GetFirstUrl("").Split('/')[2] + "/"; } }
+
+		// Job 2 (the title's other buttons): the cache clear empties the bundle cache after its confirmation; the official
+		// site asks the server for text 4 and opens that address, on this machine's server.
+		[Fact]
+		public void TitleClearsTheBundleCacheAndOpensTheOfficialSite()
+		{
+			OpenOther();
+			string cache = System.IO.Path.Combine(UnityEngine.Application.persistentDataPath, "cache", "bundles");
+			Assert.NotEmpty(System.IO.Directory.GetFiles(cache));
+			Play.Press("BCF_OutGame_Other.OnButtonTitle", () => Play.Scene() == "Title");
+			Play.Press("BCR_OutGame_Title.OnButtonClearCache", Play.Shown<BCR_Popup_WindowS>);
+			Play.Press("BCR_OutGame_Title.OnButtonWindowAssetsClearExe", () => !Play.Shown<BCR_Popup_WindowS>());
+			Assert.Empty(System.IO.Directory.GetFiles(cache));
+			Play.Press("BCR_OutGame_Title.OnButtonOfficialSite", () => UnityEngine.EngineHost.LastOpenedUrl != null);
+			Assert.Equal(Host + "text/4", UnityEngine.EngineHost.LastOpenedUrl);
+		}
+
+		static string WebView()
+		{
+			WebViewObject v = (WebViewObject)UnityEngine.Object.FindObjectOfType(typeof(WebViewObject));
+			return v != null && v.visibility ? v.url : null;
+		}
+
+		// Job 31: the web views show the server's pages (clienttext): the home's event page (10005, a JSON text naming the
+		// page) and the shop's two legal texts (3, 2); each closes with its back button.
+		[Fact]
+		public void WebViewsShowTheServersPages()
+		{
+			Play.Top2("OutC" + ++s_names);
+			Play.Press("BCF_OutGame_Top2.OnButtonEvent", () => WebView() != null);
+			Assert.Equal(Host + "text/10005", WebView());
+			Play.Press("BCR_WebView.OnCloseButton", () => WebView() == null);
+			Play.Press("BCF_OutGame_StatusBar.OnButtonShop", Play.Shown<BCR_Popup_Shop>);
+			Play.Press("BCR_Popup_Shop.OnButtonTokutei", () => WebView() != null);
+			Assert.Equal(Host + "text/3", WebView());
+			Play.Press("BCR_WebView.OnCloseButton", () => WebView() == null);
+			Play.Press("BCR_Popup_Shop.OnButtonShikin", () => WebView() != null);
+			Assert.Equal(Host + "text/2", WebView());
+		}
 	}
 }
