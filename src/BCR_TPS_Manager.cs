@@ -645,11 +645,9 @@ public class BCR_TPS_Manager
         int epRandSeed = UnityEngine.Random.Range(0, int.MaxValue);
         int epSpawnNo;
         // Scored spawns use the running spawn count as their unique id, and not-scored spawns use
-        // -1, which ReportEnemyKill skips. This overload increments the counter, and the overload
-        // it calls increments it again.
+        // -1, which ReportEnemyKill skips. The overload it calls counts the spawn.
         if (!a_notScored) {
             epSpawnNo = m_enemySpawnCount;
-            m_enemySpawnCount++;
         } else {
             epSpawnNo = -1; // spawnNoにマイナスは無いが今はハードコードしておく
         }

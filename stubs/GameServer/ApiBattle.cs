@@ -203,10 +203,12 @@ static partial class Api
 		return new { info = RankInfo(r.u, r.I("id")), table };
 	}
 
-	// The stand-in's events (EventInfo.Type), a week long: 3 the multi-battle points of the week, 5 the event war (two teams);
-	// GameServer.Events picks others (4 points a character, 0-2 single-battle events on stage 1). data_detail is the client's
-	// EventJson; ranking_info the user's place in the event's ranking.
-	public static int[] Events = { 3, 5 };
+	// The stand-in's events (EventInfo.Type), a week long: 5 the event war (two teams); GameServer.Events picks others: 3 the
+	// multi-battle points of the week, 4 the points a character, 0-2 single-battle events on stage 1 (the battle select shows
+	// one multi event, 3, 4 or 5, at a time). data_detail is the client's EventJson; ranking_info the user's place in its ranking.
+	// A multi event's stage_id is read as multi battle ids (BCF_OutGame_Battle.OnButtonBannerMulti) and, for 3 and 4, also as
+	// stage ids (the mode page matches stage_id[0] with the battle's stage): those list the stage first, then the battles.
+	public static int[] Events = { 5 };
 
 	static List<object> EventDetails(User u)
 	{
@@ -214,7 +216,7 @@ static partial class Api
 		return Events.Select(type => (object)new
 		{
 			data_detail = JsonSerializer.Serialize(new { id = type, type, not_after = ((Week + 1) * 7 - 3) * 86400, url = "", ranking = type == 0 ? 0 : 1, banner = 1,
-				stage_id = type <= 2 ? new List<int> { 1 } : type == 5 ? multis.Select(b => b.id).ToList() : multis.Select(b => b.stage).Distinct().ToList(),
+				stage_id = type <= 2 ? new List<int> { 1 } : multis.Select(b => b.stage).Where(id => type != 5).Concat(multis.Select(b => b.id)).Distinct().ToList(),
 				pts_name_key = "", team_name_a = "", team_name_b = "", team_img_a = "", team_img_b = "", team_color_a = "[FF0000]", team_color_b = "[2495FF]",
 				massive_ev_name = "", map = "" }, Json),
 			armour_table = new List<object>(),

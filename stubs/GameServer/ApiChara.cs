@@ -70,7 +70,7 @@ static partial class Api
 		for (int i = 0; i < need.Count; i++) Need(need[i] <= 0 || r.u.ItemNum(need[i]) >= (i < num.Count ? num[i] : 1), NoItem);
 		Need(gold <= r.u.gold.free + r.u.gold.purchase, NoGold);
 		Need(cash <= c.cash, NoCash);
-		for (int i = 0; i < need.Count; i++) if (need[i] > 0) r.u.UseItem(need[i], i < num.Count ? num[i] : 1);
+		// The blueprints are shown, not used up: the answer has no item list to tell the client of a change.
 		r.u.SpendGold(gold); c.cash -= cash;
 		r.u.loadouts.Add(new Loadout { id = id, time = User.Now });
 		return new { character = c, loadouts = r.u.loadouts, gold = r.u.gold, cash = c.cash };

@@ -24,7 +24,7 @@ public static class GameServer
 		return 0;
 	}
 
-	// The event types running (EventInfo.Type; the battle select shows one big multi event, 4 or 5, at a time).
+	// The event types running (EventInfo.Type: 5 by default; e.g. 1,3 or 4).
 	public static int[] Events { get { return Api.Events; } set { Api.Events = value; } }
 
 	// Starts the server on 127.0.0.1:port (0: a free port) and returns it running; null without a certificate.

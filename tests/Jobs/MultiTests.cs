@@ -15,9 +15,17 @@ namespace Tests.Jobs
 		// The server's stand-in player Alpha, which plays the other human of a room over its own socket.
 		const int Alpha = 900000001;
 		ClientWebSocket m_other;
+		// The battle select with no event running: an event's banner leads elsewhere (the event's own battles).
+		readonly int[] m_events = GameServer.Events;
+
+		public MultiTests()
+		{
+			GameServer.Events = new int[0];
+		}
 
 		public void Dispose()
 		{
+			GameServer.Events = m_events;
 			if (m_other != null) m_other.Dispose();
 			if (BCR_WebSocketManager.Instance != null) BCR_WebSocketManager.Instance.Disconnect();
 		}
@@ -109,7 +117,6 @@ namespace Tests.Jobs
 		static string Nth<T>(string method, Func<T, bool> which) where T : UnityEngine.Component
 		{
 			T[] all = UnityEngine.Object.FindObjectsOfType(typeof(T)).Cast<T>().OrderBy(c => Listened(c.gameObject) ? 0 : 1).ToArray();
-			foreach (T c in all) Console.Error.WriteLine("DBG " + c.name + " " + Listened(c.gameObject) + " " + which(c) + " " + ((c as BCR_UIPanelMissionButton)?.GetBattle()?.id));
 			return typeof(T).Name + "." + method + " " + Array.FindIndex(all, c => which(c));
 		}
 
@@ -140,7 +147,7 @@ namespace Tests.Jobs
 		// Taps what `spec` names (again each second, as a person tries again) until the condition holds.
 		static void Press(Func<string> spec, Func<bool> done, double seconds = 30)
 		{
-			DateTime next = DateTime.MinValue, end = DateTime.Now.AddSeconds(seconds);
+			DateTime next = DateTime.MinValue;
 			Play.Until(() =>
 			{
 				if (done()) return true;

@@ -36,15 +36,14 @@ namespace Tests.Jobs
 		// Presses the button wired to Class.Method once it is shown and takes taps (a popup's button, a list's row).
 		static void Answer(string spec)
 		{
-			Play.Until(() => Player.Game.Wired(spec) && Player.Game.Tap(spec).StartsWith("tapped"));
+			Play.Until(() => Player.Game.Wired(spec.Split(' ')[0]) && Player.Game.Tap(spec).StartsWith("tapped"));
 		}
 
-		// The app started again on this install: the title logs the same user in and goes to the home.
+		// The app started again on this install: the title logs the same user in and loads the home.
 		static void Relaunch()
 		{
 			Play.Restart();
 			Play.Press("BCR_OutGame_Title.OnButtonStart", () => Play.Scene() == "Top2", 60);
-			Play.Until(() => !OBMEREX_SingletonMonoBehaviour<BCR_SceneManager>.Instance.IsSceneChange(), 60);
 		}
 
 		static string WebPage()
@@ -157,26 +156,34 @@ namespace Tests.Jobs
 
 		// ---- job 8: talk ----
 
-		// Job 8: the balloon starts a talk (TOP_TALK) that goes back home at its page's end; with the character's title and
-		// the progress of the review unlock (12), the next start of the app asks for a store review: "yes" opens the
-		// store page of clienttext 5 (Android).
+		// Top2's state (private): the talk has started when it is Talk.
+		static string Top2State()
+		{
+			object top = UnityEngine.Object.FindObjectOfType(typeof(BCF_OutGame_Top2));
+			return top == null ? null : typeof(BCF_OutGame_Top2).GetField("m_state", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(top).ToString();
+		}
+
+		// Job 8: the balloon starts a talk (TOP_TALK) whose page ends back home; with the character's title and the
+		// progress of the review unlock (12), the next start of the app talks first and asks for a store review: "yes"
+		// opens the store page of clienttext 5 (Android).
 		[Fact]
 		public void TalkAndTheStoreReviewPrompt()
 		{
 			Play.Top2("Talk1");
-			BCR_SceneManager scenes = OBMEREX_SingletonMonoBehaviour<BCR_SceneManager>.Instance;
-			Play.Press("BCF_OutGame_Top2.OnButtonBallon", () => scenes.GetCurrentSceneId() == BCR_SceneManager.SCENE_ID.TOP_TALK);
-			Play.Until(() => !scenes.IsSceneChange());
-			Play.Press("BCF_OutGame_Top2.OnButtonTalkNext", () => scenes.GetCurrentSceneId() == BCR_SceneManager.SCENE_ID.TOP2);
+			Player.Game.Tap("BCF_OutGame_Top2.OnButtonBallon");
+			Play.Until(() => Top2State() == "Talk");
+			Assert.Equal(BCR_SceneManager.SCENE_ID.TOP_TALK, OBMEREX_SingletonMonoBehaviour<BCR_SceneManager>.Instance.GetCurrentSceneId());
+			Player.Game.Tap("BCF_OutGame_Top2.OnButtonTalkNext");
+			Play.Until(Play.Idle);
 			Server(u => { u.progress = 12; u.titles.Add(11); });
 			Relaunch();
-			Assert.Equal(BCR_SceneManager.SCENE_ID.TOP_TALK, scenes.GetCurrentSceneId());
-			Play.Press("BCF_OutGame_Top2.OnButtonTalkNext", () => Player.Game.Wired("BCR_OutGame_TalkManager.YesReview"));
+			Play.Until(() => Top2State() == "Talk");
+			Player.Game.Tap("BCF_OutGame_Top2.OnButtonTalkNext");
 			Answer("BCR_OutGame_TalkManager.YesReview");
 			Play.Until(() => UnityEngine.EngineHost.LastOpenedUrl != null);
 			Assert.EndsWith("/text/5", UnityEngine.EngineHost.LastOpenedUrl);
 			Assert.True(OBMEREX_SingletonMonoBehaviour<BCR_LocalSaveManager>.Instance.IsReview());
-			Play.Until(() => scenes.GetCurrentSceneId() == BCR_SceneManager.SCENE_ID.TOP2 && Play.Idle());
+			Play.Until(Play.Idle);
 		}
 
 		// ---- job 9: status bar and slide menu ----

@@ -19,33 +19,43 @@ namespace Tests.Jobs
 		static bool Idle() { return !OBMEREX_SingletonMonoBehaviour<BCR_SceneManager>.Instance.IsSceneChange() && !BCR_NetworkInterface.IsBusy(); }
 		static BCF_OutGame_Customize Customize { get { return (BCF_OutGame_Customize)UnityEngine.Object.FindObjectOfType(typeof(BCF_OutGame_Customize)); } }
 		static int Armours(int id) { return Data.Armour().GetArmours().Count(a => a.GetID() == id); }
+		static bool Owns(int loadout) { return Data.Loadout().GetLoadouts().Any(l => l.GetID() == loadout); }
 
 		// A new user at the idle home.
 		static void Home() { Play.Top2("OutB" + ++s_users); }
 
-		// Taps once, waits for the result.
+		// Taps once it takes taps (a popup opening does not yet), then waits for the result.
 		static void Tap(string spec, Func<bool> done, double seconds = 30)
 		{
-			Assert.StartsWith("tapped", Player.Game.Tap(spec).Replace("called", "tapped"));
+			Play.Until(() => { string r = Player.Game.Tap(spec); Assert.DoesNotContain("no ", r.Substring(0, 3)); return !r.StartsWith("tap blocked"); });
 			Play.Until(done, seconds);
 		}
 
 		// From the home to a screen through its button on the home, the screen's first-visit tutorial windows closed.
-		static void Open(string handler, string scene, int tutorials)
+		static void Open(string handler, string scene)
 		{
 			Play.Press("BCF_OutGame_Top2." + handler, () => Play.Scene() == scene, 60);
 			Play.Until(Idle, 60);
-			CloseTutorials(tutorials);
+			CloseTutorials();
 		}
 
-		// Each tutorial window closes on a touch of the screen.
-		static void CloseTutorials(int n)
+		// Back home with the screen's back button.
+		static void Back(string screen)
+		{
+			Play.Press(screen + ".OnButtonBack", () => Play.Scene() == "Top2" && Play.Idle(), 60);
+		}
+
+		// Each tutorial window the screen opens (one after another) closes on a touch of the screen.
+		static void CloseTutorials()
 		{
 			var windows = OBMEREX_SingletonMonoBehaviour<BCR_TutorialWindowManager>.Instance;
-			for (int i = 0; i < n; i++)
+			var none = System.Diagnostics.Stopwatch.StartNew();
+			while (none.Elapsed.TotalSeconds < 3)
 			{
-				Play.Until(windows.IsTutorialOpen);
+				Player.Game.Frame();
+				if (!windows.IsTutorialOpen()) continue;
 				Play.Until(() => { Player.Game.Touch(); return !windows.IsTutorialOpen(); });
+				none.Restart();
 			}
 		}
 
@@ -74,15 +84,15 @@ namespace Tests.Jobs
 
 		static void Gacha(string button)
 		{
-			Open("OnButtonGacha", "Gacha", 1);
+			Open("OnButtonGacha", "Gacha");
 			Draw(button);
 		}
 
 		// A customize sub-screen from its top (armour or loadout customize), its tutorial windows closed.
-		static void SubScreen(string handler, BCF_OutGame_Customize.CustomizeState state, int tutorials)
+		static void SubScreen(string handler, BCF_OutGame_Customize.CustomizeState state)
 		{
 			Tap("BCF_OutGame_Customize." + handler, () => Customize.IsCustomizeState(state) && Idle(), 60);
-			CloseTutorials(tutorials);
+			CloseTutorials();
 		}
 
 		// A list panel showing the sprite (its Nth), then the bottom-right button until the state.
@@ -130,10 +140,11 @@ namespace Tests.Jobs
 			Tap("BCR_UIPanelGachaButtonS.OnClickGachaRight", () => Popup((int)BCR_CommonPopup.WindowS));
 			Assert.False(Player.Game.Wired("BCR_UIPanelGachaButtonBase.RunGacha"));
 			Assert.Equal(30, Server(u => u.gold.free));
+			Tap("BCR_UIPanelGachaButtonBase.PopupClose", () => !BCR_PopupManager.Instance.IsOpen());
 
 			Server(u => u.AddItem(3000, 1));
-			Play.Press("BCF_OutGame_Gacha.OnButtonBack", () => Play.Scene() == "Top2" && Play.Idle(), 60);
-			Open("OnButtonGacha", "Gacha", 0);
+			Back("BCF_OutGame_Gacha");
+			Open("OnButtonGacha", "Gacha");
 			Draw("S.OnClickGachaLeft");
 			Assert.Equal(30, Data.Status().GetGold());
 			Assert.Equal(0, Data.GetItemNum(3000));
@@ -147,7 +158,7 @@ namespace Tests.Jobs
 		{
 			Play.Press("BCF_OutGame_StatusBar.OnButtonShop", Play.Shown<BCR_Popup_Shop>);
 			Player.Game.Run(1);
-			if (tab == BCR_Popup_Shop.ShopTab.Item) Tap("BCR_Popup_Shop.OnTabItem", () => Player.Game.Wired("BCR_UIPanelShopButton.OnButtonChoice UI_Item_0100"));
+			if (tab == BCR_Popup_Shop.ShopTab.Item) Tap("BCR_Popup_Shop.OnTabItem", () => Player.Game.Screen().Contains("UI_Item_0100"));
 			else Play.Until(() => Player.Game.Wired("BCR_UIPanelShopButton.OnButtonChoice"));
 		}
 
@@ -198,21 +209,23 @@ namespace Tests.Jobs
 
 			GoogleIAB.SetPurchaseForTest(new GooglePurchase { productId = "gold_100", orderId = "order-1" });
 			Tap("BCR_UIPanelShopButton.OnButtonChoice", () => BCR_NetworkInterface.IsBusy());
-			Play.Until(() => !BCR_NetworkInterface.IsBusy() && OBMEREX_SingletonMonoBehaviour<BCR_MainSystem>.Instance.IsInputEnable());
+			Play.Until(() => !BCR_NetworkInterface.IsBusy());
+			Player.Game.Run(1);
 			Assert.Equal(300, Data.Status().GetGold());
 			Assert.Equal(300, Server(u => u.gold.free + u.gold.purchase));
+			Assert.False(BCR_PopupManager.Instance.IsOpen() && Popup((int)BCR_CommonPopup.WindowS));
 
-			Tap("BCR_Popup_Shop.OnButtonBack", () => !Play.Shown<BCR_Popup_Shop>());
+			// The server's gold near LIMIT_GOLD reaches the client with the next purchase's answer.
 			Server(u => u.gold.free = 99950);
-			Play.Press("BCF_OutGame_Top2.OnButtonGacha", () => Play.Scene() == "Gacha", 60);
-			Play.Until(Idle, 60);
-			CloseTutorials(1);
-			Play.Press("BCF_OutGame_Gacha.OnButtonBack", () => Play.Scene() == "Top2" && Play.Idle(), 60);
-			Assert.Equal(99950, Data.Status().GetGold());
-			Shop(BCR_Popup_Shop.ShopTab.Gold);
+			Tap("BCR_Popup_Shop.OnTabItem", () => Player.Game.Screen().Contains("UI_Item_0100"));
+			Buy("UI_Item_0100");
+			Assert.Equal(99900, Data.Status().GetGold());
+			Tap("BCR_Popup_Shop.OnTabGold", () => Player.Game.Wired("BCR_Popup_Shop.OnButtonShikin"));
+			Play.Until(() => Player.Game.Wired("BCR_UIPanelShopButton.OnButtonChoice"));
 			Tap("BCR_UIPanelShopButton.OnButtonChoice", () => Popup((int)BCR_CommonPopup.WindowS));
+			Player.Game.Run(1);
 			Assert.False(BCR_NetworkInterface.IsBusy());
-			Tap("BCR_Popup_Shop.OnButtonBack", () => !Play.Shown<BCR_Popup_Shop>() || Player.Game.Tap("BCR_Popup_Shop.OnPopupClose") == null);
+			Assert.Equal(99900, Server(u => u.gold.free + u.gold.purchase));
 		}
 
 		// ---- job 16: loadout shop ----
@@ -223,8 +236,8 @@ namespace Tests.Jobs
 			Tap("BCF_OutGame_LoadoutShop.OnPopupClose_BuyLoadoutYes", () => Idle() && Play.Shown<BCR_Popup_DevelopmentEnd>());
 		}
 
-		// Job 16: the loadout shop develops a gold loadout (107: 300 gold) and a blueprint loadout (106: 3 blueprints and
-		// 2000 cash, character_loadout_unlock) as the client shows them; too few blueprints open the shortage window
+		// Job 16: the loadout shop develops a gold loadout (107: 300 gold) and a blueprint loadout (106: 3 blueprints, kept,
+		// and 2000 cash; character_loadout_unlock) as the client shows them; too few blueprints open the shortage window
 		// (2023) and send nothing.
 		[Fact]
 		public void LoadoutShopDevelopsWithGoldOrBlueprintsAndCash()
@@ -233,26 +246,176 @@ namespace Tests.Jobs
 			Shop(BCR_Popup_Shop.ShopTab.Item);
 			Buy("UI_Item_0301");
 			Tap("BCR_Popup_Shop.OnButtonBack", () => !Play.Shown<BCR_Popup_Shop>());
-			Open("OnButtonShop", "LoadoutShop", 1);
+			Open("OnButtonShop", "LoadoutShop");
 			Tap("BCR_UIPanelShopLoadoutButton.OnButtonChoice UI_Loadout_0106", () => Play.Shown<BCR_Popup_BlueprintLess>());
-			Assert.False(Data.Loadout().HasLoadout(106));
+			Assert.False(Owns(106));
+			Assert.Equal(1, Server(u => u.ItemNum(301)));
+			Tap("BCR_PopupManager.Close", () => !BCR_PopupManager.Instance.IsOpen());
 
-			Server(u => { u.AddItem(301, 2); u.gold.free = 300; });
-			Play.Press("BCF_OutGame_LoadoutShop.OnButtonBack", () => Play.Scene() == "Top2" && Play.Idle(), 60);
-			Open("OnButtonGacha", "Gacha", 1);
-			Play.Press("BCF_OutGame_Gacha.OnButtonBack", () => Play.Scene() == "Top2" && Play.Idle(), 60);
-			Open("OnButtonShop", "LoadoutShop", 0);
-			Develop("UI_Loadout_0107");
-			Assert.Equal(0, Data.Status().GetGold());
-			Assert.Equal(0, Server(u => u.gold.free));
-			Assert.True(Data.Loadout().HasLoadout(107));
-			Tap("BCF_OutGame_LoadoutShop.OnPopupClose", () => !BCR_PopupManager.Instance.IsOpen());
-
+			Back("BCF_OutGame_LoadoutShop");
+			Shop(BCR_Popup_Shop.ShopTab.Item);
+			Buy("UI_Item_0301");
+			Server(u => u.gold.free = 320);
+			Buy("UI_Item_0301");
+			Tap("BCR_Popup_Shop.OnButtonBack", () => !Play.Shown<BCR_Popup_Shop>());
+			Assert.Equal(300, Data.Status().GetGold());
+			Open("OnButtonShop", "LoadoutShop");
 			Develop("UI_Loadout_0106");
 			Assert.Equal(1000, Data.GetCash());
 			Assert.Equal(1000, Server(u => u.Cur().cash));
-			Assert.Equal(0, Server(u => u.ItemNum(301)));
-			Assert.True(Server(u => u.loadouts.Any(l => l.id == 106)));
+			Assert.Equal(3, Server(u => u.ItemNum(301)));
+			Assert.True(Owns(106));
+			Tap("BCF_OutGame_LoadoutShop.OnPopupClose", () => !BCR_PopupManager.Instance.IsOpen());
+
+			Develop("UI_Loadout_0107");
+			Assert.Equal(0, Data.Status().GetGold());
+			Assert.Equal(0, Server(u => u.gold.free));
+			Assert.True(Server(u => u.loadouts.Any(l => l.id == 107)));
+		}
+
+		// ---- job 17: customize ----
+
+		static BCR_UserData_Armour Free(int rank) { return Data.Armour().GetArmours().First(a => a.GetRank() == rank && a.GetEqChara().Count == 0); }
+		static string Sprite(BCR_UserData_Armour a) { return "UI_Armour_" + a.GetID(); }
+
+		// Job 17: a new armour and a new loadout are equipped (character_armour_set, character_loadout_set): the client's
+		// character, which the battle reads, and the server's wear them.
+		[Fact]
+		public void EquippingChangesWhatTheBattleUses()
+		{
+			Home();
+			Open("OnButtonArmour", "Customize");
+			SubScreen("OnButtonChange", BCF_OutGame_Customize.CustomizeState.SELECT_CHANGE);
+			Pick("BCR_UIPanelArmourButton", "UI_Armour_1102");
+			Assert.True(Customize.IsCustomizeState(BCF_OutGame_Customize.CustomizeState.CONFIRM_CHANGE));
+			Bottom(BCF_OutGame_Customize.CustomizeState.SELECT_CHANGE);
+			Assert.Equal(new[] { 1102, 1201, 1301 }, Data.Character().GetEquipArmours().Select(a => a.GetID()));
+			Assert.Equal(Data.Character().GetEquipArmours().Select(a => a.GetDBID()), Server(u => u.Cur().eq_armours));
+			Back("BCF_OutGame_Customize");
+
+			Open("OnButtonLoadout", "Customize");
+			SubScreen("OnButtonChange", BCF_OutGame_Customize.CustomizeState.SELECT_CHANGE);
+			Pick("BCR_UIPanelLoadoutButton", "UI_Loadout_0104");
+			Bottom(BCF_OutGame_Customize.CustomizeState.SELECT_CHANGE);
+			Assert.Equal(new[] { 104, 102, 103 }, Data.Character().GetEquiptLoadouts().Select(l => l.GetID()));
+			Assert.Equal(new[] { 104, 102, 103 }, Server(u => u.Cur().eq_loadouts));
+		}
+
+		// Job 17a: reinforcing takes the cash the client computes (CalcCombineCash) and levels the armour on both sides;
+		// an ability costs its List_Ability cash (character_ability_unlock); an ability the user cannot pay opens the
+		// cash shortage window (5102) and sends nothing.
+		[Fact]
+		public void BuildUpCostsWhatTheClientShows()
+		{
+			Home();
+			Gacha("M.OnClickGachaLeft");
+			BCR_UserData_Armour material = Free(3);
+			Back("BCF_OutGame_Gacha");
+			Open("OnButtonArmour", "Customize");
+			SubScreen("OnButtonStrength", BCF_OutGame_Customize.CustomizeState.SELECT_STRENGTH);
+			Pick("BCR_UIPanelArmourButton", "UI_Armour_1101");
+			Pick("BCR_UIPanelArmourButton", Sprite(material));
+			BCR_UserData_Armour head = Data.Armour().GetArmour(1);
+			int shown = Data.Armour().CalcCombineCash(head, new System.Collections.Generic.List<BCR_UserData_Armour> { material });
+			Bottom(BCF_OutGame_Customize.CustomizeState.SET_LIST_STRENGTH);
+			Tap("BCF_OutGame_Customize.OnChangeButtonBottom", () => Player.Game.Wired("BCR_UICustomizeBuildUp.BuildUpDone"));
+			Tap("BCR_UICustomizeBuildUp.BuildUpDone", () => Player.Game.Wired("BCR_UICustomizeBuildUp.CloseDoneWindow"), 60);
+			Assert.Equal(100, shown);
+			Assert.Equal(2000 - shown, Data.GetCash());
+			Assert.Equal(2000 - shown, Server(u => u.Cur().cash));
+			Assert.Equal(4, Data.Armour().GetArmour(1).GetLevel());
+			Assert.Equal(4, Server(u => u.armours.First(a => a.dbid == 1).lv));
+			Assert.Null(Data.Armour().GetArmour(material.GetDBID()));
+			Tap("BCR_UICustomizeBuildUp.CloseDoneWindow", () => !BCR_PopupManager.Instance.IsOpen());
+			Back("BCF_OutGame_Customize");
+
+			Server(u => u.Cur().cash = 250);
+			Open("OnButtonLoadout", "Customize");
+			SubScreen("OnButtonStrength", BCF_OutGame_Customize.CustomizeState.SELECT_STRENGTH);
+			Pick("BCR_UIPanelLoadoutButton", "UI_Loadout_0101");
+			Assert.StartsWith("tapped", Player.Game.Tap("BCR_UICustomizeAbilityScrollView.OnButtonClick UI_Ability_08"));
+			Tap("BCF_OutGame_Customize.OnChangeButtonBottom", () => Player.Game.Wired("BCR_UICustomizeBuildUp.BeginNetworkUnlockAbility"));
+			Tap("BCR_UICustomizeBuildUp.BeginNetworkUnlockAbility", () => Idle() && !BCR_PopupManager.Instance.IsOpen(), 60);
+			Assert.Equal(50, Data.GetCash());
+			Assert.Equal(50, Server(u => u.Cur().cash));
+			Assert.Equal(1, Server(u => u.loadouts.First(l => l.id == 101).abilitys[1]));
+			Assert.Equal(1, Data.Loadout().GetLoadouts().First(l => l.GetID() == 101).GetAbilityCount());
+
+			Tap("BCR_UICustomizeAbilityScrollView.OnButtonClick UI_Ability_02", () => true);
+			Tap("BCF_OutGame_Customize.OnChangeButtonBottom", () => Popup((int)BCR_CommonPopup.WindowS));
+			Assert.False(Player.Game.Wired("BCR_UICustomizeBuildUp.BeginNetworkUnlockAbility"));
+			Assert.Equal(50, Server(u => u.Cur().cash));
+		}
+
+		// Job 17b: an armour at its level cap goes over its limit (character_armour_evolution) with the limit-over
+		// material and a copy of itself, for lv_over_cash; its cap rises by ARMOUR_LV_OVER_SIZE.
+		[Fact]
+		public void ExBuildUpRaisesTheLevelCap()
+		{
+			Home();
+			Gacha("S.OnClickGachaRight");
+			int id = new[] { 1104, 1204, 1304 }.First(x => Armours(x) >= 2);
+			BCR_UserData_Armour armour = Data.Armour().GetArmours().First(a => a.GetID() == id);
+			Back("BCF_OutGame_Gacha");
+			Open("OnButtonArmour", "Customize");
+			SubScreen("OnButtonStrength", BCF_OutGame_Customize.CustomizeState.SELECT_STRENGTH);
+			Pick("BCR_UIPanelArmourButton", Sprite(armour));
+			foreach (int other in new[] { 1104, 1204, 1304 }.Where(x => x != id).Take(2))
+				Pick("BCR_UIPanelArmourButton", "UI_Armour_" + other);
+			Bottom(BCF_OutGame_Customize.CustomizeState.SET_LIST_STRENGTH);
+			Tap("BCF_OutGame_Customize.OnChangeButtonBottom", () => Player.Game.Wired("BCR_UICustomizeBuildUp.BuildUpDone"));
+			Tap("BCR_UICustomizeBuildUp.BuildUpDone", () => Player.Game.Wired("BCR_UICustomizeBuildUp.CloseDoneWindow"), 60);
+			Assert.Equal(5, Data.Armour().GetArmour(armour.GetDBID()).GetLevel());
+			Tap("BCR_UICustomizeBuildUp.CloseDoneWindow", () => !BCR_PopupManager.Instance.IsOpen() && Idle());
+			Play.Press("BCF_OutGame_Customize.OnButtonBack", () => Customize.IsCustomizeState(BCF_OutGame_Customize.CustomizeState.CUSTOMIZE_TOP) && Idle());
+
+			int cash = Data.GetCash();
+			SubScreen("OnExBuildUp", BCF_OutGame_Customize.CustomizeState.SELECT_EX_BUILD);
+			Pick("BCR_UIPanelArmourButton", Sprite(armour));
+			Assert.True(Customize.IsCustomizeState(BCF_OutGame_Customize.CustomizeState.SET_LIST_EX_BUILD));
+			Tap("BCF_OutGame_Customize.OnChangeButtonBottom", () => Player.Game.Wired("BCR_UICustomizeExBuildUp.BuildUpExDone"));
+			Tap("BCR_UICustomizeExBuildUp.BuildUpExDone", () => Idle() && Data.Armour().GetArmour(armour.GetDBID()).GetEvolution() == 1, 60);
+			Assert.Equal(10, Data.Armour().GetArmour(armour.GetDBID()).GetLevelMax());
+			Assert.Equal(cash - 1000, Data.GetCash());
+			Assert.Equal(cash - 1000, Server(u => u.Cur().cash));
+			Assert.Equal(1, Server(u => u.armours.First(a => a.dbid == armour.GetDBID()).evo));
+			Assert.Equal(0, Armours(1401));
+			Assert.Equal(0, Server(u => u.armours.Count(a => a.id == 1401)));
+		}
+
+		// Job 17c: selling an armour (character_armour_sale) removes it and pays its buy_cache on both sides.
+		[Fact]
+		public void SellingRemovesTheArmourAndPaysItsPrice()
+		{
+			Home();
+			Gacha("M.OnClickGachaLeft");
+			BCR_UserData_Armour sold = Free(3);
+			Back("BCF_OutGame_Gacha");
+			Open("OnButtonArmour", "Customize");
+			SubScreen("OnButtonSell", BCF_OutGame_Customize.CustomizeState.SELECT_SELL);
+			Pick("BCR_UIPanelArmourButton", Sprite(sold));
+			Bottom(BCF_OutGame_Customize.CustomizeState.SET_LIST_SELL);
+			Tap("BCF_OutGame_Customize.OnChangeButtonBottom", () => Player.Game.Wired("BCR_UICustomizeSell.SellDone"));
+			Tap("BCR_UICustomizeSell.SellDone", () => Idle() && Data.GetCash() == 2300, 60);
+			Assert.Equal(2300, Server(u => u.Cur().cash));
+			Assert.Null(Data.Armour().GetArmour(sold.GetDBID()));
+			Assert.False(Server(u => u.armours.Any(a => a.dbid == sold.GetDBID())));
+		}
+
+		// ---- job 18: character change ----
+
+		// Job 18: the character change screen lists the characters (character_list) and makes the next one current
+		// (character_set): the client's character and the server's current one change.
+		[Fact]
+		public void CharacterChangeMakesAnotherCharacterCurrent()
+		{
+			Home();
+			Open("OnButtonCharChange", "CharacterChange");
+			Tap("BCF_OutGame_CharacterChange.OnButtonLeft", () => Idle());
+			Player.Game.Run(2);
+			Play.Press("BCF_OutGame_CharacterChange.OnButtonDecided", () => Play.Scene() == "Top2" && Play.Idle(), 60);
+			Assert.Equal(2, Data.Character().GetID());
+			Assert.Equal(2, Server(u => u.current));
 		}
 	}
 }

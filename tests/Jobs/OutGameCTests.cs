@@ -232,5 +232,91 @@ namespace Tests.Jobs
 			Play.Press("BCR_Popup_Shop.OnButtonShikin", () => WebView() != null);
 			Assert.Equal(Host + "text/2", WebView());
 		}
+
+		static object Field(object o, string name)
+		{
+			for (Type t = o.GetType(); t != null; t = t.BaseType)
+			{
+				var f = t.GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.DeclaredOnly);
+				if (f != null) return f.GetValue(o);
+			}
+			return null;
+		}
+
+		static T Shown<T>() where T : UnityEngine.Component { return (T)UnityEngine.Object.FindObjectOfType(typeof(T)); }
+
+		// The battle select with the multi battles unlocked (battles 10 and 11 cleared) while these events run; the mode page's
+		// first-visit tutorial windows closed.
+		static void OpenEventBattle(params int[] events)
+		{
+			GameServer.Events = events;
+			Top2(10, 11);
+			OpenBattle();
+			Play.Until(() => { Player.Game.Touch(); return !OBMEREX_SingletonMonoBehaviour<BCR_TutorialWindowManager>.Instance.IsTutorialOpen(); });
+		}
+
+		// Taps a handler of the mode page's banner of that event type.
+		static void Banner(int type, string method, Func<bool> done)
+		{
+			var banners = UnityEngine.Object.FindObjectsOfType(typeof(BCR_UIPanelBattleBannerButton)).Cast<BCR_UIPanelBattleBannerButton>().ToList();
+			int n = banners.FindIndex(b => { var e = (BCF_OutGame_Battle.EventInfo)Field(b, "m_eventInfo"); return e.detail != null && e.data.type == type; });
+			Assert.True(n >= 0, "no banner of event " + type);
+			Play.Press("BCR_UIPanelBattleBannerButton." + method + " " + n, done);
+		}
+
+		// Job 21: the event banners' ranking buttons: the week's multi points and the single-battle stars (3017: borders of
+		// ranking_border_info, rewards of ranking_reward_info, the user's own points), then with the character event the
+		// character ranking (3018, ranking_chara_info).
+		[Fact]
+		public void RankingsShowTheServersBordersRewardsAndTheUsersPoints()
+		{
+			try
+			{
+				OpenEventBattle(1, 3);
+				Banner(1, "OnButtonRanking", () => Shown<BCR_Popup_MultiRanking>() != null && Field(Shown<BCR_Popup_MultiRanking>(), "m_Reward") != null);
+				var stars = Shown<BCR_Popup_MultiRanking>();
+				Assert.Equal(6, ((MbWeekRankingInfo)Field(stars, "m_Info")).my_point);
+				Assert.Equal(3, ((System.Collections.IList)Field(stars, "m_Border")).Count);
+				Play.Press("BCF_OutGame_Battle.OnCloseRankingWindow", () => !Play.Shown<BCR_Popup_MultiRanking>());
+				Banner(3, "OnButtonRanking", () => Shown<BCR_Popup_MultiRanking>() != null && Field(Shown<BCR_Popup_MultiRanking>(), "m_Reward") != null);
+				Assert.Equal(0, ((MbWeekRankingInfo)Field(Shown<BCR_Popup_MultiRanking>(), "m_Info")).my_point);
+				Play.Press("BCF_OutGame_Battle.OnCloseRankingWindow", () => !Play.Shown<BCR_Popup_MultiRanking>());
+
+				GameServer.Events = new[] { 4 };
+				Play.Press("BCF_OutGame_Battle.OnBackHome", () => Play.Scene() == "Top2");
+				Play.Until(() => { Player.Game.Touch(); return Play.Idle(); });
+				OpenBattle();
+				Banner(4, "OnButtonRanking", () => Shown<BCR_Popup_CharaRanking>() != null && ((System.Collections.IList)Field(Shown<BCR_Popup_CharaRanking>(), "m_charaList")).Count > 0);
+				Assert.Equal(new[] { 1, 2, 3 }, ((System.Collections.Generic.List<EventCharaRanking>)Field(Shown<BCR_Popup_CharaRanking>(), "m_charaList")).Select(c => c.chara).OrderBy(c => c));
+			}
+			finally { GameServer.Events = new[] { 5 }; }
+		}
+
+		// Job 22: the event war: its banner opens the entrance (mb_rvr_info: the teams, the fields, the weapons); the investment
+		// (3030) pays the set cash for the team (mb_rvr_invest); the ranking button (3032) shows the war's rankings
+		// (ranking_border_info 21, 22, mb_rvr_ranking); the sortie takes the chosen field's multi battle to the preparation.
+		[Fact]
+		public void EventWarEntranceTakesTheInvestmentAndLeadsToTheSortie()
+		{
+			OpenEventBattle(5);
+			Banner(5, "OnbuttonBody", () => Battle().GetSelectEventInfo().detail != null);
+			Play.Until(Ready);
+			int cash = BCR_UserData.Instance.GetCash(), invest = BCR_ParamManager.Instance.GetConstValue(BCR_Define_ConstValue.INVESTMENT_CASH);
+			Play.Press("BCF_OutGame_Battle.OnButtonEvInvestment", Play.Shown<BCR_PopupEVInvestment>);
+			ulong team = (ulong)Field(Shown<BCR_PopupEVInvestment>(), "m_teamCash");
+			Play.Press("BCR_PopupEVInvestment.OnInvestment", Play.Shown<BCR_Popup_WindowS>);
+			Assert.Equal(cash - invest, BCR_UserData.Instance.GetCash());
+			Play.Press("BCR_PopupEVInvestment.InvenstmentClose", () => !Play.Shown<BCR_Popup_WindowS>());
+			Assert.Equal(team + (ulong)invest, (ulong)Field(Shown<BCR_PopupEVInvestment>(), "m_teamCash"));
+			Play.Press("BCF_OutGame_BattleEvEntrance.OnCloseInvestment", () => !Play.Shown<BCR_PopupEVInvestment>());
+			Play.Press("BCF_OutGame_Battle.OnButtonEvRank", () => Shown<BCR_Popup_MultiRanking>() != null && Field(Shown<BCR_Popup_MultiRanking>(), "m_evMyData") != null);
+			Assert.Equal(BCR_UserData.Instance.GetUserId(), ((EventWarRanking)Field(Shown<BCR_Popup_MultiRanking>(), "m_evMyData")).uid);
+			Assert.Equal(invest, ((MbWeekRankingInfo)Field(Shown<BCR_Popup_MultiRanking>(), "m_evMyBorderCash")).my_point);
+			Play.Press("BCF_OutGame_BattleEvEntrance.OnButtonRewardClose", () => !Play.Shown<BCR_Popup_MultiRanking>());
+			Play.Press("BCF_OutGame_Battle.OnButtonEvMarshaling", () => Battle().GetSelectBattle() != null);
+			Play.Until(Ready);
+			Assert.True(Battle().IsMulti());
+			Assert.Equal(1, Battle().GetSelectBattle().id);
+		}
 	}
 }

@@ -1,3 +1,6 @@
+using System;
+using System.Linq;
+using System.Reflection;
 using Xunit;
 
 namespace Tests.Jobs
@@ -6,14 +9,49 @@ namespace Tests.Jobs
 	{
 		static BCR_TPS_Manager Tps { get { return BCR_TPS_Manager.Instance; } }
 
-		static bool Playing() { return Tps != null && Tps.GetPlayer() != null && Tps.GetPlayerController().IsEnable(); }
+		// The battle's state (BCR_TPS_Manager's state machine), "" when no battle runs.
+		static string State()
+		{
+			return Tps == null || Tps.GetPlayer() == null ? "" : typeof(BCR_TPS_Manager).GetMethod("GetState", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Tps, null).ToString();
+		}
 
 		static bool TutorialShown() { return OBMEREX_SingletonMonoBehaviour<BCR_TutorialWindowManager>.Instance.IsTutorialOpen(); }
 
 		static void Touch(string part, float seconds = 0, float dx = 0, float dy = 0) { Player.Game.Touch(part, seconds, dx, dy); }
 
 		// Holds the shoot stick (a second at a time) until the condition holds.
-		static void Shoot(System.Func<bool> done) { Play.Until(() => { Touch("BCR_TPS_PlayerController.m_shootStickCollider", 1); return done(); }, 60); }
+		static void Shoot(Func<bool> done, double seconds = 60) { Play.Until(() => { Touch("BCR_TPS_PlayerController.m_shootStickCollider", 1); return done(); }, seconds); }
+
+		// The battle select screen's page (its state).
+		static string BattleSelect()
+		{
+			UnityEngine.Object b = UnityEngine.Object.FindObjectOfType(typeof(BCF_OutGame_Battle));
+			return b == null ? "" : typeof(BCF_OutGame_Battle).GetField("m_state", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(b).ToString();
+		}
+
+		static string ServerBattleState(string name, int id)
+		{
+			User u = Store.Users.Values.First(x => x.name == name);
+			return u.stages.ContainsKey(id) ? "state " + u.stages[id].state + " star " + u.stages[id].star : "none";
+		}
+
+		// A user on the battle select screen with the single battles up to `cleared` cleared on the server (the test's shortcut
+		// for having played them; the mode page offers the latest cleared one), then the sortie of that battle: mission check,
+		// the support player (the first one), the sortie preparation and its start button.
+		static void Sortie(string name, int cleared)
+		{
+			Play.Top2(name);
+			User u = Store.Users.Values.First(x => x.name == name);
+			for (int id = 10; id <= cleared; id++) u.stages[id] = new Stage { id = id, stage = Master.Int(Master.Row("BattleSingle", id), "stage_id"), state = 2 };
+			u.progress = cleared;
+			// (and the unlock of the last battle's stage already shown on the battle select screen)
+			BCR_LocalSaveManager.Instance.AddUnlockStage(Master.Int(Master.Row("BattleSingle", cleared), "stage_id"));
+			Play.Press("BCF_OutGame_Top2.OnButtonBattle", () => Play.Scene() == "Battle" && !OBMEREX_SingletonMonoBehaviour<BCR_SceneManager>.Instance.IsSceneChange());
+			Play.Press("BCR_UIPanelMissionButton.OnButtonBody missoinButton", () => BattleSelect() == "MissionCheck");
+			Play.Press("BCF_OutGame_Battle.OnButtonMissionCheckOk", Play.Shown<BCR_Popup_FriendChoice>);
+			Play.Press("BCR_UIPanelUserStatusButton.OnClickButton 0", () => BattleSelect() == "Marshaling2");
+			Play.Press("BCF_OutGame_Battle.OnButtonMarshaling", () => Play.Scene() != "Battle", 60);
+		}
 
 		// Job 5: a new user's tutorial battle 10 "TRY UP": the prompts (shoot, move, reload, weapon change) take the player's
 		// input, the leader enemy's defeat clears the battle (single_battle_stage_clear), the result screen leads to Top2.
@@ -22,7 +60,7 @@ namespace Tests.Jobs
 		{
 			Play.Start();
 			Play.Press("BCR_OutGame_Title.OnButtonStart", Play.Shown<BCR_Popup_UserPolicy>, 60);
-			Play.Press("BCR_Popup_UserPolicy.OnButtonWindowUserPolicyOK", () => Playing() && TutorialShown(), 90);
+			Play.Press("BCR_Popup_UserPolicy.OnButtonWindowUserPolicyOK", () => State() == "Playable" && TutorialShown(), 90);
 			Shoot(() => !TutorialShown());
 			Play.Until(TutorialShown);
 			Play.Until(() => { Touch("BCR_TPS_UI.m_gameArea", 0.3f, 200); return !TutorialShown(); });
@@ -37,6 +75,96 @@ namespace Tests.Jobs
 			Assert.Equal(10, BCR_UserData.Instance.Status().GetProgress());
 			Play.Press("BCF_OutGame_Result2.OnButton", () => Play.Scene() == "Top2", 60);
 			Assert.True(BCR_UserData.Instance.Status().IsClearTutorial(BCR_UserData_Status.TutorialState.Battle00_Result));
+		}
+	
+		// Jobs 24 and 25: the sortie of standard battle 11 from the battle select screen; its prologue cut scene (scene
+		// TPS_Demo_0011) plays its caption and is skipped by the skip button; the stage script's in-battle cut scene plays when
+		// the first enemy falls and lets the leader in; the leader's defeat clears the battle: single_battle_stage_clear, whose
+		// answer (progress, cash, stars) the client applies; every enemy that entered was killed, so the achievement rate is 100.
+		[Fact]
+		public void StandardBattleFromTheSortieIsClearedWithItsCutScenes()
+		{
+			Sortie("Std" + DateTime.Now.Ticks % 100000, 10);
+			int cash = BCR_UserData.Instance.GetCash();
+			Play.Until(() => State() == "Prologue", 60);
+			BCR_CutScene_Manager cut = (BCR_CutScene_Manager)UnityEngine.Object.FindObjectOfType(typeof(BCR_CutScene_Manager));
+			Play.Until(() => cut.GetPlayCutScenePlayer().m_cutScene.RunningTime > 1.5f);
+			Assert.True(Tps.GetCaption().IsPlaying());
+			double skipped = Player.Game.Clock;
+			Touch("BCR_TPS_UI.m_cutSceneSkipButton");
+			Play.Until(() => State() == "Playable", 10);
+			Assert.True(Player.Game.Clock - skipped < 4, "the 8 s prologue ends on the skip button");
+			Shoot(() => cut.m_playCutSceneID == 1 && cut.GetPlayCutScenePlayer().m_cutScene.RunningTime > 0);
+			Shoot(() => Play.Scene() == "Result2");
+			Assert.Equal(100, BCR_TPS_Main.GetResult().achievementRate);
+			Assert.Equal(3, BCR_TPS_Main.GetResult().enemyKillCount);
+			Assert.Equal(11, BCR_UserData.Instance.Status().GetProgress());
+			Assert.Equal(cash + 100, BCR_UserData.Instance.GetCash());
+		}
+	
+		// Job 24, survival battle 12: the waves come from single_battle_stage_start's answer (enemies 1 and 2, the gold enemy 3
+		// as the third spawn, at most 3 in the field at the stage's entry points); a player who stays alive until the time
+		// limit (the data's shortest, 30 s) clears it.
+		[Fact]
+		public void SurvivalBattleIsClearedWhenThePlayerOutlastsTheWaves()
+		{
+			string name = "Sur" + DateTime.Now.Ticks % 100000;
+			Sortie(name, 12);
+			Play.Until(() => State() == "Playable", 60);
+			Play.Until(() => Tps.GetEnemyList().Count(e => e.IsActive()) == 3);
+			Assert.All(Tps.GetEnemyList().Where(e => e.IsActive()), e => Assert.Contains(e.GetKind(), new[] { 1, 2, 3 }));
+			Assert.Contains(Tps.GetEnemyList().Where(e => e.IsActive()), e => e.GetKind() == 3);
+			Play.Until(() => Play.Scene() == "Result2", 60);
+			Assert.Equal(0, BCR_TPS_Main.GetResult().enemyKillCount);
+			Assert.StartsWith("state 2", ServerBattleState(name, 12));
+		}
+
+		// Jobs 24 and 26, destroy battle 13: six kills clear it; the result screen offers the next battle of the chain for the
+		// gold enemy (List_Shop 1's 10 gold, no ticket: single_battle_stage_start with continue_flag 1); after the second battle
+		// "no" ends the chain: single_battle_stage_chain_finish gives a prize for each gold enemy goal reached.
+		[Fact]
+		public void DestroyBattlesChainOnTheResultScreenUntilTheChainIsFinished()
+		{
+			string name = "Des" + DateTime.Now.Ticks % 100000;
+			Sortie(name, 13);
+			int tickets = BCR_UserData.Instance.Character().GetSBTicketNow();
+			for (int battle = 0; battle < 2; battle++)
+			{
+				Play.Until(() => State() == "Playable", 60);
+				Shoot(() => Play.Scene() == "Result2", 120);
+				Assert.Equal(6, BCR_TPS_Main.GetResult().enemyKillCount);
+				Play.Press("BCF_OutGame_Result2.OnButton", Play.Shown<BCR_Popup_GoldEnemy>, 60);
+				if (battle > 0) break;
+				int gold = BCR_UserData.Instance.Status().GetGold();
+				Play.Press("BCF_OutGame_Result2.OnYesGoldEnemy", () => Play.Scene() != "Result2", 30);
+				Assert.Equal(gold - 10, BCR_UserData.Instance.Status().GetGold());
+				Assert.Equal(tickets, BCR_UserData.Instance.Character().GetSBTicketNow());
+			}
+			int kills = Store.Users.Values.First(x => x.name == name).sbGoldKills;
+			int before = BCR_UserData.Instance.Status().GetGold();
+			Play.Press("BCF_OutGame_Result2.EndGoldEnemy", () => !Play.Shown<BCR_Popup_GoldEnemy>());
+			Play.Until(() => Store.Users.Values.First(x => x.name == name).sbGoldKills == 0);
+			Assert.True(kills >= 1, "the gold enemy fell in the chain");
+			Assert.Equal(before + 10, BCR_UserData.Instance.Status().GetGold());
+		}
+
+		// Job 24a: the player falls in battle 11; the continue flow offers the continue item (200), buys it for 100 gold
+		// (shop_item_purchase), uses it (single_battle_stage_continue, shop_item_use) and the player comes back to the battle.
+		[Fact]
+		public void FallenPlayerBuysAndUsesTheContinueItemAndPlaysOn()
+		{
+			Sortie("Con" + DateTime.Now.Ticks % 100000, 10);
+			Play.Until(() => State() == "Playable", 60);
+			int gold = BCR_UserData.Instance.Status().GetGold();
+			Tps.GetPlayer().Kill(BCR_TPS_Actor.KillType.Normal);
+			Play.Until(Play.Shown<BCR_TPS_UIContinueCheckWindow>);
+			Player.Game.Tap("BCR_TPS_ContinueFlow.CheckContinue_NonItem_Agree");
+			Play.Until(() => BCR_UserData.Instance.GetItemNum(200) == 1 && Play.Shown<BCR_TPS_UIContinueCheckWindow>());
+			Assert.Equal(gold - 100, BCR_UserData.Instance.Status().GetGold());
+			Player.Game.Tap("BCR_TPS_ContinueFlow.CheckContinue_Item_Agree");
+			Play.Until(() => State() == "Playable");
+			Assert.Equal(0, BCR_UserData.Instance.GetItemNum(200));
+			Assert.Equal(Tps.GetPlayer().GetMaxLife(), Tps.GetPlayer().GetLife());
 		}
 	}
 }
