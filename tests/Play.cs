@@ -72,11 +72,12 @@ namespace Tests
 			Until(Idle);
 		}
 
-		// Top2 waits for the player: no scene change, no popup, the status bar takes input.
+		// Top2 waits for the player: its own state (private) is Idle, no scene change, no popup, the status bar takes input.
 		public static bool Idle()
 		{
-			return Scene() == "Top2" && !OBMEREX_SingletonMonoBehaviour<BCR_SceneManager>.Instance.IsSceneChange()
-				&& BCR_PopupManager.Instance.IsClose() && BCF_OutGame_StatusBar.Input();
+			UnityEngine.Object top = UnityEngine.Object.FindObjectOfType(typeof(BCF_OutGame_Top2));
+			return top != null && typeof(BCF_OutGame_Top2).GetField("m_state", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(top).ToString() == "Idle"
+				&& !OBMEREX_SingletonMonoBehaviour<BCR_SceneManager>.Instance.IsSceneChange() && BCR_PopupManager.Instance.IsClose() && BCF_OutGame_StatusBar.Input();
 		}
 
 		public static bool Shown<T>() where T : UnityEngine.Component

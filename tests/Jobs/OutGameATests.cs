@@ -39,6 +39,20 @@ namespace Tests.Jobs
 			Play.Until(() => Player.Game.Wired(spec.Split(' ')[0]) && Player.Game.Tap(spec).StartsWith("tapped"));
 		}
 
+		// Presses the button wired to Class.Method again each second (while the screen is not ready for it) until the
+		// condition holds.
+		static void Answer(string spec, Func<bool> done)
+		{
+			System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew();
+			double next = 0;
+			Play.Until(() =>
+			{
+				if (done()) return true;
+				if (watch.Elapsed.TotalSeconds >= next && Player.Game.Wired(spec.Split(' ')[0]) && Player.Game.Tap(spec).StartsWith("tapped")) next = watch.Elapsed.TotalSeconds + 1;
+				return false;
+			});
+		}
+
 		// The app started again on this install: the title logs the same user in and loads the home.
 		static void Relaunch()
 		{
@@ -268,7 +282,7 @@ namespace Tests.Jobs
 			Answer("BCR_Popup_PresentBox.OnClickItem Welcome");
 			Answer("BCR_Popup_PresentBox.BeginWindowPresentBoxResponse");
 			Play.Until(() => Label("400"));
-			Answer("BCR_Popup_PresentBox.OnButtonAllReceive");
+			Answer("BCR_Popup_PresentBox.OnButtonAllReceive", () => Player.Game.Wired("BCR_Popup_PresentBox.OnButtonWindowAllReciveYes"));
 			Answer("BCR_Popup_PresentBox.OnButtonWindowAllReciveYes");
 			Answer("BCR_Popup_PresentBox.BeginWindowPresentBoxResponse");
 			Play.Until(() => Label("3,500"));
@@ -287,7 +301,7 @@ namespace Tests.Jobs
 			Server(u => { u.AddItem(3000, 99); u.AddPresent(User.ITEM, 3000, "Ticket"); });
 			Relaunch();
 			Play.Until(Play.Idle);
-			Player.Game.Tap("BCF_OutGame_Top2.OnButtonPresent");
+			Play.Press("BCF_OutGame_Top2.OnButtonPresent", Play.Shown<BCR_Popup_PresentBox>);
 			Answer("BCR_Popup_PresentBox.OnClickItem Ticket");
 			Play.Until(() => Popup(510));
 			Assert.Equal(2, Server(u => u.presents.Count));
@@ -321,7 +335,8 @@ namespace Tests.Jobs
 		[Fact]
 		public void FriendRequestsFromTheProfileOfAPlayerFound()
 		{
-			Play.Top2("Friend2");
+			var lg = new System.Text.StringBuilder(); Play.Top2("Friend2", x => lg.AppendLine(x));
+			try {
 			int other = 0, full = 0;
 			lock (Store.Lock)
 			{
@@ -350,6 +365,7 @@ namespace Tests.Jobs
 				Assert.Contains(Data.GetUserId(), Store.Users[other].offers);
 				Assert.DoesNotContain(Data.GetUserId(), Store.Users[full].offers);
 			}
+			} catch (Exception e) { throw new Exception(lg.ToString(), e); }
 		}
 
 		// ---- job 20: daily missions ----

@@ -264,9 +264,8 @@ namespace Tests.Jobs
 			Play.Press("BCR_UIPanelBattleBannerButton." + method + " " + n, done);
 		}
 
-		// Job 21: the event banners' ranking buttons: the week's multi points and the single-battle stars (3017: borders of
-		// ranking_border_info, rewards of ranking_reward_info, the user's own points), then with the character event the
-		// character ranking (3018, ranking_chara_info).
+		// Job 21: the event banners' ranking buttons: the single-battle stars and the week's multi points (3017: borders of
+		// ranking_border_info, rewards of ranking_reward_info, the user's own points).
 		[Fact]
 		public void RankingsShowTheServersBordersRewardsAndTheUsersPoints()
 		{
@@ -280,12 +279,17 @@ namespace Tests.Jobs
 				Play.Press("BCF_OutGame_Battle.OnCloseRankingWindow", () => !Play.Shown<BCR_Popup_MultiRanking>());
 				Banner(3, "OnButtonRanking", () => Shown<BCR_Popup_MultiRanking>() != null && Field(Shown<BCR_Popup_MultiRanking>(), "m_Reward") != null);
 				Assert.Equal(0, ((MbWeekRankingInfo)Field(Shown<BCR_Popup_MultiRanking>(), "m_Info")).my_point);
-				Play.Press("BCF_OutGame_Battle.OnCloseRankingWindow", () => !Play.Shown<BCR_Popup_MultiRanking>());
+			}
+			finally { GameServer.Events = new[] { 5 }; }
+		}
 
-				GameServer.Events = new[] { 4 };
-				Play.Press("BCF_OutGame_Battle.OnBackHome", () => Play.Scene() == "Top2");
-				Play.Until(() => { Player.Game.Touch(); return Play.Idle(); });
-				OpenBattle();
+		// Job 21: with the character event the banner's ranking button shows the characters' ranking (3018, ranking_chara_info).
+		[Fact]
+		public void CharacterRankingListsTheCharacters()
+		{
+			try
+			{
+				OpenEventBattle(4);
 				Banner(4, "OnButtonRanking", () => Shown<BCR_Popup_CharaRanking>() != null && ((System.Collections.IList)Field(Shown<BCR_Popup_CharaRanking>(), "m_charaList")).Count > 0);
 				Assert.Equal(new[] { 1, 2, 3 }, ((System.Collections.Generic.List<EventCharaRanking>)Field(Shown<BCR_Popup_CharaRanking>(), "m_charaList")).Select(c => c.chara).OrderBy(c => c));
 			}
@@ -317,6 +321,72 @@ namespace Tests.Jobs
 			Play.Until(Ready);
 			Assert.True(Battle().IsMulti());
 			Assert.Equal(1, Battle().GetSelectBattle().id);
+		}
+
+		static bool LoggedIn() { var l = OBMEREX_SingletonMonoBehaviour<BCR_LoginManager>.Instance; return l != null && l.IsLoggedIn(); }
+
+		// Presses an IMGUI button of a debug scene and runs the game until the condition holds.
+		static void Click(string text, Func<bool> done)
+		{
+			Player.Game.Click(text);
+			Play.Until(done);
+		}
+
+		// Debug scene Test_Belbenix_Network: its pages log in (the debug device id) and call the APIs with the values typed
+		// into their fields: a single battle start pays a ticket, the ticket recoveries (single_battle_ticket_recovery,
+		// mb_ticket_recovery) refill them for gold, an item is bought.
+		[Fact]
+		public void NetworkTestSceneLogsInAndCallsTheApis()
+		{
+			Play.Start("Test_Belbenix_Network");
+			Click("Login", LoggedIn);
+			Player.Game.Type("battle_id", "11");
+			Play.Until(() => UnityEngine.EngineHost.GuiTexts.Contains("11"));
+			Click("Start", () => Chara().GetSBTicketNow() == 4);
+			int gold = BCR_UserData.Instance.Status().GetGold();
+			Click("Recovery", () => Chara().GetSBTicketNow() == 5);
+			Assert.Equal(gold - 5, BCR_UserData.Instance.Status().GetGold());
+			Player.Game.Type("item_id", "100");
+			Play.Until(() => UnityEngine.EngineHost.GuiTexts.Contains("100"));
+			Click("ItemBuy", () => BCR_UserData.Instance.GetItemNum(100) == 1);
+			Click("MB", () => UnityEngine.EngineHost.GuiTexts.Contains("[Connect]"));
+			Click("Recovery", () => BCR_UserData.Instance.Status().GetGold() == gold - 60);
+		}
+
+		// Debug scene Test_Belbenix_EventWar: it logs in, shows the war (mb_rvr_info), invests (mb_rvr_invest) and sorties into
+		// a field's multi battle (mb_info, then the matching socket).
+		[Fact]
+		public void EventWarTestSceneShowsTheWarAndSorties()
+		{
+			Play.Start("Test_Belbenix_EventWar");
+			Click("ログイン開始！！", LoggedIn);
+			Click("大規模戦情報取得", () => UnityEngine.EngineHost.GuiTexts.Any(t => t.StartsWith("チーム資金:")));
+			string before = UnityEngine.EngineHost.GuiTexts.First(t => t.StartsWith("チーム資金:"));
+			Click("出資実行", () => BCR_UserData.Instance.GetCash() < 3000);
+			Click("大規模戦情報取得", () => UnityEngine.EngineHost.GuiTexts.First(t => t.StartsWith("チーム資金:")) != before);
+			Click("出撃", () => BCR_WebSocketManager.Instance.IsConnect() && UnityEngine.EngineHost.GuiTexts.Contains("[Send Ready]") || UnityEngine.EngineHost.GuiTexts.Any(t => t.StartsWith("state : 1")));
+		}
+
+		// Debug scene BCF_OutGame_BootMock: a mock boot straight into the home screen (no title, no login).
+		[Fact]
+		public void BootMockGoesStraightToTheHome()
+		{
+			Play.Start("BCF_OutGame_BootMock");
+			Play.Until(() => Play.Scene() == "Top2");
+		}
+
+		// Debug scene BCR_PopupEditor: a popup viewer: the number typed in its field opens that popup (here the ticket popups
+		// 3014 and 3015); Close closes it.
+		[Fact]
+		public void PopupEditorOpensThePopupOfTheTypedNumber()
+		{
+			Play.Start("BCR_PopupEditor");
+			Play.Until(() => UnityEngine.EngineHost.GuiTexts.Contains("[Play]"));
+			Player.Game.Type("[Play]", "3014");
+			Click("Open ID=3014", () => Play.Shown<BCR_Popup_Shortage_Ticket>() && !BCR_PopupManager.Instance.IsOpenAnimation());
+			Click("Close", () => !Play.Shown<BCR_Popup_Shortage_Ticket>());
+			Player.Game.Type("[Play]", "3015");
+			Click("Open ID=3015", Play.Shown<BCR_Popup_FullTicket>);
 		}
 	}
 }

@@ -157,12 +157,12 @@ namespace Tests.Jobs
 			Play.Until(() => State() == "Playable", 60);
 			int gold = BCR_UserData.Instance.Status().GetGold();
 			Tps.GetPlayer().Kill(BCR_TPS_Actor.KillType.Normal);
-			Play.Until(Play.Shown<BCR_TPS_UIContinueCheckWindow>);
-			Player.Game.Tap("BCR_TPS_ContinueFlow.CheckContinue_NonItem_Agree");
-			Play.Until(() => BCR_UserData.Instance.GetItemNum(200) == 1 && Play.Shown<BCR_TPS_UIContinueCheckWindow>());
+			Play.Until(Play.Shown<BCR_TPS_UIContinueCheckWindow>); Player.Game.Run(2);
+			var btn = UnityEngine.GameObject.Find("Button2"); var cams = UnityEngine.Object.FindObjectsOfType(typeof(UICamera)).Cast<UICamera>().Select(c => c.name + ":" + c.enabled + ":" + c.eventReceiverMask.value + ":" + (c.GetComponent<UnityEngine.Camera>() != null ? c.GetComponent<UnityEngine.Camera>().enabled.ToString() : "-"));
+			Assert.True(false, "DBG " + btn.activeInHierarchy + " layer " + btn.layer + " col " + (btn.GetComponent<UnityEngine.Collider>() == null ? "none" : btn.GetComponent<UnityEngine.Collider>().enabled.ToString()) + " cams " + string.Join(";", cams));
+			Play.Press("BCR_TPS_ContinueFlow.CheckContinue_NonItem_Agree", () => BCR_UserData.Instance.GetItemNum(200) == 1);
 			Assert.Equal(gold - 100, BCR_UserData.Instance.Status().GetGold());
-			Player.Game.Tap("BCR_TPS_ContinueFlow.CheckContinue_Item_Agree");
-			Play.Until(() => State() == "Playable");
+			Play.Press("BCR_TPS_ContinueFlow.CheckContinue_Item_Agree", () => State() == "Playable");
 			Assert.Equal(0, BCR_UserData.Instance.GetItemNum(200));
 			Assert.Equal(Tps.GetPlayer().GetMaxLife(), Tps.GetPlayer().GetLife());
 		}
