@@ -16,6 +16,7 @@ namespace Tests
 		public static void Start(string scene = "Boot", bool skipTutorialBattle = false)
 		{
 			if (s_host == null) s_host = new Uri(GameServer.Start(0).Urls.First()).Authority;
+			EndApp();
 			Game.Start();
 			Player.Game.Log = s => { };
 			Player.Game.SkipTutorialBattle = skipTutorialBattle;
@@ -27,11 +28,24 @@ namespace Tests
 		public static void Restart()
 		{
 			string dir = UnityEngine.EngineHost.PersistentDataPath;
+			EndApp();
 			UnityEngine.EngineHost.Reset();
 			UnityEngine.EngineHost.PersistentDataPath = dir;
 			OBMEREX.Network.NetworkTaskManager.DeleteAllTask();
 			Player.Game.Setup(s_host);
 			Player.Game.Start("Boot");
+		}
+
+		// The app of the test before ends as its process would: its multi-battle socket closes (the server's room lets the
+		// player go), and the game's static worlds are gone: the battle it may have cut off mid-way (a next battle's
+		// BCR_TPS_Manager.Initialize would keep it, and BCR_TPS_Manager.Instance would show that old battle) and the
+		// out-game database of the last user (BCF_OutGame_Database.Initialize keeps it too).
+		static void EndApp()
+		{
+			if (OBMEREX_SingletonMonoBehaviour<OBMEREX_WebSocketManager>.Instance != null) OBMEREX_SingletonMonoBehaviour<OBMEREX_WebSocketManager>.Instance.Close();
+			BCR_TPS_Manager.s_instance = null;
+			BCR_TPS_NetworkManager.Exit();
+			typeof(BCF_OutGame_Database).GetField("s_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 		}
 
 		// Runs the game in real time, as the Player does, until the condition holds.
@@ -52,7 +66,8 @@ namespace Tests
 
 		// A fresh install, past the tutorial battle: logs in as a new user, registers the name in the greeting talk,
 		// declines the tutorial, closes the news and returns once Top2 is idle (the home checks done). log: the Player's log.
-		public static void Top2(string name, Action<string> log = null)
+		// tutorial: returns at the tutorial question instead.
+		public static void Top2(string name, Action<string> log = null, bool tutorial = false)
 		{
 			Start("Boot", true);
 			if (log != null) Player.Game.Log = log;
@@ -65,6 +80,7 @@ namespace Tests
 			Until(Shown<BCR_Popup_WindowS>);
 			Press("BCR_Popup_UserSignup.OnWindowSignup", () => !Shown<BCR_Popup_WindowS>());
 			Until(() => BCR_PopupManager.Instance.IsOpen() && OBMEREX_SingletonMonoBehaviour<BCR_SceneManager>.Instance.GetCurrentSceneId() == BCR_SceneManager.SCENE_ID.TOP_TUTORIAL);
+			if (tutorial) return;
 			Press("BCF_OutGame_Top2.NoTutorial", () => OBMEREX_SingletonMonoBehaviour<BCR_TutorialWindowManager>.Instance.IsTutorialOpen());
 			Until(() => { Player.Game.Touch(); return !OBMEREX_SingletonMonoBehaviour<BCR_TutorialWindowManager>.Instance.IsTutorialOpen(); });
 			Until(() => Shown<BCR_Popup_Information>() || Idle());

@@ -9,7 +9,8 @@ using Xunit;
 namespace Tests.Jobs
 {
 	// Jobs 23 and 24: multi-battle matching from the battle select and the multi battle with its result, over the
-	// game server stand-in's WebSocket. Every test leaves no room behind: a room the next test could match into.
+	// game server stand-in's WebSocket. No test leaves a player in a room the next test could match into (the fixture's
+	// Play.Start closes the last game's socket; Alpha's socket closes in Dispose).
 	public class MultiTests : IDisposable
 	{
 		// The server's stand-in player Alpha, which plays the other human of a room over its own socket.
@@ -27,7 +28,6 @@ namespace Tests.Jobs
 		{
 			GameServer.Events = m_events;
 			if (m_other != null) m_other.Dispose();
-			if (BCR_WebSocketManager.Instance != null) BCR_WebSocketManager.Instance.Disconnect();
 		}
 
 		// Job 23: random matching fills the room with the stand-in players, pays a multi ticket and loads the battle,

@@ -33,10 +33,18 @@ namespace Tests.Jobs
 			Play.Until(() => OBMEREX_SingletonMonoBehaviour<BCR_SceneManager>.Instance.IsSceneChange());
 		}
 
+		// No popup is opening or closing (a person taps what has come to rest; the popup manager drops a close asked
+		// while another popup is still closing).
+		static bool Settled()
+		{
+			OBMEREX_PopupManager.State s = BCR_PopupManager.Instance.GetState();
+			return s == OBMEREX_PopupManager.State.Open || s == OBMEREX_PopupManager.State.Close;
+		}
+
 		// Presses the button wired to Class.Method once it is shown and takes taps (a popup's button, a list's row).
 		static void Answer(string spec)
 		{
-			Play.Until(() => Player.Game.Wired(spec.Split(' ')[0]) && Player.Game.Tap(spec).StartsWith("tapped"));
+			Play.Until(() => Settled() && Player.Game.Wired(spec.Split(' ')[0]) && Player.Game.Tap(spec).StartsWith("tapped"));
 		}
 
 		// Presses the button wired to Class.Method again each second (while the screen is not ready for it) until the
@@ -48,7 +56,7 @@ namespace Tests.Jobs
 			Play.Until(() =>
 			{
 				if (done()) return true;
-				if (watch.Elapsed.TotalSeconds >= next && Player.Game.Wired(spec.Split(' ')[0]) && Player.Game.Tap(spec).StartsWith("tapped")) next = watch.Elapsed.TotalSeconds + 1;
+				if (watch.Elapsed.TotalSeconds >= next && Settled() && Player.Game.Wired(spec.Split(' ')[0]) && Player.Game.Tap(spec).StartsWith("tapped")) next = watch.Elapsed.TotalSeconds + 1;
 				return false;
 			});
 		}
@@ -187,12 +195,12 @@ namespace Tests.Jobs
 			Player.Game.Tap("BCF_OutGame_Top2.OnButtonBallon");
 			Play.Until(() => Top2State() == "Talk");
 			Assert.Equal(BCR_SceneManager.SCENE_ID.TOP_TALK, OBMEREX_SingletonMonoBehaviour<BCR_SceneManager>.Instance.GetCurrentSceneId());
-			Player.Game.Tap("BCF_OutGame_Top2.OnButtonTalkNext");
+			Play.Until(() => Player.Game.Tap("BCF_OutGame_Top2.OnButtonTalkNext").StartsWith("called"));
 			Play.Until(Play.Idle);
 			Server(u => { u.progress = 12; u.titles.Add(11); });
 			Relaunch();
 			Play.Until(() => Top2State() == "Talk");
-			Player.Game.Tap("BCF_OutGame_Top2.OnButtonTalkNext");
+			Play.Press("BCF_OutGame_Top2.OnButtonTalkNext", () => Player.Game.Wired("BCR_OutGame_TalkManager.YesReview"));
 			Answer("BCR_OutGame_TalkManager.YesReview");
 			Play.Until(() => UnityEngine.EngineHost.LastOpenedUrl != null);
 			Assert.EndsWith("/text/5", UnityEngine.EngineHost.LastOpenedUrl);
@@ -269,6 +277,26 @@ namespace Tests.Jobs
 			Assert.EndsWith("/text/banner", WebPage());
 		}
 
+		// Jobs 7 and 11: the home's gacha banner opens the gacha window (5003); with the armour box full a draw offers the
+		// extension (1020) instead: "yes" buys it for the item's gold (shop_item_purchase, item 2000) and the box holds 10 more.
+		[Fact]
+		public void GachaBannerWithTheArmourBoxFullSellsTheExtension()
+		{
+			Play.Top2("Extend1");
+			Server(u => { while (u.armours.Count < 50) u.AddArmour(1401); });
+			Relaunch();
+			Play.Until(Play.Idle);
+			Play.Press("BCR_UIPanelBanner.OnButton 2", Play.Shown<BCR_Popup_Gacha>);
+			BCR_TutorialWindowManager windows = OBMEREX_SingletonMonoBehaviour<BCR_TutorialWindowManager>.Instance;
+			Play.Until(windows.IsTutorialOpen);
+			Play.Until(() => { Player.Game.Touch(); return !windows.IsTutorialOpen(); });
+			Answer("BCR_UIGachaButton.ClickGacha");
+			Answer("BCR_PopupManager._onWindow1020Yes");
+			Play.Until(() => Data.Armour().GetCapacity() == 60);
+			Assert.Equal(200, Data.Status().GetGold());
+			Assert.Equal(200, Server(u => u.gold.free + u.gold.purchase));
+		}
+
 		// ---- job 12: presents ----
 
 		// Job 12: a present received alone and the rest received all at once (home_present_list, home_present_receive)
@@ -310,13 +338,22 @@ namespace Tests.Jobs
 
 		// ---- job 13: friends ----
 
+		// Opens the friends window and waits for its friend list (the offer badge shows the new user's one offer), as a
+		// person looks at the list before changing the tab (a tab changed while a list request is starting makes .NET's
+		// HttpWebRequest.Abort, under the tab's CancelAllDelete, throw).
+		static void Friends()
+		{
+			Player.Game.Tap("BCF_OutGame_Top2.OnButtonFriend");
+			Play.Until(() => Player.Game.Screen().Contains("offer_label: 1\n"));
+		}
+
 		// Job 13: a friend offer is accepted (friend_request_list, friend_request_accept) and the friend released again
 		// (friend_list, friend_release).
 		[Fact]
 		public void FriendOfferIsAcceptedAndTheFriendReleased()
 		{
 			Play.Top2("Friend1");
-			Player.Game.Tap("BCF_OutGame_Top2.OnButtonFriend");
+			Friends();
 			Answer("BCR_Popup_Friend.OnTabOffer");
 			Answer("BCR_UIPanelUserStatusButton.OnClickOK 0");
 			Answer("BCR_Popup_Friend.OnFriendAgreeYes");
@@ -330,13 +367,24 @@ namespace Tests.Jobs
 			Assert.Equal(0, BCF_OutGame_Database.Instance.GetTop().GetFriendOfferNum());
 		}
 
+		// Job 13: a refused offer (friend_request_reject) leaves the server and the badge, and makes no friend.
+		[Fact]
+		public void FriendOfferIsRefused()
+		{
+			Play.Top2("Friend3");
+			Friends();
+			Answer("BCR_Popup_Friend.OnTabOffer");
+			Answer("BCR_UIPanelUserStatusButton.OnClickNG 0");
+			Play.Until(() => Server(u => u.offers.Count) == 0 && BCF_OutGame_Database.Instance.GetTop().GetFriendOfferNum() == 0);
+			Assert.Equal(0, Server(u => u.friends.Count));
+		}
+
 		// Job 13: a player found by ID (user_detail) gets a friend request from the profile (friend_request); one whose
 		// friend list is full refuses it (703040) and the code closes the profile; an unknown ID shows the search error.
 		[Fact]
 		public void FriendRequestsFromTheProfileOfAPlayerFound()
 		{
-			var lg = new System.Text.StringBuilder(); Play.Top2("Friend2", x => lg.AppendLine(x));
-			try {
+			Play.Top2("Friend2");
 			int other = 0, full = 0;
 			lock (Store.Lock)
 			{
@@ -344,28 +392,29 @@ namespace Tests.Jobs
 				User f = Store.Login("friend2-full"); f.name = "Full"; full = f.uid;
 				for (int i = 0; i < 50; i++) f.friends.Add(0);
 			}
-			Player.Game.Tap("BCF_OutGame_Top2.OnButtonFriend");
+			Friends();
 			Answer("BCR_Popup_Friend.OnTabSearch");
 			Play.Until(() => Player.Game.Input("0 999999999").StartsWith("typed"));
 			Answer("BCR_Popup_Friend.OnInputSubmit");
 			Play.Until(() => UnityEngine.Object.FindObjectsOfType(typeof(UILabel)).Cast<UILabel>().Any(l => l.name == "BCR_Label_error"));
 			foreach (int uid in new[] { other, full })
 			{
-				Player.Game.Input("0 " + uid);
+				Play.Until(() => Player.Game.Input("0 " + uid).StartsWith("typed"));
 				Answer("BCR_Popup_Friend.OnInputSubmit");
 				Play.Until(Play.Shown<BCR_Popup_UserStatus>);
 				Answer("BCR_Popup_UserStatus.OnButtonNetworkFriend");
-				if (uid == other) Answer("BCR_Popup_UserStatus.OnCloseFriendRequestEnd");
-				Play.Until(() => !Play.Shown<BCR_Popup_UserStatus>() || Player.Game.Wired("BCR_Popup_UserStatus.OnButtonClose"));
-				if (Play.Shown<BCR_Popup_UserStatus>()) Answer("BCR_Popup_UserStatus.OnButtonClose");
-				Play.Until(() => !Play.Shown<BCR_Popup_UserStatus>());
+				if (uid == other)
+				{
+					Answer("BCR_Popup_UserStatus.OnCloseFriendRequestEnd");
+					Answer("BCR_Popup_UserStatus.OnButtonClose");
+				}
+				Play.Until(() => !Play.Shown<BCR_Popup_UserStatus>() && !BCR_NetworkInterface.IsBusy());
 			}
 			lock (Store.Lock)
 			{
 				Assert.Contains(Data.GetUserId(), Store.Users[other].offers);
 				Assert.DoesNotContain(Data.GetUserId(), Store.Users[full].offers);
 			}
-			} catch (Exception e) { throw new Exception(lg.ToString(), e); }
 		}
 
 		// ---- job 20: daily missions ----

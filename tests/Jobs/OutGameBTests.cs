@@ -32,17 +32,20 @@ namespace Tests.Jobs
 		}
 
 		// From the home to a screen through its button on the home, the screen's first-visit tutorial windows closed.
-		static void Open(string handler, string scene)
+		static void Open(string handler, BCR_SceneManager.SCENE_ID screen)
 		{
-			Play.Press("BCF_OutGame_Top2." + handler, () => Play.Scene() == scene, 60);
+			// A screen left with CACHE comes back without a scene load: the scene manager's current screen tells.
+			Play.Press("BCF_OutGame_Top2." + handler, () => OBMEREX_SingletonMonoBehaviour<BCR_SceneManager>.Instance.GetCurrentSceneId() == screen, 60);
 			Play.Until(Idle, 60);
 			CloseTutorials();
 		}
 
-		// Back home with the screen's back button.
+		// Back home with the screen's back button (the login bonus of a day begun meanwhile closed, as a person does).
 		static void Back(string screen)
 		{
-			Play.Press(screen + ".OnButtonBack", () => Play.Scene() == "Top2" && Play.Idle(), 60);
+			Play.Press(screen + ".OnButtonBack", () => Play.Scene() == "Top2", 60);
+			Play.Until(() => Play.Idle() || Player.Game.Wired("BCF_OutGame_Top2.EndLoginBonusCheck"), 60);
+			if (!Play.Idle()) Tap("BCF_OutGame_Top2.EndLoginBonusCheck", Play.Idle, 60);
 		}
 
 		// Each tutorial window the screen opens (one after another) closes on a touch of the screen.
@@ -84,7 +87,7 @@ namespace Tests.Jobs
 
 		static void Gacha(string button)
 		{
-			Open("OnButtonGacha", "Gacha");
+			Open("OnButtonGacha", BCR_SceneManager.SCENE_ID.GACHA);
 			Draw(button);
 		}
 
@@ -95,10 +98,10 @@ namespace Tests.Jobs
 			CloseTutorials();
 		}
 
-		// A list panel showing the sprite (its Nth), then the bottom-right button until the state.
+		// A list panel showing the sprite (its Nth), once the list shows it and takes taps; then the bottom-right button until the state.
 		static void Pick(string panel, string sprite, int n = 0)
 		{
-			Assert.StartsWith("called", Player.Game.Tap(panel + ".OnTapPanel " + sprite + " " + n));
+			Play.Until(() => Player.Game.Tap(panel + ".OnTapPanel " + sprite + " " + n).StartsWith("called"));
 			Player.Game.Run(1);
 		}
 
@@ -125,6 +128,23 @@ namespace Tests.Jobs
 			Assert.Equal(3, Data.Armour().GetArmours().Max(a => a.GetRank()));
 		}
 
+		// Job 14 from the home: the gacha banner opens the gacha window (5003, gacha_list); its cash row draws
+		// (gacha_lottery) through the stage as the gacha screen does.
+		[Fact]
+		public void HomeBannerOpensTheGachaWindowThatDraws()
+		{
+			Home();
+			int armours = Data.Armour().GetArmours().Count;
+			Tap("BCR_UIPanelBanner.OnButton 2", () => Popup((int)BCR_CommonPopup.Gacha) && Player.Game.Wired("BCR_UIGachaButton.ClickGacha"));
+			CloseTutorials();
+			Tap("BCR_UIGachaButton.ClickGacha", () => Popup((int)BCR_CommonPopup.WindowS));
+			Tap("BCR_UIGachaButton.RunGacha", () => Play.Scene() == "GachaStage", 60);
+			Reveal();
+			Assert.Equal(2000, Data.GetCash());
+			Assert.Equal(2000, Server(u => u.Cur().cash));
+			Assert.Equal(armours + 1, Server(u => u.armours.Count));
+		}
+
 		// The 10-draw costs 270 gold and always brings the limit-over material; a draw the user cannot pay opens the
 		// gold shortage window (5101) and spends nothing; a gacha ticket pays a single draw instead of gold.
 		[Fact]
@@ -142,14 +162,16 @@ namespace Tests.Jobs
 			Assert.Equal(30, Server(u => u.gold.free));
 			Tap("BCR_UIPanelGachaButtonBase.PopupClose", () => !BCR_PopupManager.Instance.IsOpen());
 
+			// A ticket the server holds reaches the client with the next draw's result; the banner then takes tickets.
 			Server(u => u.AddItem(3000, 1));
-			Back("BCF_OutGame_Gacha");
-			Open("OnButtonGacha", "Gacha");
 			Draw("S.OnClickGachaLeft");
-			Assert.Equal(30, Data.Status().GetGold());
+			Assert.Equal(0, Data.Status().GetGold());
+			Assert.Equal(1, Data.GetItemNum(3000));
+			Draw("S.OnClickGachaLeft");
+			Assert.Equal(0, Server(u => u.gold.free));
 			Assert.Equal(0, Data.GetItemNum(3000));
 			Assert.Equal(0, Server(u => u.ItemNum(3000)));
-			Assert.Equal(20, Server(u => u.armours.Count));
+			Assert.Equal(21, Server(u => u.armours.Count));
 		}
 
 		// ---- job 15: shop ----
@@ -157,7 +179,7 @@ namespace Tests.Jobs
 		static void Shop(BCR_Popup_Shop.ShopTab tab)
 		{
 			Play.Press("BCF_OutGame_StatusBar.OnButtonShop", Play.Shown<BCR_Popup_Shop>);
-			Player.Game.Run(1);
+			Play.Until(() => BCR_PopupManager.Instance.GetState() == OBMEREX_PopupManager.State.Open);
 			if (tab == BCR_Popup_Shop.ShopTab.Item) Tap("BCR_Popup_Shop.OnTabItem", () => Player.Game.Screen().Contains("UI_Item_0100"));
 			else Play.Until(() => Player.Game.Wired("BCR_UIPanelShopButton.OnButtonChoice"));
 		}
@@ -246,7 +268,7 @@ namespace Tests.Jobs
 			Shop(BCR_Popup_Shop.ShopTab.Item);
 			Buy("UI_Item_0301");
 			Tap("BCR_Popup_Shop.OnButtonBack", () => !Play.Shown<BCR_Popup_Shop>());
-			Open("OnButtonShop", "LoadoutShop");
+			Open("OnButtonShop", BCR_SceneManager.SCENE_ID.SHOP_LOADOUT);
 			Tap("BCR_UIPanelShopLoadoutButton.OnButtonChoice UI_Loadout_0106", () => Play.Shown<BCR_Popup_BlueprintLess>());
 			Assert.False(Owns(106));
 			Assert.Equal(1, Server(u => u.ItemNum(301)));
@@ -259,7 +281,7 @@ namespace Tests.Jobs
 			Buy("UI_Item_0301");
 			Tap("BCR_Popup_Shop.OnButtonBack", () => !Play.Shown<BCR_Popup_Shop>());
 			Assert.Equal(300, Data.Status().GetGold());
-			Open("OnButtonShop", "LoadoutShop");
+			Open("OnButtonShop", BCR_SceneManager.SCENE_ID.SHOP_LOADOUT);
 			Develop("UI_Loadout_0106");
 			Assert.Equal(1000, Data.GetCash());
 			Assert.Equal(1000, Server(u => u.Cur().cash));
@@ -284,7 +306,7 @@ namespace Tests.Jobs
 		public void EquippingChangesWhatTheBattleUses()
 		{
 			Home();
-			Open("OnButtonArmour", "Customize");
+			Open("OnButtonArmour", BCR_SceneManager.SCENE_ID.CUSTOMIZE);
 			SubScreen("OnButtonChange", BCF_OutGame_Customize.CustomizeState.SELECT_CHANGE);
 			Pick("BCR_UIPanelArmourButton", "UI_Armour_1102");
 			Assert.True(Customize.IsCustomizeState(BCF_OutGame_Customize.CustomizeState.CONFIRM_CHANGE));
@@ -293,7 +315,7 @@ namespace Tests.Jobs
 			Assert.Equal(Data.Character().GetEquipArmours().Select(a => a.GetDBID()), Server(u => u.Cur().eq_armours));
 			Back("BCF_OutGame_Customize");
 
-			Open("OnButtonLoadout", "Customize");
+			Open("OnButtonLoadout", BCR_SceneManager.SCENE_ID.CUSTOMIZE);
 			SubScreen("OnButtonChange", BCF_OutGame_Customize.CustomizeState.SELECT_CHANGE);
 			Pick("BCR_UIPanelLoadoutButton", "UI_Loadout_0104");
 			Bottom(BCF_OutGame_Customize.CustomizeState.SELECT_CHANGE);
@@ -311,7 +333,7 @@ namespace Tests.Jobs
 			Gacha("M.OnClickGachaLeft");
 			BCR_UserData_Armour material = Free(3);
 			Back("BCF_OutGame_Gacha");
-			Open("OnButtonArmour", "Customize");
+			Open("OnButtonArmour", BCR_SceneManager.SCENE_ID.CUSTOMIZE);
 			SubScreen("OnButtonStrength", BCF_OutGame_Customize.CustomizeState.SELECT_STRENGTH);
 			Pick("BCR_UIPanelArmourButton", "UI_Armour_1101");
 			Pick("BCR_UIPanelArmourButton", Sprite(material));
@@ -330,17 +352,18 @@ namespace Tests.Jobs
 			Back("BCF_OutGame_Customize");
 
 			Server(u => u.Cur().cash = 250);
-			Open("OnButtonLoadout", "Customize");
+			Open("OnButtonLoadout", BCR_SceneManager.SCENE_ID.CUSTOMIZE);
 			SubScreen("OnButtonStrength", BCF_OutGame_Customize.CustomizeState.SELECT_STRENGTH);
 			Pick("BCR_UIPanelLoadoutButton", "UI_Loadout_0101");
 			Assert.StartsWith("tapped", Player.Game.Tap("BCR_UICustomizeAbilityScrollView.OnButtonClick UI_Ability_08"));
 			Tap("BCF_OutGame_Customize.OnChangeButtonBottom", () => Player.Game.Wired("BCR_UICustomizeBuildUp.BeginNetworkUnlockAbility"));
-			Tap("BCR_UICustomizeBuildUp.BeginNetworkUnlockAbility", () => Idle() && !BCR_PopupManager.Instance.IsOpen(), 60);
+			Tap("BCR_UICustomizeBuildUp.BeginNetworkUnlockAbility", () => Player.Game.Wired("BCR_UICustomizeBuildUp.LoadoutResult"), 60);
 			Assert.Equal(50, Data.GetCash());
 			Assert.Equal(50, Server(u => u.Cur().cash));
 			Assert.Equal(1, Server(u => u.loadouts.First(l => l.id == 101).abilitys[1]));
 			Assert.Equal(1, Data.Loadout().GetLoadouts().First(l => l.GetID() == 101).GetAbilityCount());
 
+			Tap("BCR_UICustomizeBuildUp.LoadoutResult", () => !BCR_PopupManager.Instance.IsOpen());
 			Tap("BCR_UICustomizeAbilityScrollView.OnButtonClick UI_Ability_02", () => true);
 			Tap("BCF_OutGame_Customize.OnChangeButtonBottom", () => Popup((int)BCR_CommonPopup.WindowS));
 			Assert.False(Player.Game.Wired("BCR_UICustomizeBuildUp.BeginNetworkUnlockAbility"));
@@ -353,11 +376,13 @@ namespace Tests.Jobs
 		public void ExBuildUpRaisesTheLevelCap()
 		{
 			Home();
+			// The draws are random: the user holds one of each prize beforehand (the draw's answer brings them to the client).
+			Server(u => { foreach (int x in new[] { 1104, 1204, 1304 }) u.AddArmour(x); });
 			Gacha("S.OnClickGachaRight");
 			int id = new[] { 1104, 1204, 1304 }.First(x => Armours(x) >= 2);
 			BCR_UserData_Armour armour = Data.Armour().GetArmours().First(a => a.GetID() == id);
 			Back("BCF_OutGame_Gacha");
-			Open("OnButtonArmour", "Customize");
+			Open("OnButtonArmour", BCR_SceneManager.SCENE_ID.CUSTOMIZE);
 			SubScreen("OnButtonStrength", BCF_OutGame_Customize.CustomizeState.SELECT_STRENGTH);
 			Pick("BCR_UIPanelArmourButton", Sprite(armour));
 			foreach (int other in new[] { 1104, 1204, 1304 }.Where(x => x != id).Take(2))
@@ -391,7 +416,7 @@ namespace Tests.Jobs
 			Gacha("M.OnClickGachaLeft");
 			BCR_UserData_Armour sold = Free(3);
 			Back("BCF_OutGame_Gacha");
-			Open("OnButtonArmour", "Customize");
+			Open("OnButtonArmour", BCR_SceneManager.SCENE_ID.CUSTOMIZE);
 			SubScreen("OnButtonSell", BCF_OutGame_Customize.CustomizeState.SELECT_SELL);
 			Pick("BCR_UIPanelArmourButton", Sprite(sold));
 			Bottom(BCF_OutGame_Customize.CustomizeState.SET_LIST_SELL);
@@ -410,10 +435,15 @@ namespace Tests.Jobs
 		public void CharacterChangeMakesAnotherCharacterCurrent()
 		{
 			Home();
-			Open("OnButtonCharChange", "CharacterChange");
-			Tap("BCF_OutGame_CharacterChange.OnButtonLeft", () => Idle());
-			Player.Game.Run(2);
-			Play.Press("BCF_OutGame_CharacterChange.OnButtonDecided", () => Play.Scene() == "Top2" && Play.Idle(), 60);
+			Open("OnButtonCharChange", BCR_SceneManager.SCENE_ID.CHARACTERCHANGE);
+			// The screen takes the arrows once it waits for a choice and its character carousel stands still.
+			var screen = (BCF_OutGame_CharacterChange)UnityEngine.Object.FindObjectOfType(typeof(BCF_OutGame_CharacterChange));
+			Func<string, object> field = f => typeof(BCF_OutGame_CharacterChange).GetField(f, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(screen);
+			Func<bool> ready = () => field("m_state").ToString() == "Select" && !OBMEREX_SingletonMonoBehaviour<BCR_OutGameManager>.Instance.GetThreeDMenu().IsPlayingMenuAnimation();
+			Play.Until(ready);
+			Tap("BCF_OutGame_CharacterChange.OnButtonLeft", () => ready() && (int)field("m_selectCharacterIndex") == 1);
+			Play.Press("BCF_OutGame_CharacterChange.OnButtonDecided", () => Play.Scene() == "Top2", 60);
+			Play.Until(Idle, 60);
 			Assert.Equal(2, Data.Character().GetID());
 			Assert.Equal(2, Server(u => u.current));
 		}

@@ -5,9 +5,13 @@ using Xunit;
 
 namespace Tests.Jobs
 {
-	public class OutGameCTests
+	public class OutGameCTests : IDisposable
 	{
 		static int s_names;
+		readonly int[] m_events = GameServer.Events;
+
+		// The server's events as they were (the event tests run others).
+		public void Dispose() { GameServer.Events = m_events; }
 
 		// Top2 for a new user, past the tutorial battle, with these single battles cleared (started and cleared through
 		// the game's own requests, as the battle scene sends them).
@@ -102,6 +106,25 @@ namespace Tests.Jobs
 			Assert.Equal(4, Chara().GetSBTicketNow());
 		}
 
+		// Job 19 (chapters): the mode page's past stages button lists the stages; a stage lists its battles, where a battle before
+		// the mode page's latest one is chosen for the mission check.
+		[Fact]
+		public void PastStagesLeadToAnEarlierBattle()
+		{
+			Top2(10, 11, 12);
+			OpenBattle();
+			Play.Press("BCF_OutGame_Battle.OnButtonPastStage", () => !Ready());
+			Play.Until(Ready);
+			Play.Until(() => { Player.Game.Touch(); return !OBMEREX_SingletonMonoBehaviour<BCR_TutorialWindowManager>.Instance.IsTutorialOpen(); });
+			Play.Press("BCR_UIPanelMissionButton.OnButtonBody UI_Stage_01", () => Player.Game.Screen().Contains(": UI_Battle_0011"));
+			Play.Until(Ready);
+			Play.Press("BCR_UIPanelMissionButton.OnButtonBody UI_Battle_0011", () => !Ready());
+			Play.Until(Ready);
+			Play.Press("BCF_OutGame_Battle.OnButtonMissionCheckOk", Play.Shown<BCR_Popup_FriendChoice>);
+			Play.Press("BCR_UIPanelUserStatusButton.OnClickButton", () => !Play.Shown<BCR_Popup_FriendChoice>());
+			Assert.Equal(11, Battle().GetSelectBattle().id);
+		}
+
 		static BCR_LocalSaveManager Save { get { return OBMEREX_SingletonMonoBehaviour<BCR_LocalSaveManager>.Instance; } }
 
 		// Top2 -> the slide menu's Other entry -> the Other menu (its rows: List_Other for this OS).
@@ -120,7 +143,7 @@ namespace Tests.Jobs
 		}
 
 		// Jobs 27, 28: the Other menu lists the rows of this OS (the iOS purchase history is left out on Android); the config
-		// row's switches write the local save (cut-scene skip, left/right swap) and the push switch goes to the server
+		// row's switches and aim slider write the local save (cut-scene skip, left/right swap, aim) and the push switch goes to the server
 		// (setting_push_off) when the config closes.
 		[Fact]
 		public void ConfigSwitchesAreSavedAndThePushSettingIsSent()
@@ -131,8 +154,10 @@ namespace Tests.Jobs
 			bool skip = Save.GetCutSceneSkip();
 			Play.Press("BCR_UiConfigButton." + (skip ? "OnOffClick" : "OnOkClick") + " 2", () => Save.GetCutSceneSkip() != skip);
 			Play.Press("BCR_UiConfigButton.OnOkClick 3", Save.IsInGameUiChange);
+			Play.Until(() => Player.Game.Slide("0 0.3").StartsWith("slid"));
+			Assert.Equal(0.3, Save.GetAimNormal(), 3);
 			Assert.Equal(0, BCR_UserData.Instance.GetPushOff());
-			Player.Game.Tap("BCR_UiConfigButton.OnOffClick 0");
+			Play.Press("BCR_UiConfigButton.OnOffClick 0", () => (int)Field(Shown<BCR_Popup_Config>(), "push_now_no") == 1);
 			Play.Press("BCR_Popup_Config.ConfigServer", () => !Play.Shown<BCR_Popup_Config>());
 			Assert.Equal(1, BCR_UserData.Instance.GetPushOff());
 		}
@@ -157,8 +182,7 @@ namespace Tests.Jobs
 			Play.Press("BCR_OutGame_Title.OnButtonDataUpdate", Play.Shown<BCR_Popup_DataUpdate>, 60);
 			Play.Until(() => Player.Game.Input("0 " + handover).StartsWith("typed"));
 			Player.Game.Input("1 wrong999");
-			Player.Game.Tap("BCR_Popup_DataUpdate.DataUpdate");
-			Play.Until(() => Error() != null);
+			Play.Press("BCR_Popup_DataUpdate.DataUpdate", () => Error() != null);
 			Assert.False(Play.Shown<BCR_Popup_WindowS>());
 			Player.Game.Input("1 pass1234");
 			Play.Press("BCR_Popup_DataUpdate.DataUpdate", Play.Shown<BCR_Popup_WindowS>);
@@ -174,9 +198,9 @@ namespace Tests.Jobs
 		{
 			OpenOther();
 			OtherRow<BCR_Popup_Serial>(2);
+			Play.Until(() => (bool)Field(Shown<BCR_Popup_Serial>(), "m_limit"));	// the code's term (serialcode_list) is in: it takes a code
 			Play.Until(() => Player.Game.Input("0 NOSUCHCODE000001").StartsWith("typed"));
-			Player.Game.Tap("BCR_Popup_Serial.NetworkSendPass");
-			Play.Until(() => Error() != null);
+			Play.Press("BCR_Popup_Serial.NetworkSendPass", () => Error() != null);
 			Player.Game.Input("0 STANDIN000000001");
 			Play.Press("BCR_Popup_Serial.NetworkSendPass", Play.Shown<BCR_Popup_WindowS>);
 			Assert.Null(Error());
@@ -184,6 +208,19 @@ namespace Tests.Jobs
 			Play.Press("BCR_Popup_Serial.NetworkSendPass", Play.Shown<BCR_Popup_WindowS>);
 			Assert.Null(Error());
 			Assert.Equal(900030, Request(done => BCR_NetworkInterface.RequestOtherSerialcodeRegist(0, "STANDIN000000001", r => done(0), c => done(c))));
+		}
+
+		// Job 30 (URL scheme): a code the OS hands over when the app is opened with its URL (PlayerPrefs "URLScheme") is used once
+		// the user is logged in and idle (serialcode_use): its reward goes to the present box and a popup tells so.
+		[Fact]
+		public void SerialCodeFromTheUrlSchemeIsUsedAfterLogin()
+		{
+			Play.Top2("OutC" + ++s_names);
+			UnityEngine.PlayerPrefs.SetString("URLScheme", "STANDIN000000002");
+			Play.Until(() => !UnityEngine.PlayerPrefs.HasKey("URLScheme") && Play.Shown<BCR_Popup_WindowS>());
+			TaskTopPresentList.HttpResponseParam presents = null;
+			Request(done => BCR_NetworkInterface.RequestPresentList(100, 0, r => { presents = (TaskTopPresentList.HttpResponseParam)r; done(0); }, c => done(c)));
+			Assert.Contains(presents.presents, p => p.reward.type == 6 && p.reward.value == 3000);
 		}
 
 		// A popup's error label, when it shows.
@@ -269,31 +306,23 @@ namespace Tests.Jobs
 		[Fact]
 		public void RankingsShowTheServersBordersRewardsAndTheUsersPoints()
 		{
-			try
-			{
-				OpenEventBattle(1, 3);
-				Banner(1, "OnButtonRanking", () => Shown<BCR_Popup_MultiRanking>() != null && Field(Shown<BCR_Popup_MultiRanking>(), "m_Reward") != null);
-				var stars = Shown<BCR_Popup_MultiRanking>();
-				Assert.Equal(6, ((MbWeekRankingInfo)Field(stars, "m_Info")).my_point);
-				Assert.Equal(3, ((System.Collections.IList)Field(stars, "m_Border")).Count);
-				Play.Press("BCF_OutGame_Battle.OnCloseRankingWindow", () => !Play.Shown<BCR_Popup_MultiRanking>());
-				Banner(3, "OnButtonRanking", () => Shown<BCR_Popup_MultiRanking>() != null && Field(Shown<BCR_Popup_MultiRanking>(), "m_Reward") != null);
-				Assert.Equal(0, ((MbWeekRankingInfo)Field(Shown<BCR_Popup_MultiRanking>(), "m_Info")).my_point);
-			}
-			finally { GameServer.Events = new[] { 5 }; }
+			OpenEventBattle(1, 3);
+			Banner(1, "OnButtonRanking", () => Shown<BCR_Popup_MultiRanking>() != null && Field(Shown<BCR_Popup_MultiRanking>(), "m_Reward") != null);
+			var stars = Shown<BCR_Popup_MultiRanking>();
+			Assert.Equal(6, ((MbWeekRankingInfo)Field(stars, "m_Info")).my_point);
+			Assert.Equal(3, ((System.Collections.IList)Field(stars, "m_Border")).Count);
+			Play.Press("BCF_OutGame_Battle.OnCloseRankingWindow", () => !Play.Shown<BCR_Popup_MultiRanking>());
+			Banner(3, "OnButtonRanking", () => Shown<BCR_Popup_MultiRanking>() != null && Field(Shown<BCR_Popup_MultiRanking>(), "m_Reward") != null);
+			Assert.Equal(0, ((MbWeekRankingInfo)Field(Shown<BCR_Popup_MultiRanking>(), "m_Info")).my_point);
 		}
 
 		// Job 21: with the character event the banner's ranking button shows the characters' ranking (3018, ranking_chara_info).
 		[Fact]
 		public void CharacterRankingListsTheCharacters()
 		{
-			try
-			{
-				OpenEventBattle(4);
-				Banner(4, "OnButtonRanking", () => Shown<BCR_Popup_CharaRanking>() != null && ((System.Collections.IList)Field(Shown<BCR_Popup_CharaRanking>(), "m_charaList")).Count > 0);
-				Assert.Equal(new[] { 1, 2, 3 }, ((System.Collections.Generic.List<EventCharaRanking>)Field(Shown<BCR_Popup_CharaRanking>(), "m_charaList")).Select(c => c.chara).OrderBy(c => c));
-			}
-			finally { GameServer.Events = new[] { 5 }; }
+			OpenEventBattle(4);
+			Banner(4, "OnButtonRanking", () => Shown<BCR_Popup_CharaRanking>() != null && ((System.Collections.IList)Field(Shown<BCR_Popup_CharaRanking>(), "m_charaList")).Count > 0);
+			Assert.Equal(new[] { 1, 2, 3 }, ((System.Collections.Generic.List<EventCharaRanking>)Field(Shown<BCR_Popup_CharaRanking>(), "m_charaList")).Select(c => c.chara).OrderBy(c => c));
 		}
 
 		// Job 22: the event war: its banner opens the entrance (mb_rvr_info: the teams, the fields, the weapons); the investment
@@ -342,7 +371,8 @@ namespace Tests.Jobs
 			Click("Login", LoggedIn);
 			Player.Game.Type("battle_id", "11");
 			Play.Until(() => UnityEngine.EngineHost.GuiTexts.Contains("11"));
-			Click("Start", () => Chara().GetSBTicketNow() == 4);
+			int tickets = Chara().GetSBTicketNow();
+			Click("Start", () => Chara().GetSBTicketNow() == tickets - 1);
 			int gold = BCR_UserData.Instance.Status().GetGold();
 			Click("Recovery", () => Chara().GetSBTicketNow() == 5);
 			Assert.Equal(gold - 5, BCR_UserData.Instance.Status().GetGold());
@@ -362,7 +392,8 @@ namespace Tests.Jobs
 			Click("ログイン開始！！", LoggedIn);
 			Click("大規模戦情報取得", () => UnityEngine.EngineHost.GuiTexts.Any(t => t.StartsWith("チーム資金:")));
 			string before = UnityEngine.EngineHost.GuiTexts.First(t => t.StartsWith("チーム資金:"));
-			Click("出資実行", () => BCR_UserData.Instance.GetCash() < 3000);
+			int cash = BCR_UserData.Instance.GetCash();
+			Click("出資実行", () => BCR_UserData.Instance.GetCash() < cash);
 			Click("大規模戦情報取得", () => UnityEngine.EngineHost.GuiTexts.First(t => t.StartsWith("チーム資金:")) != before);
 			Click("出撃", () => BCR_WebSocketManager.Instance.IsConnect() && UnityEngine.EngineHost.GuiTexts.Contains("[Send Ready]") || UnityEngine.EngineHost.GuiTexts.Any(t => t.StartsWith("state : 1")));
 		}

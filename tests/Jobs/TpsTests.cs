@@ -15,7 +15,25 @@ namespace Tests.Jobs
 			return Tps == null || Tps.GetPlayer() == null ? "" : typeof(BCR_TPS_Manager).GetMethod("GetState", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Tps, null).ToString();
 		}
 
-		static bool TutorialShown() { return OBMEREX_SingletonMonoBehaviour<BCR_TutorialWindowManager>.Instance.IsTutorialOpen(); }
+		// Whether the tutorial window (prompt) of that id shows.
+		static bool Prompt(string id)
+		{
+			BCR_TutorialWindowManager t = OBMEREX_SingletonMonoBehaviour<BCR_TutorialWindowManager>.Instance;
+			return t.IsTutorialOpen() && ((UnityEngine.GameObject)typeof(BCR_TutorialWindowManager).GetField("m_prefab", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(t)).name == "Tutorial_" + id + "(Clone)";
+		}
+
+		// Whether the tutorial window takes input (its wait over: the button it points at is unlocked, a tap closes it).
+		static bool Ready()
+		{
+			return (bool)typeof(BCR_TutorialWindowManager).GetField("m_wait", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(OBMEREX_SingletonMonoBehaviour<BCR_TutorialWindowManager>.Instance);
+		}
+
+		// Taps the button the prompt points at once it takes input (once, as a person does), then waits for the next prompt.
+		static void Lead(string prompt, string spec, string next)
+		{
+			Play.Until(() => Prompt(prompt) && Ready() && !Player.Game.Tap(spec).Contains("blocked"), 60);
+			Play.Until(() => Prompt(next), 60);
+		}
 
 		static void Touch(string part, float seconds = 0, float dx = 0, float dy = 0) { Player.Game.Touch(part, seconds, dx, dy); }
 
@@ -27,6 +45,12 @@ namespace Tests.Jobs
 		{
 			UnityEngine.Object b = UnityEngine.Object.FindObjectOfType(typeof(BCF_OutGame_Battle));
 			return b == null ? "" : typeof(BCF_OutGame_Battle).GetField("m_state", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(b).ToString();
+		}
+
+		// Taps a button of the popup T once it takes taps (its opening done).
+		static void TapPopup<T>(string handler) where T : UnityEngine.Component
+		{
+			Play.Until(() => Play.Shown<T>() && Player.Game.Tap(handler).StartsWith("tapped"));
 		}
 
 		static string ServerBattleState(string name, int id)
@@ -60,16 +84,15 @@ namespace Tests.Jobs
 		{
 			Play.Start();
 			Play.Press("BCR_OutGame_Title.OnButtonStart", Play.Shown<BCR_Popup_UserPolicy>, 60);
-			Play.Press("BCR_Popup_UserPolicy.OnButtonWindowUserPolicyOK", () => State() == "Playable" && TutorialShown(), 90);
-			Shoot(() => !TutorialShown());
-			Play.Until(TutorialShown);
-			Play.Until(() => { Touch("BCR_TPS_UI.m_gameArea", 0.3f, 200); return !TutorialShown(); });
-			Play.Until(TutorialShown);
-			Play.Until(() => { Touch("BCR_TPS_UIReloadPanel.m_collider"); return !TutorialShown(); });
-			Play.Until(TutorialShown);
-			Play.Until(() => { Touch("BCR_TPS_PlayerController.m_equipWeaponPanelCollider"); return !TutorialShown(); });
-			Touch("BCR_TPS_PlayerController.m_equipWeaponPanelCollider");
-			Play.Until(() => Tps.GetPlayer().GetEquipWeaponIndex() == 2);
+			Play.Press("BCR_Popup_UserPolicy.OnButtonWindowUserPolicyOK", () => State() == "Playable" && Prompt("INGAME_SHOT"), 90);
+			Shoot(() => !Prompt("INGAME_SHOT"));
+			Play.Until(() => Prompt("INGAME_MOVE"));
+			Play.Until(() => { Touch("BCR_TPS_UI.m_gameArea", 0.3f, 200); return !Prompt("INGAME_MOVE"); });
+			Play.Until(() => Prompt("INGAME_RELOAD"));
+			Play.Until(() => { Touch("BCR_TPS_UIReloadPanel.m_collider"); return !Prompt("INGAME_RELOAD"); });
+			Play.Until(() => Prompt("INGAME_CHANGE_LOADOUT"));
+			Play.Until(() => { Touch("BCR_TPS_PlayerController.m_equipWeaponPanelCollider"); return !Prompt("INGAME_CHANGE_LOADOUT"); });
+			Play.Until(() => { Touch("BCR_TPS_PlayerController.m_equipWeaponPanelCollider"); return Tps.GetPlayer().GetEquipWeaponIndex() == 2; });
 			Touch("BCR_TPS_PlayerController.m_equipWeaponPanelCollider");
 			Shoot(() => Play.Scene() == "Result2");
 			Assert.Equal(10, BCR_UserData.Instance.Status().GetProgress());
@@ -77,6 +100,29 @@ namespace Tests.Jobs
 			Assert.True(BCR_UserData.Instance.Status().IsClearTutorial(BCR_UserData_Status.TutorialState.Battle00_Result));
 		}
 	
+		// Job 5, the out-game prompts: a new user who takes the tutorial (after the tutorial battle) is led by its windows from
+		// the home screen to the battle select, the mission check, the support player, the sortie preparation and the sortie.
+		[Fact]
+		public void OutGameTutorialLeadsTheNewUserToTheSortie()
+		{
+			string name = "Tut" + DateTime.Now.Ticks % 100000;
+			Play.Top2(name, null, true);
+			User u = Store.Users.Values.First(x => x.name == name);
+			u.stages[10] = new Stage { id = 10, stage = 0, state = 2 };
+			u.progress = 10;
+			Play.Press("BCF_OutGame_Top2.YesTutorial", () => Prompt("SINGLE_BATTLE_TAP"));
+			Lead("SINGLE_BATTLE_TAP", "BCF_OutGame_Top2.OnButtonBattle", "SINGLE_BATTLE_SELECT");
+			Lead("SINGLE_BATTLE_SELECT", "BCR_UIPanelMissionButton.OnButtonBody missoinButton", "BATTLE_MISSION_CHECK");
+			Lead("BATTLE_MISSION_CHECK", "BCF_OutGame_Battle.OnButtonMissionCheckOk", "SINGLE_BATTLE_HELPER");
+			Lead("SINGLE_BATTLE_HELPER", "BCR_UIPanelUserStatusButton.OnClickButton 0", "BATTLE_MARSHALING_COST");
+			Play.Until(() => { Player.Game.Touch(); return Prompt("BATTLE_MARSHALING_TICKET"); });
+			Play.Until(() => { Player.Game.Touch(); return Prompt("SINGLE_BATTLE_SORTIE"); });
+			Play.Until(() => Prompt("SINGLE_BATTLE_SORTIE") && Ready());
+			Play.Press("BCF_OutGame_Battle.OnButtonMarshaling", () => Play.Scene() != "Battle", 60);
+			Assert.True(BCR_UserData.Instance.Status().IsClearTutorial(BCR_UserData_Status.TutorialState.OutgameStart));
+			Assert.Equal((int)BCR_UserData_Status.TutorialState.OutgameStart, u.tutorial_state);
+		}
+
 		// Jobs 24 and 25: the sortie of standard battle 11 from the battle select screen; its prologue cut scene (scene
 		// TPS_Demo_0011) plays its caption and is skipped by the skip button; the stage script's in-battle cut scene plays when
 		// the first enemy falls and lets the leader in; the leader's defeat clears the battle: single_battle_stage_clear, whose
@@ -136,13 +182,14 @@ namespace Tests.Jobs
 				Play.Press("BCF_OutGame_Result2.OnButton", Play.Shown<BCR_Popup_GoldEnemy>, 60);
 				if (battle > 0) break;
 				int gold = BCR_UserData.Instance.Status().GetGold();
-				Play.Press("BCF_OutGame_Result2.OnYesGoldEnemy", () => Play.Scene() != "Result2", 30);
+				TapPopup<BCR_Popup_GoldEnemy>("BCF_OutGame_Result2.OnYesGoldEnemy");
+				Play.Until(() => Play.Scene() != "Result2");
 				Assert.Equal(gold - 10, BCR_UserData.Instance.Status().GetGold());
 				Assert.Equal(tickets, BCR_UserData.Instance.Character().GetSBTicketNow());
 			}
 			int kills = Store.Users.Values.First(x => x.name == name).sbGoldKills;
 			int before = BCR_UserData.Instance.Status().GetGold();
-			Play.Press("BCF_OutGame_Result2.EndGoldEnemy", () => !Play.Shown<BCR_Popup_GoldEnemy>());
+			TapPopup<BCR_Popup_GoldEnemy>("BCF_OutGame_Result2.EndGoldEnemy");
 			Play.Until(() => Store.Users.Values.First(x => x.name == name).sbGoldKills == 0);
 			Assert.True(kills >= 1, "the gold enemy fell in the chain");
 			Assert.Equal(before + 10, BCR_UserData.Instance.Status().GetGold());
@@ -157,12 +204,11 @@ namespace Tests.Jobs
 			Play.Until(() => State() == "Playable", 60);
 			int gold = BCR_UserData.Instance.Status().GetGold();
 			Tps.GetPlayer().Kill(BCR_TPS_Actor.KillType.Normal);
-			Play.Until(Play.Shown<BCR_TPS_UIContinueCheckWindow>); Player.Game.Run(2);
-			var btn = UnityEngine.GameObject.Find("Button2"); var cams = UnityEngine.Object.FindObjectsOfType(typeof(UICamera)).Cast<UICamera>().Select(c => c.name + ":" + c.enabled + ":" + c.eventReceiverMask.value + ":" + (c.GetComponent<UnityEngine.Camera>() != null ? c.GetComponent<UnityEngine.Camera>().enabled.ToString() : "-"));
-			Assert.True(false, "DBG " + btn.activeInHierarchy + " layer " + btn.layer + " col " + (btn.GetComponent<UnityEngine.Collider>() == null ? "none" : btn.GetComponent<UnityEngine.Collider>().enabled.ToString()) + " cams " + string.Join(";", cams));
-			Play.Press("BCR_TPS_ContinueFlow.CheckContinue_NonItem_Agree", () => BCR_UserData.Instance.GetItemNum(200) == 1);
+			TapPopup<BCR_TPS_UIContinueCheckWindow>("BCR_TPS_ContinueFlow.CheckContinue_NonItem_Agree");
+			Play.Until(() => BCR_UserData.Instance.GetItemNum(200) == 1);
 			Assert.Equal(gold - 100, BCR_UserData.Instance.Status().GetGold());
-			Play.Press("BCR_TPS_ContinueFlow.CheckContinue_Item_Agree", () => State() == "Playable");
+			TapPopup<BCR_TPS_UIContinueCheckWindow>("BCR_TPS_ContinueFlow.CheckContinue_Item_Agree");
+			Play.Until(() => State() == "Playable");
 			Assert.Equal(0, BCR_UserData.Instance.GetItemNum(200));
 			Assert.Equal(Tps.GetPlayer().GetMaxLife(), Tps.GetPlayer().GetLife());
 		}
