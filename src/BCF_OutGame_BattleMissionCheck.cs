@@ -112,7 +112,7 @@ public class BCF_OutGame_BattleMissionCheck : BCF_OutGame_BattleBase
 			bool flag = false;
 			bool flag2 = false;
 			int star = m_button.GetBattle().star;
-			if (star > 0)
+			if (star >= singleBattle.reward_time[0])
 			{
                 // reward_time is read in ascending order here: reaching its last entry counts as
                 // every star reward taken, so the progress number and the reward icon are hidden.
@@ -160,7 +160,7 @@ public class BCF_OutGame_BattleMissionCheck : BCF_OutGame_BattleBase
 			{
                 m_subGoalInfo.num.gameObject.SetActive(false);
 				text = instance.GetMessage(BCR_ParamMessageManager.Sheet.UI, "UI_Battle_SubGoal_First", new string[0]);
-                // With no stars yet the first reward, index 0, is the next target.
+                // Below the first reward step the first reward, index 0, is the next target.
                 m_rewardIndex = 0;
                 if (!m_saveReward.Exists((RewardInfo c) => c.saveID == m_button.GetBattle().id))
                 {

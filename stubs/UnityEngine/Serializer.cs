@@ -269,7 +269,8 @@ namespace UnityEngine
 
 		static object CopyValue(object v, Dictionary<Object, Object> map, int depth)
 		{
-			if (v == null || v is string || v.GetType().IsValueType) return v;
+			// A [Serializable] struct of the game is copied field by field (its references remapped to the copy), as Unity does.
+			if (v == null || v is string || (v.GetType().IsValueType && (v.GetType().IsPrimitive || v.GetType().IsEnum || v.GetType().Assembly == Engine_))) return v;
 			if (v is Object) return Remap((Object)v, map);
 			if (v is Array)
 			{

@@ -105,6 +105,19 @@ namespace Tests.Jobs
 			Player.Game.Run(1);
 		}
 
+		// The list panel of that armour itself: copies of one armour show the same sprite (and one that cannot evolve still takes taps).
+		static void Pick(BCR_UserData_Armour armour)
+		{
+			Play.Until(() =>
+			{
+				BCR_UIPanelArmourButton[] shown = UnityEngine.Object.FindObjectsOfType(typeof(BCR_UIPanelArmourButton)).Cast<BCR_UIPanelArmourButton>()
+					.Where(p => p.GetComponentsInChildren<UISprite>().Any(w => w.enabled && w.spriteName == Sprite(armour))).ToArray();
+				int n = Array.FindIndex(shown, p => p.GetDBID() == armour.GetDBID());
+				return n >= 0 && Player.Game.Tap("BCR_UIPanelArmourButton.OnTapPanel " + Sprite(armour) + " " + n).StartsWith("called");
+			});
+			Player.Game.Run(1);
+		}
+
 		static void Bottom(BCF_OutGame_Customize.CustomizeState state)
 		{
 			Tap("BCF_OutGame_Customize.OnChangeButtonBottom", () => Customize.IsCustomizeState(state) && Idle());
@@ -384,7 +397,7 @@ namespace Tests.Jobs
 			Back("BCF_OutGame_Gacha");
 			Open("OnButtonArmour", BCR_SceneManager.SCENE_ID.CUSTOMIZE);
 			SubScreen("OnButtonStrength", BCF_OutGame_Customize.CustomizeState.SELECT_STRENGTH);
-			Pick("BCR_UIPanelArmourButton", Sprite(armour));
+			Pick(armour);
 			foreach (int other in new[] { 1104, 1204, 1304 }.Where(x => x != id).Take(2))
 				Pick("BCR_UIPanelArmourButton", "UI_Armour_" + other);
 			Bottom(BCF_OutGame_Customize.CustomizeState.SET_LIST_STRENGTH);
@@ -396,7 +409,7 @@ namespace Tests.Jobs
 
 			int cash = Data.GetCash();
 			SubScreen("OnExBuildUp", BCF_OutGame_Customize.CustomizeState.SELECT_EX_BUILD);
-			Pick("BCR_UIPanelArmourButton", Sprite(armour));
+			Pick(armour);
 			Assert.True(Customize.IsCustomizeState(BCF_OutGame_Customize.CustomizeState.SET_LIST_EX_BUILD));
 			Tap("BCF_OutGame_Customize.OnChangeButtonBottom", () => Player.Game.Wired("BCR_UICustomizeExBuildUp.BuildUpExDone"));
 			Tap("BCR_UICustomizeExBuildUp.BuildUpExDone", () => Idle() && Data.Armour().GetArmour(armour.GetDBID()).GetEvolution() == 1, 60);
@@ -429,8 +442,8 @@ namespace Tests.Jobs
 
 		// ---- job 18: character change ----
 
-		// Job 18: the character change screen lists the characters (character_list) and makes the next one current
-		// (character_set): the client's character and the server's current one change.
+		// Job 18: the character change screen lists the characters (character_list), shows one's status (2008) and makes
+		// the next one current (character_set): the client's character and the server's current one change.
 		[Fact]
 		public void CharacterChangeMakesAnotherCharacterCurrent()
 		{
@@ -441,6 +454,10 @@ namespace Tests.Jobs
 			Func<string, object> field = f => typeof(BCF_OutGame_CharacterChange).GetField(f, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(screen);
 			Func<bool> ready = () => field("m_state").ToString() == "Select" && !OBMEREX_SingletonMonoBehaviour<BCR_OutGameManager>.Instance.GetThreeDMenu().IsPlayingMenuAnimation();
 			Play.Until(ready);
+			// The status popup (2008) shows the character's numbers on its own labels (a copy of the prefab's).
+			Tap("BCF_OutGame_CharacterChange.OnButtonCharacterStatus", Play.Shown<BCR_Popup_CharaStatus>);
+			Assert.Contains("/life: 1000", Player.Game.Screen());
+			Tap("BCF_OutGame_CharacterChange.OnCloseCharacterStatus", () => !BCR_PopupManager.Instance.IsOpen() && ready());
 			Tap("BCF_OutGame_CharacterChange.OnButtonLeft", () => ready() && (int)field("m_selectCharacterIndex") == 1);
 			Play.Press("BCF_OutGame_CharacterChange.OnButtonDecided", () => Play.Scene() == "Top2", 60);
 			Play.Until(Idle, 60);

@@ -108,7 +108,7 @@ namespace Tests.Jobs
 			string name = "Tut" + DateTime.Now.Ticks % 100000;
 			Play.Top2(name, null, true);
 			User u = Store.Users.Values.First(x => x.name == name);
-			u.stages[10] = new Stage { id = 10, stage = 0, state = 2 };
+			u.stages[10] = new Stage { id = 10, stage = 0, state = 2, star = 2 };	// the tutorial battle, cleared with 2 stars (below the first reward step)
 			u.progress = 10;
 			Play.Press("BCF_OutGame_Top2.YesTutorial", () => Prompt("SINGLE_BATTLE_TAP"));
 			Lead("SINGLE_BATTLE_TAP", "BCF_OutGame_Top2.OnButtonBattle", "SINGLE_BATTLE_SELECT");
