@@ -65,12 +65,11 @@ namespace Tests
 		}
 
 		// A fresh install, past the tutorial battle: logs in as a new user, registers the name in the greeting talk,
-		// declines the tutorial, closes the news and returns once Top2 is idle (the home checks done). log: the Player's log.
+		// declines the tutorial, closes the news and returns once Top2 is idle (the home checks done).
 		// tutorial: returns at the tutorial question instead.
-		public static void Top2(string name, Action<string> log = null, bool tutorial = false)
+		public static void Top2(string name, bool tutorial = false)
 		{
 			Start("Boot", true);
-			if (log != null) Player.Game.Log = log;
 			Press("BCR_OutGame_Title.OnButtonStart", Shown<BCR_Popup_UserPolicy>, 60);
 			Press("BCR_Popup_UserPolicy.OnButtonWindowUserPolicyOK", () => Scene() == "Top2", 60);
 			Until(() => !OBMEREX_SingletonMonoBehaviour<BCR_SceneManager>.Instance.IsSceneChange(), 60);

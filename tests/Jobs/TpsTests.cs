@@ -106,7 +106,7 @@ namespace Tests.Jobs
 		public void OutGameTutorialLeadsTheNewUserToTheSortie()
 		{
 			string name = "Tut" + DateTime.Now.Ticks % 100000;
-			Play.Top2(name, null, true);
+			Play.Top2(name, true);
 			User u = Store.Users.Values.First(x => x.name == name);
 			u.stages[10] = new Stage { id = 10, stage = 0, state = 2, star = 2 };	// the tutorial battle, cleared with 2 stars (below the first reward step)
 			u.progress = 10;
