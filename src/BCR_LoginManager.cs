@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using OBMEREX.Network;
-using static OBMEREX.Network.HttpConnection;
+using ResponseParamBase = OBMEREX.Network.HttpConnection.ResponseParamBase;
 using OBMEREX.Network.Task;
 using BCR.Network.Api;
 using BCR.Network.Task;

@@ -242,8 +242,8 @@ public class BCR_UICustomizeAbilityScrollView : MonoBehaviour
         if ( m_abilityLines[_no-1].abilityList[_index].GetAbilityParam().type != (int)BCR_ParamAbility.Type.LoadOut_Replace )
         {
             float sumValue = m_abilityLines[_no-1].abilityList[_index].GetAbilityParam().type_value;
-            // The learned ability's value now counts in the loadout itself, so it is taken off
-            // every later button in the line, not only the next one.
+            // Adds the current ability's value to every later button in the line, not only the
+            // next one.
             for (int i = ( _index + 1 ); i < m_abilityLines[_no-1].abilityList.Count; i++)
             {
                 m_abilityLines[_no-1].abilityList[i].SetPrebSumNextStandby(sumValue);

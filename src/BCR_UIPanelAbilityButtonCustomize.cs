@@ -5,7 +5,8 @@ using UnityEngine;
 /// One ability of a loadout's ability line on the customize build-up screen. Like
 /// BCR_UIPanelAbilityButton, plus the selection frame, the standby animation of the next ability
 /// to learn, a learn animation the player can skip with a tap, and the pending sum: the values of
-/// the abilities from the next one to learn up to this one, which learning this one would add.
+/// the abilities from the next one to learn (as the line was made) up to this one, plus the values of
+/// those learned since.
 /// </summary>
 [RequireComponent(typeof(BCR_UIButton))]
 public class BCR_UIPanelAbilityButtonCustomize : MonoBehaviour
@@ -111,12 +112,11 @@ public class BCR_UIPanelAbilityButtonCustomize : MonoBehaviour
 	}
 
 	/// <summary>
-	/// An ability before this one was learned: its value is the loadout's now, so it is no longer
-	/// pending.
+	/// An ability before this one was learned: its value is added.
 	/// </summary>
 	public void SetPrebSumNextStandby(float _value)
 	{
-		m_prebSum -= _value;
+		m_prebSum += _value;
 	}
 
 	/// <summary>

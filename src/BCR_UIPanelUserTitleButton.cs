@@ -30,20 +30,14 @@ public class BCR_UIPanelUserTitleButton : MonoBehaviour
 
 	private BCR_Popup_UserTitle.TitleData m_data;
 
-	private Action<BCR_UIPanelUserTitleButton> m_onClick;
-
 	public BCR_List_Title GetTitle()
 	{
 		return (m_data != null) ? m_data.param : null;
 	}
 
-	/// <summary>
-	/// _onClick, when given, is called with this row on a tap.
-	/// </summary>
 	public void Setup(BCR_Popup_UserTitle.TitleData _data, Action<BCR_UIPanelUserTitleButton> _onClick)
 	{
 		m_data = _data;
-		m_onClick = _onClick;
 		BCR_ParamMessageManager message = OBMEREX_SingletonMonoBehaviour<BCR_ParamMessageManager>.Instance;
 		if (m_nameLabel != null)
 		{
@@ -78,14 +72,6 @@ public class BCR_UIPanelUserTitleButton : MonoBehaviour
 		if (m_frame != null)
 		{
 			m_frame.SetActive(_active);
-		}
-	}
-
-	private void OnClick()
-	{
-		if (m_onClick != null)
-		{
-			m_onClick(this);
 		}
 	}
 }

@@ -34,7 +34,7 @@ static partial class Api
 		{ "home_top_page", TopPage }, { "home_info_list", InfoList }, { "home_present_list", PresentList }, { "home_present_receive", PresentReceive },
 		{ "home_dailymission", DailyMission }, { "event_list", EventList }, { "serialcode_list", SerialList }, { "serialcode_use", SerialUse },
 		{ "user_statistics_record", Empty },
-		{ "character_list", CharaList }, { "character_set", CharaSet }, { "CARA_recovery", CharaRecovery }, { "character_loadout_set", LoadoutSet },
+		{ "character_list", CharaList }, { "character_set", CharaSet }, { "character_loadout_set", LoadoutSet },
 		{ "character_armour_set", ArmourSet }, { "character_loadout_unlock", LoadoutUnlock }, { "character_ability_unlock", AbilityUnlock },
 		{ "character_armour_reinforce", ArmourReinforce }, { "character_armour_evolution", ArmourEvolve }, { "character_armour_sale", ArmourSell },
 		{ "gacha_list", GachaList }, { "gacha_lottery", GachaLottery },
@@ -44,14 +44,14 @@ static partial class Api
 		{ "mb_info", MbInfo }, { "mb_ticket_recovery", MbTicket }, { "ranking_border_info", RankingBorder }, { "ranking_reward_info", RankingReward },
 		{ "ranking_chara_info", RankingChara }, { "mb_rvr_info", WarInfo }, { "mb_rvr_invest", WarInvest }, { "mb_rvr_ranking", WarRanking },
 		{ "user_detail", UserDetail }, { "user_title_set", TitleSet }, { "user_message_set", MessageSet }, { "user_title_progress", TitleProgress },
-		{ "friend_list", FriendList }, { "friend_request_list", FriendOffers }, { "FRI_", FriendRequests }, { "friend_request_accept", FriendAccept },
-		{ "friend_request_reject", FriendReject }, { "friend_request", FriendRequest }, { "FRI_RequestCancel", FriendCancelRequest },
+		{ "friend_list", FriendList }, { "friend_request_list", FriendOffers }, { "friend_request_accept", FriendAccept },
+		{ "friend_request_reject", FriendReject }, { "friend_request", FriendRequest },
 		{ "friend_release", FriendRelease },
 		{ "shop_cash_charge", ShopCash }, { "shop_gold_charge_ios", ShopGold }, { "shop_gold_charge_android", ShopGold },
 		{ "shop_item_purchase", ItemBuy }, { "shop_item_set_purchase", ItemSetBuy }, { "shop_item_use", ItemUse },
 	};
 
-	// POST <anything>/<command>.cgi[/]: the prelogin and login URLs end in "/", the placeholder names lose "###.cgi" as a fragment.
+	// POST <anything>/<command>.cgi[/]: the prelogin and login URLs end in "/".
 	public static async Task Handle(HttpContext ctx)
 	{
 		string path = ctx.Request.Path.Value.TrimEnd('/');

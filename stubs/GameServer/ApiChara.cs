@@ -37,8 +37,6 @@ static partial class Api
 
 	static object CharaSet(Req r) { r.u.current = CharaOf(r).id; return null; }
 
-	static object CharaRecovery(Req r) { CharaOf(r); return new { gold = r.u.gold }; }
-
 	static object LoadoutSet(Req r)
 	{
 		var c = CharaOf(r);

@@ -55,9 +55,6 @@ static partial class Api
 		return new { friend_offers = offers, current_time = User.Now, friend_offer_num = r.u.offers.Count };
 	}
 
-	// The client reads nothing of this answer (its list is private).
-	static object FriendRequests(Req r) { return null; }
-
 	static void MakeFriends(User a, User b)
 	{
 		Need(!a.friends.Contains(b.uid), FriendAlready);
@@ -89,12 +86,6 @@ static partial class Api
 			Need(o.friends.Count < FriendMax, FriendTheirs);
 			if (!o.offers.Contains(r.u.uid)) o.offers.Add(r.u.uid);
 		}
-		return null;
-	}
-
-	static object FriendCancelRequest(Req r)
-	{
-		if (Store.Users.TryGetValue(r.I("target_uid"), out var o)) o.offers.Remove(r.u.uid);
 		return null;
 	}
 
