@@ -1,5 +1,5 @@
 // The Player: starts the game as the engine would and runs it in real time, reading commands from stdin, one a line:
-// wait SECONDS | tap Class.Method | click TEXT | touch [Class.field[i] [SECONDS [DX DY]]] | input N TEXT | slide N VALUE | type LABEL TEXT | screen | quit.
+// wait SECONDS | tap Class.Method | click TEXT [N] | touch [Class.field[i] [SECONDS [DX DY]]] | input N TEXT | slide N VALUE | type LABEL TEXT | screen | quit.
 // Usage: dotnet run --project Player -- [Boot | DebugSceneBehaviour] [--host 127.0.0.1:5443] [--data DIR] [--skip-tutorial-battle]
 using System;
 using System.Collections.Concurrent;
@@ -57,7 +57,7 @@ namespace Player
 						case "type": { string[] a = arg.Split(new[] { ' ' }, 2); Game.Type(a[0], a.Length > 1 ? a[1] : ""); } break;
 						case "screen": Console.WriteLine(Game.Screen()); break;
 						case "quit": EngineHost.Quit(); return 0;
-						default: Console.WriteLine("commands: wait SECONDS | tap Class.Method | click TEXT | touch [Class.field[i] [SECONDS [DX DY]]] | input N TEXT | slide N VALUE | type LABEL TEXT | screen | quit"); break;
+						default: Console.WriteLine("commands: wait SECONDS | tap Class.Method | click TEXT [N] | touch [Class.field[i] [SECONDS [DX DY]]] | input N TEXT | slide N VALUE | type LABEL TEXT | screen | quit"); break;
 					}
 				}
 				Game.Frame();

@@ -131,8 +131,8 @@ namespace UnityEngine
 
 		// Runs one frame of the player loop, deltaTime seconds long.
 		public static void Tick(float deltaTime) { Engine.Tick(deltaTime); }
-		// The next GUI.Button / GUILayout.Button drawn with this text returns true (once).
-		public static void PressButton(string text) { GUI.s_pressed.Add(text); }
+		// The next GUI.Button / GUILayout.Button drawn with this text (the nth of them in a frame, from 0) returns true (once).
+		public static void PressButton(string text, int n = 0) { GUI.s_pressed.Add(new KeyValuePair<string, int>(text, n)); }
 		// The next GUI text field drawn right after the label `label` returns `text` (once), as typing into it does.
 		public static void TypeText(string label, string text) { GUI.s_typed.Add(new KeyValuePair<string, string>(label, text)); }
 		// The texts the IMGUI drew in the last frame: labels, boxes and fields as they are, buttons as "[text]".

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine: the immediate-mode GUI. Nothing is drawn: the texts are kept for the host
-// (EngineHost.GuiTexts), and a button returns true once when the host pressed it (EngineHost.PressButton).
+// (EngineHost.GuiTexts), and a button returns true once when the host pressed it (EngineHost.PressButton: its text and number).
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -10,12 +11,12 @@ namespace UnityEngine
 
 	public static class GUI
 	{
-		internal static List<string> s_pressed = new List<string>();
+		internal static List<KeyValuePair<string, int>> s_pressed = new List<KeyValuePair<string, int>>();
 		internal static List<KeyValuePair<string, string>> s_typed = new List<KeyValuePair<string, string>>();
-		internal static List<string> s_texts = new List<string>(), s_lastTexts = new List<string>();
+		internal static List<string> s_texts = new List<string>(), s_lastTexts = new List<string>(), s_buttons = new List<string>();
 		static GUISkin s_skin = new GUISkin();
 
-		internal static void BeginFrame() { s_texts.Clear(); }
+		internal static void BeginFrame() { s_texts.Clear(); s_buttons.Clear(); }
 		internal static void EndFrame() { s_lastTexts = new List<string>(s_texts); }
 		internal static void Text(string t) { s_texts.Add(t ?? ""); }
 		// A text field returns what the host typed into it: the field drawn right after the label it was typed for.
@@ -30,7 +31,11 @@ namespace UnityEngine
 		internal static bool Pressed(string text)
 		{
 			s_texts.Add("[" + text + "]");
-			int i = s_pressed.FindIndex(p => p == text || p.Trim() == (text ?? "").Trim());
+			// (the nth button of this text drawn in the frame)
+			string key = (text ?? "").Trim();
+			int n = s_buttons.Count(b => b == key);
+			s_buttons.Add(key);
+			int i = s_pressed.FindIndex(p => p.Key.Trim() == key && p.Value == n);
 			if (i < 0) return false;
 			s_pressed.RemoveAt(i);
 			return true;

@@ -407,7 +407,7 @@ namespace Tests.Jobs
 		}
 
 		// Debug scene BCR_PopupEditor: a popup viewer: the number typed in its field opens that popup (here the ticket popups
-		// 3014 and 3015); Close closes it.
+		// 3014 and 3015); Close closes it; its own test popup opens with its name.
 		[Fact]
 		public void PopupEditorOpensThePopupOfTheTypedNumber()
 		{
@@ -417,7 +417,22 @@ namespace Tests.Jobs
 			Click("Open ID=3014", () => Play.Shown<BCR_Popup_Shortage_Ticket>() && !BCR_PopupManager.Instance.IsOpenAnimation());
 			Click("Close", () => !Play.Shown<BCR_Popup_Shortage_Ticket>());
 			Player.Game.Type("[Play]", "3015");
-			Click("Open ID=3015", Play.Shown<BCR_Popup_FullTicket>);
+			Click("Open ID=3015", () => Play.Shown<BCR_Popup_FullTicket>() && !BCR_PopupManager.Instance.IsOpenAnimation());
+			Click("Close", () => !Play.Shown<BCR_Popup_FullTicket>());
+			Click("Open statck=false, force=true", () => UnityEngine.Object.FindObjectOfType(typeof(BCR_PopupTestController)) is BCR_PopupTestController p && p.m_label.text == "BCR_PopupTestController");
+		}
+
+		// Debug scenes Test_CharacterCustom (the armour of the button pressed, its text two lines, is put on) and
+		// Test_TerrainSetting (its sliders set the terrain's detail distance and density).
+		[Fact]
+		public void CharacterAndTerrainTestScenesTakeTheirInputs()
+		{
+			Play.Start("Test_CharacterCustom");
+			Play.Until(() => UnityEngine.EngineHost.GuiTexts.Contains("[[1102]\narmour1102]"));
+			Click("[1102]\\narmour1102", () => UnityEngine.EngineHost.GuiTexts.Any(t => t.StartsWith("head =1102,")));
+			Play.Start("Test_TerrainSetting");
+			Play.Until(() => Player.Game.Slide("0 0.2").StartsWith("slid"));
+			Play.Until(() => ((Test_TerrainSetting)UnityEngine.Object.FindObjectOfType(typeof(Test_TerrainSetting))).m_Label_DetailDistance.text == "Distance:50");
 		}
 	}
 }
