@@ -135,10 +135,11 @@ namespace UnityEngine
 	public enum FullScreenMovieControlMode { CancelOnInput = 2 }
 	public enum AndroidActivityIndicatorStyle { Small = 2 }
 
-	// No video or spinner here: a movie ends at once.
+	// No video or spinner here: a movie ends at once (nothing is fetched); the last one asked for is kept for the host.
 	public static class Handheld
 	{
-		public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode) { return true; }
+		internal static string s_movie;
+		public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode) { s_movie = path; return true; }
 		public static void SetActivityIndicatorStyle(AndroidActivityIndicatorStyle style) { }
 		public static void StartActivityIndicator() { }
 		public static void StopActivityIndicator() { }

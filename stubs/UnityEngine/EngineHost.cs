@@ -30,6 +30,8 @@ namespace UnityEngine
 			return url;
 		}
 		public static string LastOpenedUrl { get { return Application.s_lastUrl; } }
+		// The movie Handheld.PlayFullScreenMovie was last asked to play.
+		public static string LastMovie { get { return Handheld.s_movie; } }
 		public static bool QuitRequested { get { return Application.s_quit; } }
 
 		// A scene is what its builder makes; Application.LoadLevel* of a name never registered loads an empty scene.
@@ -152,7 +154,7 @@ namespace UnityEngine
 			GUI.s_pressed.Clear(); GUI.s_typed.Clear(); GUI.s_lastTexts.Clear();
 			PlayerPrefs.Forget();
 			Input.Reset();
-			Application.s_quit = false; Application.s_lastUrl = null;
+			Application.s_quit = false; Application.s_lastUrl = null; Handheld.s_movie = null;
 			SceneLoaded = null; FieldValue = null; ListSize = null; GroupDepth = null; Made = null; UrlMap.Clear();
 		}
 	}

@@ -398,6 +398,32 @@ namespace Tests.Jobs
 			Click("出撃", () => BCR_WebSocketManager.Instance.IsConnect() && UnityEngine.EngineHost.GuiTexts.Contains("[Send Ready]") || UnityEngine.EngineHost.GuiTexts.Any(t => t.StartsWith("state : 1")));
 		}
 
+		// Debug scenes BCR_AudioEditor, OBMEREX_ModelViewer and BCR_TestScene_Movie: the sound panel loads the out-game audio
+		// bundle and plays two of its sounds; the viewer shows the names of two models picked from its list; the movie test
+		// plays two movies (the Handheld stand-in keeps the last) and its manager's cut scene.
+		[Fact]
+		public void SoundModelAndMovieViewersPlayWhatIsPicked()
+		{
+			Play.Start("BCR_AudioEditor");
+			Click("Load", () => UnityEngine.EngineHost.GuiTexts.Contains("[0:bgm_menu]"));
+			Click("Play", () => AudioController.played.LastOrDefault() == "bgm_menu");
+			Player.Game.Click(">>");
+			Click(">>", () => UnityEngine.EngineHost.GuiTexts.Contains("[1:sys_select0]"));
+			Click("Play", () => AudioController.played.LastOrDefault() == "sys_select0");
+			Play.Start("OBMEREX_ModelViewer");
+			Play.Until(() => Player.Game.Screen().Contains(": Model_Off"));
+			foreach (string model in new[] { "TPS_SOLDIER_Player1", "BCF_CHA_Base_2" })
+			{
+				Player.Game.Tap("OBMEREX_ModelViewer_UIImageToggle.OnClick Model");
+				Player.Game.Tap("OBMEREX_ModelViewer_ModelSelection.OnClick " + model);
+				Play.Until(() => Player.Game.Screen().Contains("modelNameLabel: " + model) && !Player.Game.Screen().Contains(": Model_On"));
+			}
+			Play.Start("BCR_TestScene_Movie");
+			Click("10Mbps", () => UnityEngine.EngineHost.LastMovie == "http://203.0.113.10/movie/BCFtest_10Mbps.mp4");
+			Click("iOS", () => UnityEngine.EngineHost.LastMovie == "http://203.0.113.10/movie/BCFtest_640x480iPhone_1.mp4");
+			Click("cut scene", () => Player.Game.Screen().Contains("cut scene: Cut0"));
+		}
+
 		// Debug scene BCF_OutGame_BootMock: a mock boot straight into the home screen (no title, no login).
 		[Fact]
 		public void BootMockGoesStraightToTheHome()

@@ -1,7 +1,7 @@
 // Stand-in for Audio Toolkit (third-party Unity asset, ClockStone): AudioController holds categories of
 // audio items (serialized on the audio prefabs). Every live controller registers itself, and the static
 // calls look through all of them. Play makes an AudioObject that is "playing" for its clip's length;
-// no sound is made.
+// no sound is made, but the ids played are kept for the host to show.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -46,6 +46,9 @@ public class AudioController : MonoBehaviour
 
 	static List<AudioController> s_controllers = new List<AudioController>();
 	static AudioObject s_music;
+
+	/// <summary>Host entry (there is no sound here): the audio ids played so far, each once, the last played last.</summary>
+	public static readonly List<string> played = new List<string>();
 
 	void Awake() { if (!s_controllers.Contains(this)) s_controllers.Add(this); }
 	void OnDestroy() { s_controllers.Remove(this); }
@@ -148,6 +151,8 @@ public class AudioController : MonoBehaviour
 	{
 		AudioItem item = GetAudioItem(audioID);
 		if (item == null) return null;
+		played.Remove(audioID);
+		played.Add(audioID);
 		GameObject go = new GameObject("AudioObject:" + audioID);
 		go.transform.position = position;
 		if (parent != null) go.transform.parent = parent;
