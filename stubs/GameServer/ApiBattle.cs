@@ -14,7 +14,9 @@ static partial class Api
 		{
 			var row = Master.Row("BattleSingle", id);
 			int unlock = Master.Int(row, "unlock_id");
-			if (unlock != 0 && !(u.stages.TryGetValue(unlock, out var need) && need.state == 2)) continue;
+			// The tutorial battle (10) is behind a user at the character select step (401) or later, as the title reads it
+			// (played, or passed by its switch): the client leaves it out of the list once the tutorial has ended.
+			if (unlock != 0 && !(u.stages.TryGetValue(unlock, out var need) && need.state == 2) && !(unlock == 10 && u.tutorial_state >= 401)) continue;
 			if (!u.stages.ContainsKey(id)) u.stages[id] = new Stage { id = id, stage = Master.Int(row, "stage_id") };
 			list.Add(u.stages[id]);
 		}

@@ -75,13 +75,14 @@ static partial class Api
 		return null;
 	}
 
-	// Progress starts again at 0 when the character-select step (401) is reached.
+	// Progress starts again at 0 when the character-select step (401) itself is reached; the later steps the client
+	// sends first (501, the greeting after the tutorial battle) keep the tutorial battle's progress.
 	static object Tutorial(Req r)
 	{
 		int state = r.I("tutorial_state");
 		if (state > r.u.tutorial_state)
 		{
-			if (state >= 401 && r.u.tutorial_state < 401) r.u.progress = 0;
+			if (state == 401) r.u.progress = 0;
 			r.u.tutorial_state = state;
 		}
 		return null;

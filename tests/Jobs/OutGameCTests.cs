@@ -67,10 +67,11 @@ namespace Tests.Jobs
 
 		// Job 19: battle select -> mission check -> support player -> sortie preparation -> sortie: character_set and
 		// single_battle_stage_start go out, the ticket is paid, the battle scene loads with the chosen battle and support.
+		// The user went past the tutorial battle by the title's switch: battle 11 is open without battle 10 cleared.
 		[Fact]
 		public void SortieFromTheBattleSelectStartsTheSingleBattle()
 		{
-			Top2(10);
+			Top2();
 			OpenBattle();
 			int tickets = Chara().GetSBTicketNow();
 			Marshaling();

@@ -78,7 +78,8 @@ namespace Tests.Jobs
 		}
 
 		// Job 5: a new user's tutorial battle 10 "TRY UP": the prompts (shoot, move, reload, weapon change) take the player's
-		// input, the leader enemy's defeat clears the battle (single_battle_stage_clear), the result screen leads to Top2.
+		// input, the leader enemy's defeat clears the battle (single_battle_stage_clear), the result screen leads to Top2,
+		// whose greeting step (501, the first tutorial step past the character select) keeps the battle's progress.
 		[Fact]
 		public void TutorialBattleTeachesTheControlsAndEndsOnTheHomeScreen()
 		{
@@ -98,6 +99,9 @@ namespace Tests.Jobs
 			Assert.Equal(10, BCR_UserData.Instance.Status().GetProgress());
 			Play.Press("BCF_OutGame_Result2.OnButton", () => Play.Scene() == "Top2", 60);
 			Assert.True(BCR_UserData.Instance.Status().IsClearTutorial(BCR_UserData_Status.TutorialState.Battle00_Result));
+			User u = Store.Users[BCR_UserData.Instance.GetUserId()];
+			Play.Until(() => u.tutorial_state == (int)BCR_UserData_Status.TutorialState.CharaGreeting);
+			Assert.Equal(10, u.progress);
 		}
 	
 		// Job 5, the out-game prompts: a new user who takes the tutorial (after the tutorial battle) is led by its windows from
