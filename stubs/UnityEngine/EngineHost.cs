@@ -19,7 +19,6 @@ namespace UnityEngine
 		public static RuntimePlatform Platform { get { return Application.s_platform; } set { Application.s_platform = value; } }
 		public static SystemLanguage Language { get { return Application.s_language; } set { Application.s_language = value; } }
 		public static string PersistentDataPath { get { return Application.persistentDataPath; } set { Application.s_persistentDataPath = value; PlayerPrefs.Forget(); } }
-		public static void SetScreenSize(int width, int height) { Screen.s_width = width; Screen.s_height = height; }
 		// What the Android application context answers to getPackageName.
 		public static string PackageName { get { return AndroidJavaObject.s_packageName; } set { AndroidJavaObject.s_packageName = value; } }
 		// Where WWW fetches a URL that starts with a mapped prefix (an address the code names, pointed at this machine).
