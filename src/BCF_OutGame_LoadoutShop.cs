@@ -497,20 +497,13 @@ public class BCF_OutGame_LoadoutShop : BCR_OutGame_Base
         }
 	}
 	/// <summary>
-	/// Runs when the player confirms. Every BCR_UIButton in the scene is locked before the
-	/// affordability checks.
+	/// Runs when the player confirms. Every BCR_UIButton in the scene is locked while the purchase
+	/// request runs.
 	/// </summary>
 	private void OnPopupClose_BuyLoadoutYes()
 	{
 		BCR_PopupManager.Instance.Close();
 
-
-        // ボタン操作ロック
-        var btns = FindObjectsOfType(typeof(BCR_UIButton)) as BCR_UIButton[];
-		foreach (var btn in btns)
-		{
-			btn.Lock(true);
-		}
 
 		// ゴールド判定
 		if (m_buy_loadout_param.unlock_gold > 0 && (GetMyGold() < m_buy_loadout_param.unlock_gold))
@@ -524,6 +517,12 @@ public class BCF_OutGame_LoadoutShop : BCR_OutGame_Base
 		}
 		else
 		{
+			// ボタン操作ロック
+			var btns = FindObjectsOfType(typeof(BCR_UIButton)) as BCR_UIButton[];
+			foreach (var btn in btns)
+			{
+				btn.Lock(true);
+			}
 			OBMEREX_AudioManager.Play("sys_money");
 			// The request goes to the server with the loadout id. All input stays disabled until
 			// the success or error callback turns it back on.

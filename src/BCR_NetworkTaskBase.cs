@@ -2,9 +2,9 @@ using OBMEREX.Network;
 using OBMEREX.Network.Task;
 
 /// <summary>
-/// Base of the game's server commands. The commands that run inside a session call Done first; it
-/// handles the errors they share: no answer opens the timeout popup, and a server error code listed
-/// in the network error table opens the popup of its category. In both cases the task waits for
+/// Base of the game's server commands. No answer, for every command (the login ones too), opens the
+/// timeout popup. The commands that run inside a session call Done first; there a server error code
+/// listed in the network error table opens the popup of its category. In both cases the task waits for
 /// NetworkTaskManager.RetryTask (the popup's retry button) instead of calling its error callback.
 /// Other error codes, and every error while SetIgnoreError(true), go to the error callback.
 /// </summary>
@@ -23,6 +23,15 @@ public abstract class BCR_NetworkTaskBase : TaskBase
 		Info		= 6,	// 文言を表示してリトライ
 	}
 
+	public override void OnConnectionError()
+	{
+		if( !IsIgnoreError() )
+		{
+			SetRetryWait( true );
+			OBMEREX_SingletonMonoBehaviour<BCR_LoginManager>.Instance.Popup_Timeout( null, ERROR_CODE_UNKNOWN.ToString() );
+		}
+	}
+
 	public override bool Done()
 	{
 		if( !base.Done() || IsIgnoreError() )
@@ -33,8 +42,6 @@ public abstract class BCR_NetworkTaskBase : TaskBase
 		BCR_LoginManager login = OBMEREX_SingletonMonoBehaviour<BCR_LoginManager>.Instance;
 		if( GetConnection().IsError() )
 		{
-			SetRetryWait( true );
-			login.Popup_Timeout( null, ERROR_CODE_UNKNOWN.ToString() );
 			return false;
 		}
 

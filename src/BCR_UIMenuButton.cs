@@ -4,7 +4,8 @@ using UnityEngine;
 /// <summary>
 /// One button of the slide menu, built from a BCR_List_Menu row. A tap calls back the menu, which
 /// closes, and then does the row's function as the "other" menu rows do: 0 opens the web view of
-/// the UI message arg, 2 moves to the scene named by arg, 3 opens window arg.
+/// the UI message arg, 2 moves to the scene named by arg (the customize scene on its armour top, as
+/// the home's armour button opens it), 3 opens window arg.
 /// </summary>
 public class BCR_UIMenuButton : MonoBehaviour
 {
@@ -101,6 +102,12 @@ public class BCR_UIMenuButton : MonoBehaviour
 		case 2:
 			// arg must name a SCENE_ID member exactly.
 			BCR_SceneManager.SCENE_ID sceneId = (BCR_SceneManager.SCENE_ID)Enum.Parse(typeof(BCR_SceneManager.SCENE_ID), m_param.arg);
+			if (sceneId == BCR_SceneManager.SCENE_ID.CUSTOMIZE)
+			{
+				// The customize scene reads what to show from the customize data, as the home's armour button sets it.
+				BCF_OutGame_Database.Instance.InitializeCustomize();
+				BCF_OutGame_Database.Instance.GetCustomize().SetSelect(BCF_OutGame_Database.Customize.SelectCustomize.ARMOUR, BCF_OutGame_Database.Customize.Active.TOP);
+			}
 			OBMEREX_SingletonMonoBehaviour<BCR_SceneManager>.Instance.LoadLevel(sceneId, BCR_SceneManager.SCENE_ANIM_TYPE.FADE, BCR_SceneManager.OUTGAME_SCENE_CACHE.DESTROY);
 			break;
 		case 3:

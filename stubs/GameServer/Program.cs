@@ -1,6 +1,6 @@
 // Stand-in for the game's server: listens on 127.0.0.1 only, HTTPS with the certificate that install-cert.sh made.
 // POST .../<command>.cgi: the commands (Api); GET /assets/AssetManagement.bytes and /assets/<bundle>.bundle: the asset
-// files (Assets); GET /text/<id>: the pages clienttext points at; /ws: the multi-battle WebSocket (MultiBattle).
+// files (Assets); GET /text/<id>: the pages clienttext and the progress web view point at; /ws: the multi-battle WebSocket (MultiBattle).
 // Usage: dotnet run --project stubs/GameServer -- [--port 5443] [--bundles DIR] [--events 3,5]
 using System.Net;
 using System.Reflection;

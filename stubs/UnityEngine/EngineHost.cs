@@ -22,9 +22,9 @@ namespace UnityEngine
 		public static void SetScreenSize(int width, int height) { Screen.s_width = width; Screen.s_height = height; }
 		// What the Android application context answers to getPackageName.
 		public static string PackageName { get { return AndroidJavaObject.s_packageName; } set { AndroidJavaObject.s_packageName = value; } }
-		// Where WWW fetches a URL that starts with a mapped prefix (an address the code names, pointed at this machine).
+		// Where WWW (and the web view) fetches a URL that starts with a mapped prefix (an address the code names, pointed at this machine).
 		public static readonly Dictionary<string, string> UrlMap = new Dictionary<string, string>();
-		internal static string MapUrl(string url)
+		public static string MapUrl(string url)
 		{
 			foreach (KeyValuePair<string, string> m in UrlMap) if (url.StartsWith(m.Key)) return m.Value + url.Substring(m.Key.Length);
 			return url;

@@ -159,15 +159,17 @@ namespace Tests.Jobs
 			Play.Until(() => Player.Game.Wired("BCF_OutGame_Top2.OnArmourExtend"));
 		}
 
-		// Job 7a: the progress web view opens once when the progress reaches its row (11), and not again.
+		// Job 7a: the progress web view opens once when the progress reaches its row (11), and not again; the server's page.
+		// Opened as the news closes (the popup still closing), it leaves the home taking taps once it is closed.
 		[Fact]
 		public void ProgressWebViewOpensOnce()
 		{
-			Play.Top2("Progress1");
+			Play.Top2("Progress1", true);
 			Server(u => u.progress = 11);
-			Home();
-			Play.Until(() => WebPage() != null);
-			Assert.Equal("about:blank", WebPage());
+			Play.Press("BCF_OutGame_Top2.NoTutorial", () => OBMEREX_SingletonMonoBehaviour<BCR_TutorialWindowManager>.Instance.IsTutorialOpen());
+			Play.Until(() => { Player.Game.Touch(); return !OBMEREX_SingletonMonoBehaviour<BCR_TutorialWindowManager>.Instance.IsTutorialOpen(); });
+			Answer("BCR_Popup_Information.OnClosePopup", () => WebPage() != null);
+			Assert.Equal("https://" + Play.Host + "/text/progress1", WebPage());
 			Assert.True(OBMEREX_SingletonMonoBehaviour<BCR_LocalSaveManager>.Instance.IsProgressWebViewID(1));
 			Play.Until(() => Player.Game.Tap("BCR_WebView.OnCloseButton").StartsWith("called"));
 			Play.Until(Play.Idle);
@@ -211,7 +213,7 @@ namespace Tests.Jobs
 		// ---- job 9: status bar and slide menu ----
 
 		// Job 9: the status bar shows the user's money and tickets; the slide menu's entries open their windows (shop,
-		// friends, daily missions) and scenes.
+		// friends, daily missions) and scenes (the customize scene on its armour top, as the home's armour button opens it).
 		[Fact]
 		public void StatusBarShowsTheMoneyAndTheMenuOpensEachEntry()
 		{
@@ -230,7 +232,18 @@ namespace Tests.Jobs
 			Answer("BCR_PopupManager.Close");
 			Play.Until(Play.Idle);
 			Menu(4);
-			Play.Until(() => Play.Scene() == "LoadoutShop");
+			// (the loadout shop's first-visit tutorial window closes on a touch)
+			Play.Until(() => Play.Scene() == "LoadoutShop" && OBMEREX_SingletonMonoBehaviour<BCR_TutorialWindowManager>.Instance.IsTutorialOpen(), 60);
+			Play.Until(() => { Player.Game.Touch(); return !OBMEREX_SingletonMonoBehaviour<BCR_TutorialWindowManager>.Instance.IsTutorialOpen(); });
+			Menu(2);
+			Play.Until(() => Play.Scene() == "Customize" && !OBMEREX_SingletonMonoBehaviour<BCR_SceneManager>.Instance.IsSceneChange(), 60);
+			BCF_OutGame_Customize customize = (BCF_OutGame_Customize)UnityEngine.Object.FindObjectOfType(typeof(BCF_OutGame_Customize));
+			// (its first-visit tutorial windows close on a touch)
+			Play.Press("BCF_OutGame_Customize.OnButtonChange", () =>
+			{
+				if (OBMEREX_SingletonMonoBehaviour<BCR_TutorialWindowManager>.Instance.IsTutorialOpen()) Player.Game.Touch();
+				return customize.IsCustomizeState(BCF_OutGame_Customize.CustomizeState.SELECT_CHANGE);
+			}, 60);
 		}
 
 		// ---- job 10: profile and titles ----

@@ -272,8 +272,8 @@ namespace Tests.Jobs
 		}
 
 		// Job 16: the loadout shop develops a gold loadout (107: 300 gold) and a blueprint loadout (106: 3 blueprints, kept,
-		// and 2000 cash; character_loadout_unlock) as the client shows them; too few blueprints open the shortage window
-		// (2023) and send nothing.
+		// and 2000 cash; character_loadout_unlock) as the client shows them; too little gold (5101) or too few blueprints
+		// (2023) open their shortage window and send nothing, and the list takes taps again after it.
 		[Fact]
 		public void LoadoutShopDevelopsWithGoldOrBlueprintsAndCash()
 		{
@@ -282,6 +282,9 @@ namespace Tests.Jobs
 			Buy("UI_Item_0301");
 			Tap("BCR_Popup_Shop.OnButtonBack", () => !Play.Shown<BCR_Popup_Shop>());
 			Open("OnButtonShop", BCR_SceneManager.SCENE_ID.SHOP_LOADOUT);
+			Tap("BCR_UIPanelShopLoadoutButton.OnButtonChoice UI_Loadout_0107", () => Player.Game.Wired("BCF_OutGame_LoadoutShop.OnPopupClose_BuyLoadoutYes"));
+			Tap("BCF_OutGame_LoadoutShop.OnPopupClose_BuyLoadoutYes", () => Player.Game.Wired("BCF_OutGame_LoadoutShop.OnPopupCloseToGold"));
+			Tap("BCF_OutGame_LoadoutShop.OnPopupClose", () => !BCR_PopupManager.Instance.IsOpen());
 			Tap("BCR_UIPanelShopLoadoutButton.OnButtonChoice UI_Loadout_0106", () => Play.Shown<BCR_Popup_BlueprintLess>());
 			Assert.False(Owns(106));
 			Assert.Equal(1, Server(u => u.ItemNum(301)));

@@ -74,6 +74,8 @@ namespace OBMEREX.Network
       TaskBase task = mCurrent;
       mCurrent = null;
       mTasks.Remove(task);
+      if (task.GetConnection() != null && task.GetConnection().IsError())
+        task.OnConnectionError();
       End(task, task.Done());
     }
 

@@ -1,5 +1,5 @@
-// Stand-in for unity-webview (third-party Unity asset): WebViewObject keeps the URL, margins and visibility
-// it is given; there is no browser, so no page is loaded or shown.
+// Stand-in for unity-webview (third-party Unity asset): WebViewObject keeps the URL (the address it would load,
+// mapped as WWW maps it), margins and visibility it is given; there is no browser, so no page is loaded or shown.
 using UnityEngine;
 
 public class WebViewObject : MonoBehaviour
@@ -15,7 +15,7 @@ public class WebViewObject : MonoBehaviour
 
 	public void Init(Callback cb) { }
 
-	public void LoadURL(string url) { this.url = url; }
+	public void LoadURL(string url) { this.url = EngineHost.MapUrl(url); }
 
 	public void SetMargins(int left, int top, int right, int bottom)
 	{

@@ -31,6 +31,14 @@ namespace OBMEREX.Network.Task
       return mConnection != null && mConnection.IsDone();
     }
 
+    /// <summary>
+    /// Called before Done, for every task, when the connection got no answer; a task that is to wait for
+    /// NetworkTaskManager.RetryTask sets SetRetryWait here.
+    /// </summary>
+    public virtual void OnConnectionError()
+    {
+    }
+
     public void SetCallcakComplete(CallbackComplete func)
     {
       mCallbackComplete = func;
