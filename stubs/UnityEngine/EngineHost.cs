@@ -21,9 +21,9 @@ namespace UnityEngine
 		public static string PersistentDataPath { get { return Application.persistentDataPath; } set { Application.s_persistentDataPath = value; PlayerPrefs.Forget(); } }
 		// What the Android application context answers to getPackageName.
 		public static string PackageName { get { return AndroidJavaObject.s_packageName; } set { AndroidJavaObject.s_packageName = value; } }
-		// Where WWW fetches a URL that starts with a mapped prefix (an address the code names, pointed at this machine).
+		// Where WWW (and the web view) fetches a URL that starts with a mapped prefix (an address the code names, pointed at this machine).
 		public static readonly Dictionary<string, string> UrlMap = new Dictionary<string, string>();
-		internal static string MapUrl(string url)
+		public static string MapUrl(string url)
 		{
 			foreach (KeyValuePair<string, string> m in UrlMap) if (url.StartsWith(m.Key)) return m.Value + url.Substring(m.Key.Length);
 			return url;
