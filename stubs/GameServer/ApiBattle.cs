@@ -1,6 +1,7 @@
 // Stand-in for the game's server: single battles (list, support, start, clear, rewards, tickets), the battle
 // menu and multi-battle info, weekly and character rankings, and the event war (team cash investment).
 using System.Text.Json;
+using System.Text.Json.Nodes;
 
 static partial class Api
 {
@@ -113,7 +114,14 @@ static partial class Api
 		DailyCount(u);
 		var full = u.Result(); full.loadout_sell = res.loadout_sell;
 		return new { cash_base = cashBase, cash_sub = 0, cash = c.cash, character = c, new_loadout = (object)null, reward_star = star, reward_result = full,
-			unlock_star_flag = 0, ep_result = (object)null, progress = u.progress, lottery_result = (object)null };
+			unlock_star_flag = 0, ep_result = SbEventPoints(u, row, r.O("result")), progress = u.progress, lottery_result = (object)null };
+	}
+
+	// The single events 1 and 2 (on the battles of stage 1, as EventDetails lists them) count the stars and the kills of a battle.
+	static object SbEventPoints(User u, JsonNode row, JsonObject result)
+	{
+		int type = Events.FirstOrDefault(t => t == 1 || t == 2);
+		return type == 0 || Master.Int(row, "stage_id") != 1 ? null : EventPoints(u, type, Math.Max(0, Master.Int(result, type == 1 ? "star" : "kill")), "total");
 	}
 
 	// The end of a chain: one prize (the star reward table) for each gold enemy goal the chain's kills reached.
@@ -159,6 +167,7 @@ static partial class Api
 	static object MbTicket(Req r)
 	{
 		var c = r.u.Cur();
+		Need(c.ticket_m.now < c.ticket_m.max, BadInput);
 		Need(r.u.SpendGold(TicketPrice(3)), NoGold);
 		User.FillTicket(c.ticket_m);
 		return new { gold = r.u.gold, ticket_m = c.ticket_m };
@@ -220,8 +229,17 @@ static partial class Api
 				pts_name_key = "", team_name_a = "", team_name_b = "", team_img_a = "", team_img_b = "", team_color_a = "[FF0000]", team_color_b = "[2495FF]",
 				massive_ev_name = "", map = "" }, Json),
 			armour_table = new List<object>(),
-			ranking_info = RankInfo(u, type == 1 ? 0 : type == 2 ? 1 : type == 4 ? 10 + u.Cur().id : type == 5 ? 21 : 2)
+			ranking_info = RankInfo(u, EventRanking(u, type))
 		}).ToList();
+	}
+
+	static int EventRanking(User u, int type) { return type == 1 ? 0 : type == 2 ? 1 : type == 4 ? 10 + u.Cur().id : type == 5 ? 21 : 2; }
+
+	// An event's points window (3023): the points a battle won in the event and the event ranking's points since (EPResult's
+	// total, WsMbEPResult's final).
+	public static Dictionary<string, int> EventPoints(User u, int type, int point, string total)
+	{
+		return new Dictionary<string, int> { { "point", point }, { "special", 0 }, { total, Points(u, EventRanking(u, type)) } };
 	}
 
 	static object RankingChara(Req r)
@@ -233,16 +251,23 @@ static partial class Api
 	}
 
 	// The event war: users of odd and even uid are the red (0) and blue (1) teams. The three fields are the multi battles (in
-	// turn); the teams' points in each are their members' multi points of the week; one weapon takes the team's investments.
+	// turn); the teams' points in each are their members' points of the week won in the battles sortied into that field while
+	// the war runs (User.warPoints); one weapon takes the team's investments.
 	static readonly List<object> WarLog = new List<object>();
 	static int Team(User u) { return u.uid % 2; }
+
+	public static List<int> Fields(User u)
+	{
+		var ids = Multis(u).Select(b => b.id).ToList();
+		return Enumerable.Range(0, 3).Select(i => ids[i % ids.Count]).ToList();
+	}
 
 	static object WarInfo(Req r)
 	{
 		var members = Store.Users.Values.Where(o => !o.npc).ToList();
-		int red = members.Where(o => Team(o) == 0).Sum(WeekPoints), blue = members.Where(o => Team(o) == 1).Sum(WeekPoints);
-		var ids = Multis(r.u).Select(b => b.id).ToList();
-		var battles = Enumerable.Range(0, 3).Select(i => new { battle_id = ids[i % ids.Count], point_red = red, point_blue = blue, weapon_stack = new List<object>() }).ToList();
+		Func<int, int, int> points = (field, team) => members.Where(o => Team(o) == team && o.week == Week).Sum(o => o.warPoints[field]);
+		var ids = Fields(r.u);
+		var battles = Enumerable.Range(0, 3).Select(i => new { battle_id = ids[i], point_red = points(i, 0), point_blue = points(i, 1), weapon_stack = new List<object>() }).ToList();
 		long cash = members.Where(o => Team(o) == Team(r.u)).Sum(o => (long)o.teamCash);
 		var weapon = new { weapon_id = 1, battle_id_red = ids[0], battle_id_blue = ids[0], cash, kill_num = 0,
 			data = JsonSerializer.Serialize(new { atlas = "UI_Atlas_Item", texture = "UI_Item_3000", atlas_icon = "UI_Atlas_Item", icon = "UI_Item_3000", name = "", help = "" }, Json) };

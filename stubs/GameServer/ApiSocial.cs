@@ -39,8 +39,8 @@ static partial class Api
 
 	static object TitleProgress(Req r)
 	{
-		var progress = Master.Ids("Title", 1).Select(id => new { id, progress = r.u.titles.Contains(id) ? Math.Max(1, Master.Int(Master.Row("Title", id), "terms_goal", 1)) : 0 }).ToList();
-		return new { titles = r.u.titles, title_progress = progress };
+		var progress = Master.Ids("Title", 1).Select(id => new { id, progress = Math.Min(r.u.TitleCount(id), Master.Int(Master.Row("Title", id), "terms_goal")) }).ToList();
+		return new { titles = r.u.Titles(), title_progress = progress };
 	}
 
 	static object FriendList(Req r)

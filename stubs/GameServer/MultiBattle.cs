@@ -239,8 +239,10 @@ static class MultiBattle
 			m.c.exp += Master.Int(room.row, "exp_reward", 10);
 			Api.LevelUp(m.c);
 		}
-		if (m.u.week != Api.Week) { m.u.week = Api.Week; m.u.weekPoints = 0; }
+		if (m.u.week != Api.Week) { m.u.week = Api.Week; m.u.weekPoints = 0; m.u.warPoints = new int[3]; }
 		m.u.weekPoints += m.st.point;
+		int field = Api.Events.Contains(5) ? Api.Fields(m.u).IndexOf(room.bid) : -1;
+		if (field >= 0) m.u.warPoints[field] += m.st.point;
 		m.u.charaPoints[m.c.id] = m.u.charaPoints.GetValueOrDefault(m.c.id) + m.st.point;
 		m.u.multis++;
 	}
@@ -379,10 +381,11 @@ static class MultiBattle
 		var users = room.members.OrderBy(m => m.place).Select(m => new { uid = m.u.uid, rank = 1 + order.Count(x => x.st.point > m.st.point), point = m.st.point, good = m.good }).ToList();
 		foreach (var m in room.Humans.Where(m => only == null || m == only))
 		{
+			var ev = Enumerable.Range(0, 3).Select(i => i < Api.Events.Length && Api.Events[i] >= 3 ? Api.EventPoints(m.u, Api.Events[i], m.st.point, "final") : null).ToList();
 			var result = new { kill_enemy = room.members.OrderBy(x => x.place).Select(x => x.kills).ToList(), point = m.st.point,
 				point_calc = new { boss_dmg = 0, boss_dmg_p = 0, zako_kill = m.kills, zako_kill_p = m.st.point, down_dmg = 0, down_dmg_p = 0, rescue = 0, rescue_p = 0, last_shot = 0, last_shot_p = 0, first_contact_p = 0 },
 				cash_base = m.cashBase, cash_sub = 0, cash_ability = 0, cash_first = 0, cash = m.c.cash, first_rewards = new List<object>(), clear_rewards = new List<Reward>(),
-				lottery_result = new { rewards = new List<Reward>(), reward_result = (object)null }, ev0_result = (object)null, ev1_result = (object)null, ev2_result = (object)null, character = m.c };
+				lottery_result = new { rewards = new List<Reward>(), reward_result = (object)null }, ev0_result = ev[0], ev1_result = ev[1], ev2_result = ev[2], character = m.c };
 			var res = Node(new { system = System(room), users, result });
 			res["error"] = "0";
 			o.Add((m.conn, Message("notify_result", 0, res)));

@@ -36,7 +36,7 @@ class User
 	public HashSet<int> mbCleared = new HashSet<int>();
 	public int singles, multis, dailyDay, dailyNow, dailyDone, sbBattle, sbGoldKills, sbKills, teamCash, week, weekPoints;
 	public int bonusDay = Now / 86400, loginDays;	// the day of the last login bonus (none on the day of joining) and the days counted
-	public Dictionary<int, int> charaPoints = new Dictionary<int, int>();
+	public Dictionary<int, int> charaPoints = new Dictionary<int, int>(); public int[] warPoints = new int[3];	// the event war's fields (of the week)
 	public string handId, handPass; public int handLimit;
 	int nextDbid = 1, nextPid = 1;
 
@@ -123,7 +123,26 @@ class User
 
 	public RewardResult Result()
 	{
-		return new RewardResult { armours = armours, loadouts = loadouts, titles = titles, items = items, gold = gold, cash = Cur()?.cash ?? 0 };
+		return new RewardResult { armours = armours, loadouts = loadouts, titles = Titles(), items = items, gold = gold, cash = Cur()?.cash ?? 0 };
+	}
+
+	// A title's count towards its List_Title terms_goal: a character's title (List_Character get_title_id) counts 1 once the
+	// user has the character (progress at its unlock_id, as the client unlocks it); any other title counts the sorties.
+	public int TitleCount(int id)
+	{
+		var chara = Master.Rows("Character").FirstOrDefault(c => Master.Int(c, "get_title_id") == id);
+		return chara == null ? singles + multis : progress >= Master.Int(chara, "unlock_id") ? 1 : 0;
+	}
+
+	// The titles owned: those given, and every title whose count has reached its goal.
+	public List<int> Titles()
+	{
+		foreach (var row in Master.Rows("Title"))
+		{
+			int id = Master.Int(row, "id");
+			if (!titles.Contains(id) && TitleCount(id) >= Master.Int(row, "terms_goal")) titles.Add(id);
+		}
+		return titles;
 	}
 
 	public static User Create(int uid, string cid)
@@ -156,6 +175,7 @@ class User
 			u.charas.Add(c);
 		}
 		u.AddPresent(GOLD, 100, "Welcome");
+		u.Titles();
 		return u;
 	}
 

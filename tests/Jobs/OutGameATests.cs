@@ -185,9 +185,9 @@ namespace Tests.Jobs
 			return top == null ? null : typeof(BCF_OutGame_Top2).GetField("m_state", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(top).ToString();
 		}
 
-		// Job 8: the balloon starts a talk (TOP_TALK) whose page ends back home; with the character's title and the
-		// progress of the review unlock (12), the next start of the app talks first and asks for a store review: "yes"
-		// opens the store page of clienttext 5 (Android).
+		// Job 8: the balloon starts a talk (TOP_TALK) whose page ends back home; with the character's title (the user has
+		// the character) and the progress of the review unlock (12), the next start of the app talks first and asks for a
+		// store review: "yes" opens the store page of clienttext 5 (Android).
 		[Fact]
 		public void TalkAndTheStoreReviewPrompt()
 		{
@@ -197,7 +197,7 @@ namespace Tests.Jobs
 			Assert.Equal(BCR_SceneManager.SCENE_ID.TOP_TALK, OBMEREX_SingletonMonoBehaviour<BCR_SceneManager>.Instance.GetCurrentSceneId());
 			Play.Until(() => Player.Game.Tap("BCF_OutGame_Top2.OnButtonTalkNext").StartsWith("called"));
 			Play.Until(Play.Idle);
-			Server(u => { u.progress = 12; u.titles.Add(11); });
+			Server(u => u.progress = 12);
 			Relaunch();
 			Play.Until(() => Top2State() == "Talk");
 			Play.Press("BCF_OutGame_Top2.OnButtonTalkNext", () => Player.Game.Wired("BCR_OutGame_TalkManager.YesReview"));
@@ -235,19 +235,12 @@ namespace Tests.Jobs
 
 		// ---- job 10: profile and titles ----
 
-		// Job 10: a title received (a present) can be chosen in the profile's title list (user_title_progress,
-		// user_title_set); the profile's message is saved on closing it (user_message_set).
+		// Job 10: a title earned (the first character's, as the user has the character) can be chosen in the profile's title
+		// list (user_title_progress, user_title_set); the profile's message is saved on closing it (user_message_set).
 		[Fact]
 		public void ProfileSavesTheTitleAndTheMessage()
 		{
 			Play.Top2("Profile1");
-			Server(u => u.AddPresent(User.TITLE, 11, "Title"));
-			Player.Game.Tap("BCF_OutGame_Top2.OnButtonPresent");
-			Answer("BCR_Popup_PresentBox.OnClickItem Title");
-			Answer("BCR_Popup_PresentBox.BeginWindowPresentBoxResponse");
-			Play.Until(() => Data.GetTitles().Contains(11));
-			Answer("BCF_OutGame_Top2.EndPresent");
-			Play.Until(Play.Idle);
 			Player.Game.Tap("BCF_OutGame_StatusBar.OnButtonUserStatus");
 			Play.Until(() => Player.Game.Input("0 Hello").StartsWith("typed"));
 			Answer("BCR_Popup_UserStatus.OnButtonTitle");

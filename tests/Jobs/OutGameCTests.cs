@@ -327,7 +327,9 @@ namespace Tests.Jobs
 
 		// Job 22: the event war: its banner opens the entrance (mb_rvr_info: the teams, the fields, the weapons); the investment
 		// (3030) pays the set cash for the team (mb_rvr_invest); the ranking button (3032) shows the war's rankings
-		// (ranking_border_info 21, 22, mb_rvr_ranking); the sortie takes the chosen field's multi battle to the preparation.
+		// (ranking_border_info 21, 22, mb_rvr_ranking); the sortie takes the chosen field's multi battle to the preparation,
+		// the matching and the battle; its result opens the event points window (3023, ev0_result) and the points won go to
+		// that field alone (its team's total in mb_rvr_info).
 		[Fact]
 		public void EventWarEntranceTakesTheInvestmentAndLeadsToTheSortie()
 		{
@@ -346,10 +348,30 @@ namespace Tests.Jobs
 			Assert.Equal(BCR_UserData.Instance.GetUserId(), ((EventWarRanking)Field(Shown<BCR_Popup_MultiRanking>(), "m_evMyData")).uid);
 			Assert.Equal(invest, ((MbWeekRankingInfo)Field(Shown<BCR_Popup_MultiRanking>(), "m_evMyBorderCash")).my_point);
 			Play.Press("BCF_OutGame_BattleEvEntrance.OnButtonRewardClose", () => !Play.Shown<BCR_Popup_MultiRanking>());
+			var before = WarPoints();
+			Player.Game.Tap("BCR_UIEvFieldMap.OnButtonB");
 			Play.Press("BCF_OutGame_Battle.OnButtonEvMarshaling", () => Battle().GetSelectBattle() != null);
 			Play.Until(Ready);
 			Assert.True(Battle().IsMulti());
-			Assert.Equal(1, Battle().GetSelectBattle().id);
+			Assert.Equal(before[1].battle_id, Battle().GetSelectBattle().id);
+			Play.Press("BCF_OutGame_Battle.OnButtonMarshaling", () => Play.Scene() == "Matching" && Ready(), 60);
+			Play.Press("BCF_OutGame_Matching.OnButtonRandom", () => Play.Scene() != "Matching", 60);
+			Play.Until(() => { Player.Game.Touch("BCR_TPS_PlayerController.m_shootStickCollider", 1, 0, 0); return Play.Scene() == "Result2"; }, 180);
+			Play.Press("BCF_OutGame_Result2.OnButton", Play.Shown<BCR_Popup_MBPtsRank>, 60);
+			Play.Press("BCR_Popup_MBPtsRank.OnPopupClose", () => !Play.Shown<BCR_Popup_MBPtsRank>());
+			Play.Press("BCF_OutGame_Result2.OnButton", Play.Shown<BCR_Popup_EventPointsGet>, 60);
+			int point = BCR_WebSocketManager.Instance.GetDatabase().m_result.ev0_result.point;
+			Assert.True(point > 0);
+			var after = WarPoints();
+			Assert.Equal(new[] { before[0].point, before[1].point + point, before[2].point }, after.Select(f => f.point));
+		}
+
+		// The event war's fields as mb_rvr_info gives them to the client: each one's battle and the points of the user's team.
+		static System.Collections.Generic.List<(int battle_id, int point)> WarPoints()
+		{
+			TaskEventWarInfo.HttpResponseParam war = null;
+			Request(done => BCR_NetworkInterface.RequestEventWarInfo(r => { war = (TaskEventWarInfo.HttpResponseParam)r; done(0); }, c => done(c)));
+			return war.battles.Select(b => (b.battle_id, war.my_team == 0 ? b.point_red : b.point_blue)).ToList();
 		}
 
 		static bool LoggedIn() { var l = OBMEREX_SingletonMonoBehaviour<BCR_LoginManager>.Instance; return l != null && l.IsLoggedIn(); }
@@ -363,7 +385,7 @@ namespace Tests.Jobs
 
 		// Debug scene Test_Belbenix_Network: its pages log in (the debug device id) and call the APIs with the values typed
 		// into their fields: a single battle start pays a ticket, the ticket recoveries (single_battle_ticket_recovery,
-		// mb_ticket_recovery) refill them for gold, an item is bought.
+		// mb_ticket_recovery) refill them for gold, an item is bought; a full multi ticket is not refilled (no gold taken).
 		[Fact]
 		public void NetworkTestSceneLogsInAndCallsTheApis()
 		{
@@ -380,7 +402,9 @@ namespace Tests.Jobs
 			Play.Until(() => UnityEngine.EngineHost.GuiTexts.Contains("100"));
 			Click("ItemBuy", () => BCR_UserData.Instance.GetItemNum(100) == 1);
 			Click("MB", () => UnityEngine.EngineHost.GuiTexts.Contains("[Connect]"));
-			Click("Recovery", () => BCR_UserData.Instance.Status().GetGold() == gold - 60);
+			Click("Recovery", BCR_NetworkInterface.IsBusy);
+			Play.Until(() => !BCR_NetworkInterface.IsBusy());
+			Assert.Equal(gold - 55, BCR_UserData.Instance.Status().GetGold());
 		}
 
 		// Debug scene Test_Belbenix_EventWar: it logs in, shows the war (mb_rvr_info), invests (mb_rvr_invest) and sorties into
