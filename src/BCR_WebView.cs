@@ -25,7 +25,7 @@ public class BCR_WebView : MonoBehaviour {
         // こうしないと次回起動時に０度しか指定できない。。。
         m_backButton.ResetToBegginningImmidiate();
 
-        // While a popup is shown, the UI camera accepts input only from the System layer; Close
+        // While a popup is open, the UI camera accepts input only from the System layer; Close
         // restores the saved mask. While one opens or closes, the popup manager sets the mask itself.
         if( BCR_PopupManager.Instance.GetState() == OBMEREX_PopupManager.State.Open ) {
             m_layerMask = m_uiCamera.eventReceiverMask.value;

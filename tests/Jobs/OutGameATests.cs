@@ -171,7 +171,8 @@ namespace Tests.Jobs
 			Answer("BCR_Popup_Information.OnClosePopup", () => WebPage() != null);
 			Assert.Equal("https://" + Play.Host + "/text/progress1", WebPage());
 			Assert.True(OBMEREX_SingletonMonoBehaviour<BCR_LocalSaveManager>.Instance.IsProgressWebViewID(1));
-			Play.Until(() => Player.Game.Tap("BCR_WebView.OnCloseButton").StartsWith("called"));
+			// (closed once the news has finished closing, as a person reads the page first)
+			Play.Until(() => BCR_PopupManager.Instance.IsClose() && Player.Game.Tap("BCR_WebView.OnCloseButton").StartsWith("called"));
 			Play.Until(Play.Idle);
 			Home();
 			Play.Until(Play.Idle);
