@@ -49,10 +49,14 @@ static partial class Api
 	}
 
 	// exp is the exp inside the current level (List_ChaExp required_exp to the next), up to LIMIT_CHARA_LEVEL.
+	// A level-up fills the single and multi tickets (the result's full ticket window, 3015).
 	public static void LevelUp(Chara c)
 	{
 		for (int need; c.clv < Master.Const(9, 10) && c.exp >= (need = Master.Int(Master.Rows("ChaExp").FirstOrDefault(x => Master.Int(x, "lv") == c.clv), "required_exp", 100 * c.clv)) && need > 0; c.clv++)
+		{
 			c.exp -= need;
+			User.FillTicket(c.ticket_s); User.FillTicket(c.ticket_m);
+		}
 	}
 
 	// List_Shop rows 2 / 3: the gold price of refilling the single / multi tickets.

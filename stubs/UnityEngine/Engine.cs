@@ -409,7 +409,16 @@ namespace UnityEngine
 		static void ForEachLive(string message)
 		{
 			foreach (MonoBehaviour b in s_behaviours.ToArray())
-				if (b.m_live && b.m_started && !b.m_destroyed) Send(b, message);
+				if (b.m_live && b.m_started && !b.m_destroyed && !Dying(b)) Send(b, message);
+		}
+
+		// As Unity: a script that Destroy was called on this frame (or on its GameObject or a parent of it) gets no more
+		// Update or LateUpdate, though it is gone only at the end of the frame.
+		static bool Dying(Component c)
+		{
+			foreach (DestroyItem d in s_destroyQueue)
+				if (d.time <= Time.time && (d.obj == (object)c || (d.obj is GameObject && c.m_gameObject.m_transform.IsChildOf(((GameObject)d.obj).m_transform)))) return true;
+			return false;
 		}
 
 		internal static void SendAll(string message, object arg)

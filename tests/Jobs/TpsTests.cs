@@ -78,7 +78,8 @@ namespace Tests.Jobs
 		}
 
 		// Job 5: a new user's tutorial battle 10 "TRY UP": the prompts (shoot, move, reload, weapon change) take the player's
-		// input, the leader enemy's defeat clears the battle (single_battle_stage_clear), the result screen leads to Top2.
+		// input, the leader enemy's defeat clears the battle (single_battle_stage_clear), the result screen shows its cash
+		// reward as cash and leads to Top2.
 		[Fact]
 		public void TutorialBattleTeachesTheControlsAndEndsOnTheHomeScreen()
 		{
@@ -96,6 +97,8 @@ namespace Tests.Jobs
 			Touch("BCR_TPS_PlayerController.m_equipWeaponPanelCollider");
 			Shoot(() => Play.Scene() == "Result2");
 			Assert.Equal(10, BCR_UserData.Instance.Status().GetProgress());
+			Play.Press("BCF_OutGame_Result2.OnButton", () => Player.Game.Screen().Contains("/image: UIImg_Item"));
+			Assert.Contains("/image: UIImg_Item1", Player.Game.Screen());	// the clear's cash reward shows as cash
 			Play.Press("BCF_OutGame_Result2.OnButton", () => Play.Scene() == "Top2", 60);
 			Assert.True(BCR_UserData.Instance.Status().IsClearTutorial(BCR_UserData_Status.TutorialState.Battle00_Result));
 		}
@@ -124,13 +127,16 @@ namespace Tests.Jobs
 		}
 
 		// Jobs 24 and 25: the sortie of standard battle 11 from the battle select screen; its prologue cut scene (scene
-		// TPS_Demo_0011) plays its caption and is skipped by the skip button; the stage script's in-battle cut scene plays when
-		// the first enemy falls and lets the leader in; the leader's defeat clears the battle: single_battle_stage_clear, whose
-		// answer (progress, cash, stars) the client applies; every enemy that entered was killed, so the achievement rate is 100.
+		// TPS_Demo_0011) plays its caption and is skipped by the skip button, which the battle then hides; the stage script's
+		// in-battle cut scene plays when the first enemy falls and lets the leader in; the leader's defeat clears the battle:
+		// single_battle_stage_clear, whose answer (progress, cash, stars, the level-up's full tickets) the client applies;
+		// every enemy that entered was killed, so the achievement rate is 100.
 		[Fact]
 		public void StandardBattleFromTheSortieIsClearedWithItsCutScenes()
 		{
-			Sortie("Std" + DateTime.Now.Ticks % 100000, 10);
+			string name = "Std" + DateTime.Now.Ticks % 100000;
+			Sortie(name, 10);
+			Store.Users.Values.First(x => x.name == name).charas.ForEach(c => c.exp = 60);	// the clear's 50 exp levels up
 			int cash = BCR_UserData.Instance.GetCash();
 			Play.Until(() => State() == "Prologue", 60);
 			BCR_CutScene_Manager cut = (BCR_CutScene_Manager)UnityEngine.Object.FindObjectOfType(typeof(BCR_CutScene_Manager));
@@ -140,12 +146,14 @@ namespace Tests.Jobs
 			Touch("BCR_TPS_UI.m_cutSceneSkipButton");
 			Play.Until(() => State() == "Playable", 10);
 			Assert.True(Player.Game.Clock - skipped < 4, "the 8 s prologue ends on the skip button");
+			Assert.False(((UnityEngine.Component)typeof(BCR_TPS_UI).GetField("m_cutSceneSkipButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(UnityEngine.Object.FindObjectOfType(typeof(BCR_TPS_UI)))).gameObject.activeInHierarchy);
 			Shoot(() => cut.m_playCutSceneID == 1 && cut.GetPlayCutScenePlayer().m_cutScene.RunningTime > 0);
 			Shoot(() => Play.Scene() == "Result2");
 			Assert.Equal(100, BCR_TPS_Main.GetResult().achievementRate);
 			Assert.Equal(3, BCR_TPS_Main.GetResult().enemyKillCount);
 			Assert.Equal(11, BCR_UserData.Instance.Status().GetProgress());
 			Assert.Equal(cash + 100, BCR_UserData.Instance.GetCash());
+			Assert.Equal(BCR_UserData.Instance.Character().GetSBTicketMax(), BCR_UserData.Instance.Character().GetSBTicketNow());
 		}
 	
 		// Job 24, survival battle 12: the waves come from single_battle_stage_start's answer (enemies 1 and 2, the gold enemy 3
@@ -197,6 +205,7 @@ namespace Tests.Jobs
 
 		// Job 24a: the player falls in battle 11; the continue flow offers the continue item (200), buys it for 100 gold
 		// (shop_item_purchase), uses it (single_battle_stage_continue, shop_item_use) and the player comes back to the battle.
+		// Then the pause menu's retire ends the battle, lost, and its exit button leaves it for the battle select, with no error.
 		[Fact]
 		public void FallenPlayerBuysAndUsesTheContinueItemAndPlaysOn()
 		{
@@ -211,6 +220,16 @@ namespace Tests.Jobs
 			Play.Until(() => State() == "Playable");
 			Assert.Equal(0, BCR_UserData.Instance.GetItemNum(200));
 			Assert.Equal(Tps.GetPlayer().GetMaxLife(), Tps.GetPlayer().GetLife());
+			Touch("BCR_TPS_UI.m_pauseButton");
+			Play.Until(() => { Touch("BCR_TPS_UIPause.m_exitButton"); return Play.Shown<BCR_Popup_WindowS>(); });
+			TapPopup<BCR_Popup_WindowS>("BCR_TPS_UIPause.OnExitAgree");
+			Play.Until(() => State() == "GameOver");
+			var errors = new System.IO.StringWriter();
+			var stderr = Console.Error;
+			Console.SetError(errors);
+			try { Play.Press("BCR_TPS_UIGameOver.OnExitButtonClick", () => Play.Scene() == "Battle", 60); }
+			finally { Console.SetError(stderr); }
+			Assert.DoesNotContain("Exception", errors.ToString());
 		}
 	}
 }
