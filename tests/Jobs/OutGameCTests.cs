@@ -432,8 +432,7 @@ namespace Tests.Jobs
 			Play.Start("BCR_AudioEditor");
 			Click("Load", () => UnityEngine.EngineHost.GuiTexts.Contains("[0:bgm_menu]"));
 			Click("Play", () => AudioController.played.LastOrDefault() == "bgm_menu");
-			Player.Game.Click(">>");
-			Click(">>", () => UnityEngine.EngineHost.GuiTexts.Contains("[1:sys_select0]"));
+			Click(">> 1", () => UnityEngine.EngineHost.GuiTexts.Contains("[1:sys_select0]"));
 			Click("Play", () => AudioController.played.LastOrDefault() == "sys_select0");
 			Play.Start("OBMEREX_ModelViewer");
 			Play.Until(() => Player.Game.Screen().Contains(": Model_Off"));
