@@ -20,8 +20,16 @@ namespace Tests
 			EngineHost.PersistentDataPath = dir;
 			EngineHost.RegisterScene("Boot", () => { });
 			EngineHost.LoadScene("Boot");
-			OBMEREX.Network.NetworkTaskManager.DeleteAllTask();
+			DropTasks();
 			return dir;
+		}
+
+		// The tasks of the app before are dropped as its process ends. .NET's HttpWebRequest.Abort throws while a request
+		// stream is being opened (Mono's does not); a second call finds the request aborted and goes on.
+		public static void DropTasks()
+		{
+			try { OBMEREX.Network.NetworkTaskManager.DeleteAllTask(); }
+			catch (NullReferenceException) { OBMEREX.Network.NetworkTaskManager.DeleteAllTask(); }
 		}
 
 		public static void Managers()

@@ -31,7 +31,7 @@ namespace Tests
 			EndApp();
 			UnityEngine.EngineHost.Reset();
 			UnityEngine.EngineHost.PersistentDataPath = dir;
-			OBMEREX.Network.NetworkTaskManager.DeleteAllTask();
+			Game.DropTasks();
 			Player.Game.Setup(s_host);
 			Player.Game.Start("Boot");
 		}
