@@ -16,6 +16,8 @@ namespace UnityEngine
 		static List<Coroutine> s_coroutines = new List<Coroutine>();
 		static List<InvokeItem> s_invokes = new List<InvokeItem>();
 		static List<DestroyItem> s_destroyQueue = new List<DestroyItem>();
+		// What the queue destroys at the end of this frame (Destroy without a delay, or a delay that has run out).
+		static HashSet<Object> s_dying = new HashSet<Object>();
 		static List<AsyncOperation> s_loads = new List<AsyncOperation>();
 		internal static Dictionary<string, Action> s_scenes = new Dictionary<string, Action>();
 		internal static List<string> s_sceneNames = new List<string>();
@@ -29,7 +31,7 @@ namespace UnityEngine
 		{
 			foreach (GameObject g in s_objects.ToArray()) if (g.m_transform.m_parent == null) DestroyGameObject(g);
 			s_objects.Clear(); s_behaviours.Clear(); s_animations.Clear(); s_startQueue.Clear(); s_coroutines.Clear();
-			s_invokes.Clear(); s_destroyQueue.Clear(); s_loads.Clear(); s_scenes.Clear(); s_sceneNames.Clear();
+			s_invokes.Clear(); s_destroyQueue.Clear(); s_dying.Clear(); s_loads.Clear(); s_scenes.Clear(); s_sceneNames.Clear();
 			s_loadedLevelName = ""; s_assetScope = 0;
 		}
 
@@ -138,13 +140,18 @@ namespace UnityEngine
 		}
 
 		// ---- destruction ----
-		internal static void QueueDestroy(Object o, float t) { s_destroyQueue.Add(new DestroyItem { obj = o, time = Time.time + t }); }
+		internal static void QueueDestroy(Object o, float t)
+		{
+			s_destroyQueue.Add(new DestroyItem { obj = o, time = Time.time + t });
+			if (t <= 0f) s_dying.Add(o);
+		}
 
 		static void RunDestroys()
 		{
 			if (s_destroyQueue.Count == 0) return;
 			List<DestroyItem> due = s_destroyQueue.FindAll(d => d.time <= Time.time);
 			s_destroyQueue.RemoveAll(d => d.time <= Time.time);
+			s_dying.Clear();
 			foreach (DestroyItem d in due) DestroyNow(d.obj);
 		}
 
@@ -408,6 +415,7 @@ namespace UnityEngine
 
 		static void ForEachLive(string message)
 		{
+			foreach (DestroyItem d in s_destroyQueue) if (d.time <= Time.time) s_dying.Add(d.obj);
 			foreach (MonoBehaviour b in s_behaviours.ToArray())
 				if (b.m_live && b.m_started && !b.m_destroyed && !Dying(b)) Send(b, message);
 		}
@@ -416,8 +424,9 @@ namespace UnityEngine
 		// Update or LateUpdate, though it is gone only at the end of the frame.
 		static bool Dying(Component c)
 		{
-			foreach (DestroyItem d in s_destroyQueue)
-				if (d.time <= Time.time && (d.obj == (object)c || (d.obj is GameObject && c.m_gameObject.m_transform.IsChildOf(((GameObject)d.obj).m_transform)))) return true;
+			if (s_dying.Count == 0) return false;
+			if (s_dying.Contains(c)) return true;
+			for (Transform t = c.m_gameObject.m_transform; t != null; t = t.m_parent) if (s_dying.Contains(t.m_gameObject)) return true;
 			return false;
 		}
 
