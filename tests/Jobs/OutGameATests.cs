@@ -189,8 +189,9 @@ namespace Tests.Jobs
 		}
 
 		// Job 8: the balloon starts a talk (TOP_TALK) whose page ends back home; with the character's title (the user has
-		// the character) and the progress of the review unlock (12), the next start of the app talks first and asks for a
-		// store review: "yes" opens the store page of clienttext 5 (Android).
+		// the character) and the progress of the review unlock (12, survival battle 12 cleared in this session), the home
+		// talks first once the battle select is left and asks for a store review: "yes" opens the store page of clienttext 5
+		// (Android).
 		[Fact]
 		public void TalkAndTheStoreReviewPrompt()
 		{
@@ -200,9 +201,13 @@ namespace Tests.Jobs
 			Assert.Equal(BCR_SceneManager.SCENE_ID.TOP_TALK, OBMEREX_SingletonMonoBehaviour<BCR_SceneManager>.Instance.GetCurrentSceneId());
 			Play.Until(() => Player.Game.Tap("BCF_OutGame_Top2.OnButtonTalkNext").StartsWith("called"));
 			Play.Until(Play.Idle);
-			Server(u => u.progress = 12);
-			Relaunch();
-			Play.Until(() => Top2State() == "Talk");
+			TpsTests.Sortie("Talk1", 12, true);
+			Play.Until(() => Play.Scene() == "Result2", 120);
+			Play.Press("BCF_OutGame_Result2.OnButton", Play.Shown<BCR_Popup_GoldEnemy>, 60);
+			Play.Press("BCF_OutGame_Result2.EndGoldEnemy", Play.Shown<BCR_Popup_FriendAgree>);
+			Play.Press("BCF_OutGame_Result2.OnFriendAgreeNo", () => !Play.Shown<BCR_Popup_FriendAgree>());
+			Play.Press("BCF_OutGame_Result2.OnButton", () => Play.Scene() == "Battle", 60);
+			Play.Press("BCF_OutGame_Battle.OnButtonBack", () => Top2State() == "Talk", 60);
 			Play.Press("BCF_OutGame_Top2.OnButtonTalkNext", () => Player.Game.Wired("BCR_OutGame_TalkManager.YesReview"));
 			Answer("BCR_OutGame_TalkManager.YesReview");
 			Play.Until(() => UnityEngine.EngineHost.LastOpenedUrl != null);

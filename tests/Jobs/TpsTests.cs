@@ -61,10 +61,10 @@ namespace Tests.Jobs
 
 		// A user on the battle select screen with the single battles up to `cleared` cleared on the server (the test's shortcut
 		// for having played them; the mode page offers the latest cleared one), then the sortie of that battle: mission check,
-		// the support player (the first one), the sortie preparation and its start button.
-		static void Sortie(string name, int cleared)
+		// the support player (the first one), the sortie preparation and its start button. home: the user is on Top2 already.
+		internal static void Sortie(string name, int cleared, bool home = false)
 		{
-			Play.Top2(name);
+			if (!home) Play.Top2(name);
 			User u = Store.Users.Values.First(x => x.name == name);
 			for (int id = 10; id <= cleared; id++) u.stages[id] = new Stage { id = id, stage = Master.Int(Master.Row("BattleSingle", id), "stage_id"), state = 2 };
 			u.progress = cleared;
