@@ -459,7 +459,7 @@ public class BCF_OutGame_ABDownload : BCR_OutGame_Base
             {
                 // Adds the finished bundle's loaded count to the running total before the next
                 // Prepare, so GetCurrentInstalledNum keeps counting up across tags.
-                m_installedNum = m_installer.GetCurrneBundleLoadedCount();
+                m_installedNum += m_installer.GetCurrneBundleLoadedCount();
                 BeginInstall();
             }
             else
@@ -527,15 +527,16 @@ public class BCF_OutGame_ABDownload : BCR_OutGame_Base
 
         gameObject.SetActive(false);
 
-        // Finish destroys this object and clears s_instance. s_onEnd is copied out first and
-        // cleared after it is called, so the callback fires once.
+        // Finish destroys this object and clears s_instance. s_onEnd is copied out and
+        // cleared before it is called, so the callback fires once.
         Finish();
 
-        if (s_onEnd != null)
-        {
-            s_onEnd();
-        }
+        OnEnd onEnd = s_onEnd;
         s_onEnd = null;
+        if (onEnd != null)
+        {
+            onEnd();
+        }
 
         if (m_que != null)
         {
