@@ -730,7 +730,14 @@ public class BCF_OutGame_Battle : BCR_OutGame_Base
     private void NetworkBattleInfoError(int _error)
     {
         Debug.Log(_error);
-        EndBattleNetwork();
+        m_eventList = new List<EventInfo>();
+        m_sbStageList = new List<BCR_List_BattleStage>();
+        m_sbBattleList = new List<BattleInfoSB>();
+        m_sbCampainBattleList = new List<BattleInfoSB>();
+        m_sbDailyBattleList = new List<BattleInfoSB>();
+        m_sbSuddenlyBattleList = new List<BattleInfoSB>();
+        m_mbBattleList = new List<BattleInfoMB>();
+        BeginRankingNetwork();
     }
 
     private void EndBattleNetwork()
@@ -1042,9 +1049,9 @@ public class BCF_OutGame_Battle : BCR_OutGame_Base
                             break;
                     }
                     break;
-                // Type 0 has no ranking board, so the chain finishes here without a request.
+                // Type 0 has no ranking board, so the chain moves on to the next event without a request.
                 case 0:
-                    EndRankingNetwork();
+                    CheckRankingNetwork();
                     break;
             }
         }
@@ -1082,9 +1089,9 @@ public class BCF_OutGame_Battle : BCR_OutGame_Base
         // stall setup.
         m_rankingNetworkIndex += 1;
 
-        // The chain ends once the index reaches Count - 1. Otherwise the next event's ranking is
+        // The chain ends once the index reaches Count. Otherwise the next event's ranking is
         // requested.
-        if (m_rankingNetworkIndex >= m_eventList.Count - 1)
+        if (m_rankingNetworkIndex >= m_eventList.Count)
         {
             EndRankingNetwork();
         }
@@ -1423,6 +1430,15 @@ public class BCF_OutGame_Battle : BCR_OutGame_Base
             Debug.Log(string.Empty);
         }
 
+        OBMEREX_SingletonMonoBehaviour<BCR_MainSystem>.Instance.InputEnable(true);
+        BCF_OutGame_StatusBar.InputEnable();
+
+        var unlockButtons = (BCR_UIButton[])FindObjectsOfType(typeof(BCR_UIButton));
+        foreach (var unlockButton in unlockButtons)
+        {
+            unlockButton.UnLock();
+        }
+
         EndUserSupportWindow(null);
     }
 
@@ -1667,6 +1683,9 @@ public class BCF_OutGame_Battle : BCR_OutGame_Base
 
 	private void OnNetwork_CharaSelectError(int code){
         Debug.LogError("error : "+code);
+        OBMEREX_SingletonMonoBehaviour<BCR_MainSystem>.Instance.InputEnable(true);
+        BCF_OutGame_StatusBar.InputEnable();
+        m_state = State.Marshaling2;
         OBMEREX_SingletonMonoBehaviour<BCR_TutorialWindowManager>.Instance.SetDefaultDepthTutorial();
 	}
 
@@ -1695,6 +1714,7 @@ public class BCF_OutGame_Battle : BCR_OutGame_Base
 
     private void NetworkSBStartError(int _error)
 	{
+        m_state = State.Marshaling2;
         OBMEREX_SingletonMonoBehaviour<BCR_MainSystem>.Instance.InputEnable(true);
         BCF_OutGame_StatusBar.InputEnable();
 
