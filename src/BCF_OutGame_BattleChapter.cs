@@ -127,6 +127,7 @@ public class BCF_OutGame_BattleChapter : BCF_OutGame_BattleBase
 	public override void Begin( BCF_OutGame_Battle _battle )
 	{
 		m_battle					= _battle;
+		m_battleEndTime				= -1;
 		m_scrollView.Clear(true);
 		m_tweens					= new List<UITweener>();
 		m_state						= State.Ready;
