@@ -44,6 +44,8 @@ public class BCF_OutGame_BattleEvEntrance : BCF_OutGame_BattleBase
 
 	private List<EventWarWeaponInfo> m_weaponInfo = new List<EventWarWeaponInfo>();
 	
+	private bool m_requestRetry = false;	// 通信中で送れなかった情報取得を再送する
+	
 	
 	public enum State
 	{
@@ -89,6 +91,11 @@ public class BCF_OutGame_BattleEvEntrance : BCF_OutGame_BattleBase
 	/// </summary>
 	public override void Update()
 	{
+		if ( m_requestRetry && !BCR_NetworkInterface.IsBusy() )
+		{
+			this.RunApiEventWarInfo();	// 情報取得
+		}
+		
 		// The refresh timer only runs in END. StateCheck enters END after each successful response
 		// and resets m_timeStart, so the next request comes 60 seconds after the last reply
 		// arrived, not after it was sent.
@@ -100,9 +107,9 @@ public class BCF_OutGame_BattleEvEntrance : BCF_OutGame_BattleBase
 			// 60秒立ったら
 			if ( m_timeNow >= UpdateApiCnt ) 
 			{
-				// Input stays blocked until AutoUpdateComplete runs on a successful response. If
-				// the request fails or is skipped because the network is busy, the state stays
-				// AUTO and nothing re-enables input here.
+				// Input stays blocked until AutoUpdateComplete runs on a response or an error. If
+				// the request is skipped because the network is busy, it is sent again once the
+				// network is free.
 				OBMEREX_SingletonMonoBehaviour<BCR_MainSystem>.Instance.InputEnable(false);
 				m_evLog.TweenPlay();
 				
@@ -167,10 +174,12 @@ public class BCF_OutGame_BattleEvEntrance : BCF_OutGame_BattleBase
 	/// </summary>
 	private void RunApiEventWarInfo()
 	{
-		// A busy network drops the request silently. The state set by the caller is left as it
-		// was, so a skipped AUTO refresh never returns to END.
+		// A busy network defers the request. The state set by the caller is left as it was, and
+		// Update sends the request once the network is free.
+		m_requestRetry = false;
 		if ( BCR_NetworkInterface.IsBusy() )
 		{
+			m_requestRetry = true;
 			return;
 		}
 		BCR_NetworkInterface.RequestEventWarInfo( this.OnNetwork_EventWarInfo, this.OnNetwork_EventWarInfoError );
@@ -254,6 +263,13 @@ public class BCF_OutGame_BattleEvEntrance : BCF_OutGame_BattleBase
 	private void OnNetwork_EventWarInfoError(int code)
 	{
 		Debug.LogError( "error : " + code );
+		
+		if ( m_state == State.AUTO )
+		{
+			this.AutoUpdateComplete();
+			m_timeStart = Time.time;		// スタート時間の取得
+			this.SetState( State.END );		// ENDステートに
+		}
 	}
 	
 	/// <summary>
@@ -262,8 +278,7 @@ public class BCF_OutGame_BattleEvEntrance : BCF_OutGame_BattleBase
 	private void SetupTeamData( List<BCR.Network.Task.EventWarBattle> battles )	// チームの情報をセット
 	{
 		// Shares are whole percentages of the combined points across all zones. For example, red
-		// 30 and blue 70 give 30 and 70. If every zone has zero points, allPoint is 0 and the
-		// float division gives NaN.
+		// 30 and blue 70 give 30 and 70. If every zone has zero points, both shares are 0.
 		string teamName = string.Empty;			// チームの名前レッドかブルー
 		string teamIcon = string.Empty;			// チームのアイコンレッドかブルー
 		
@@ -284,6 +299,7 @@ public class BCF_OutGame_BattleEvEntrance : BCF_OutGame_BattleBase
 			blueAllPoint += battles[i].point_blue;
 			allPoint += ( (float)battles[i].point_red + (float)battles[i].point_blue );
 		}
+		allPoint = Mathf.Max( 1.0f, allPoint );
 		
 		// Only my_team values 0 (RED) and 1 (BLUE) are handled. Any other value leaves both team
 		// panels untouched.
@@ -340,7 +356,7 @@ public class BCF_OutGame_BattleEvEntrance : BCF_OutGame_BattleBase
 		// ポイント計を求める
 		for ( int i = 0; i < 3; i++ )
 		{
-			tricolorAll.Add( battles[i].point_blue + battles[i].point_red );
+			tricolorAll.Add( Mathf.Max( 1, battles[i].point_blue + battles[i].point_red ) );
 		}
 		
 		// ３色のライン計算
@@ -436,10 +452,10 @@ public class BCF_OutGame_BattleEvEntrance : BCF_OutGame_BattleBase
 	private void OnCloseInvestment()
 	{
 		// This check duplicates the one in RunApiEventWarInfo. In either case a busy network
-		// leaves the state at INVESTMENT, so the popup is not closed and the timer does not
-		// restart.
+		// defers the request, and Update sends it once the network is free.
 		if ( BCR_NetworkInterface.IsBusy() )
 		{
+			m_requestRetry = true;
 			return;
 		}
 		
