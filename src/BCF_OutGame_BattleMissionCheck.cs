@@ -295,6 +295,7 @@ public class BCF_OutGame_BattleMissionCheck : BCF_OutGame_BattleBase
     private void NetworkSingleRewardError(int _error)
     {
         Debug.LogError("シングルエラー");
+        m_battle.SetWaitAnimationStartNextFrame();
     }
 
     /// <summary>
@@ -489,7 +490,7 @@ public class BCF_OutGame_BattleMissionCheck : BCF_OutGame_BattleBase
         {
             // Matches only shop entries that sell a single unit, where num is not above 1, so
             // bundle entries do not decide the sale mark.
-            BCR_List_ShopItem tmp = _shopItems.Find(c => c.item_id == m_itemList[i].GetID() && !(c.num > 1));
+            BCR_List_ShopItem tmp = _shopItems.Find(c => m_itemList[i] != null && c.item_id == m_itemList[i].GetID() && !(c.num > 1));
             if (tmp != null)
             {
                 if (tmp.sale != 0)
