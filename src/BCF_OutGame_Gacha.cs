@@ -90,7 +90,7 @@ public class BCF_OutGame_Gacha : BCR_OutGame_Base
         m_create = false;
 
         // Input stays off from here until CreateList finishes. If the request fails, the error
-        // handler only logs it, so input is not turned back on.
+        // handler turns input back on.
         OBMEREX_SingletonMonoBehaviour<BCR_MainSystem>.Instance.InputEnable(false);
         BCF_OutGame_StatusBar.InputDisable();
 
@@ -255,6 +255,10 @@ public class BCF_OutGame_Gacha : BCR_OutGame_Base
     void NetworkGachaListError(int _error)
     {
         Debug.Log(_error);
+
+        OBMEREX_SingletonMonoBehaviour<BCR_MainSystem>.Instance.InputEnable(true);
+        BCF_OutGame_StatusBar.InputEnable();
+        m_create = true;
     }
 
     void CreateList()
@@ -291,8 +295,8 @@ public class BCF_OutGame_Gacha : BCR_OutGame_Base
         OBMEREX_SingletonMonoBehaviour<BCR_MainSystem>.Instance.InputEnable(true);
         BCF_OutGame_StatusBar.InputEnable();
 
-        // m_create is what WaitCreateList waits on and what OnButtonBack checks. It is set last,
-        // so both see a finished list.
+        // m_create is what WaitCreateList waits on and what OnButtonBack checks. It is set last
+        // here, so both see a finished list; a failed request also sets it so back still works.
         m_create = true;
     }
 
@@ -462,7 +466,7 @@ public class BCF_OutGame_Gacha : BCR_OutGame_Base
 
     public void OnButtonBack()
     {
-        // Back is ignored while a request is pending or before the list exists.
+        // Back is ignored while a request is pending or before the list request has finished.
         if (BCR_NetworkInterface.IsBusy())
         {
             return;
