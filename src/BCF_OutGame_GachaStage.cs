@@ -169,13 +169,13 @@ public class BCF_OutGame_GachaStage : BCR_OutGame_Base
         //ガチャで新規にとった武器のリストを取得
         m_newCount = 0;
         m_newIdList.Clear();
-        // This loop reads every reward's value, not only rewards of type WEAPON, so non-weapon
-        // reward values also go through the local save check.
+        // This loop reads every reward, but only rewards of type WEAPON go through the local
+        // save check.
         for (int i = 0; i < m_gachaData.rewards.Count; i++)
         {
             // An ID counts as new when the local save's GachaArmour check returns false for it;
             // duplicates within one draw are kept only once, so each new weapon gets one popup.
-            if (true == OBMEREX_SingletonMonoBehaviour<BCR_LocalSaveManager>.Instance.GachaArmour(m_gachaData.rewards[i].value) == false)
+            if (m_gachaData.rewards[i].type == BCR.Network.Task.LotteryResultType.WEAPON && true == OBMEREX_SingletonMonoBehaviour<BCR_LocalSaveManager>.Instance.GachaArmour(m_gachaData.rewards[i].value) == false)
             {
                 if (m_newIdList.Exists(c => c == m_gachaData.rewards[i].value) == false)
                 {
