@@ -578,12 +578,18 @@ public class BCF_OutGame_LoadoutShop : BCR_OutGame_Base
 		Sort();
 	}
 	/// <summary>
-	/// The error path only turns input back on.
+	/// The error path turns input back on and unlocks all buttons.
 	/// </summary>
 	private void OnNetworkLoadoutError(int code)
 	{
 		// 入力判定施錠解除
 		OBMEREX_SingletonMonoBehaviour<BCR_MainSystem>.Instance.InputEnable(true);
+		// ボタン操作ロック解除
+		var btns = FindObjectsOfType(typeof(BCR_UIButton)) as BCR_UIButton[];
+		foreach (var btn in btns)
+		{
+			btn.UnLock();
+		}
 	}
 	/// <summary>
 	/// Not enough gold: this popup closes and the shop opens on the Gold tab.
