@@ -136,11 +136,12 @@ public class BCF_OutGame_Matching_MatchingUserCommon : MonoBehaviour
 						{
 							Debug.LogError("Not found burstID=" + igArmour.burst_id );
 						}
-
-						string burstText = OBMEREX_SingletonMonoBehaviour<BCR_ParamMessageManager>.Instance.GetMessage(BCR_ParamMessageManager.Sheet.UI,"UI_Common_ArmourBurst");
-						// igBurst is still dereferenced here when the lookup above logged an
-						// error.
-						m_burstLabel.text = burstText.Replace("[VALUE]",OBMEREX_SingletonMonoBehaviour<BCR_ParamMessageManager>.Instance.GetMessage(BCR_ParamMessageManager.Sheet.Skill,igBurst.key_name));
+						else
+						{
+							string burstText = OBMEREX_SingletonMonoBehaviour<BCR_ParamMessageManager>.Instance.GetMessage(BCR_ParamMessageManager.Sheet.UI,"UI_Common_ArmourBurst");
+							// igBurst is only dereferenced here when the lookup above found it.
+							m_burstLabel.text = burstText.Replace("[VALUE]",OBMEREX_SingletonMonoBehaviour<BCR_ParamMessageManager>.Instance.GetMessage(BCR_ParamMessageManager.Sheet.Skill,igBurst.key_name));
+						}
 						break;
 					}
 				}
