@@ -845,9 +845,8 @@ public class BCF_OutGame_Result2 : BCR_OutGame_Base
 				string messageTemplate = OBMEREX_SingletonMonoBehaviour<BCR_ParamMessageManager>.Instance.GetMessage( BCR_ParamMessageManager.Sheet.UI, "UI_Common_Reward2" );
 				foreach( var MbFirstReward in result.first_rewards )
 				{
-					// The lookup dereferences mbMatchingUser, so every rank entry is expected to
-					// have a matching user.
-					var find = m_resultRankList.Find( c => c.mbMatchingUser.uid == MbFirstReward.uid );
+					// Rank entries without a matching user are passed over by the lookup.
+					var find = m_resultRankList.Find( c => c.mbMatchingUser != null && c.mbMatchingUser.uid == MbFirstReward.uid );
 					var name = (find != null) ? find.mbMatchingUser.name : string.Empty;
 
 					BCR_UIResultReward.Data data = BCR_UIResultReward.CreateData(
@@ -1319,7 +1318,7 @@ public class BCF_OutGame_Result2 : BCR_OutGame_Base
 
 		DrawStatusBar();
 		
-		BCR_PopupManager.Instance.OpenWindow3022(m_resultRankPrefab,m_resultRankList,()=>
+		BCR_PopupManager.Instance.OpenWindow3022(m_resultRankPrefab,m_resultRankList.FindAll(c => c.mbMatchingUser != null),()=>
 		{
 			BCR_PopupManager.Instance.Close();
 		});
@@ -1380,7 +1379,7 @@ public class BCF_OutGame_Result2 : BCR_OutGame_Base
 						}
 
 						float y = UnityEngine.Random.Range(-400.0f, 360.0f);
-						CreateBalloonGood(m_lastGoodLocation, name.name, y);
+						CreateBalloonGood(m_lastGoodLocation, (name != null) ? name.name : string.Empty, y);
 					
 						m_goodUsers.Add(user);
 					}
@@ -1574,6 +1573,10 @@ public class BCF_OutGame_Result2 : BCR_OutGame_Base
 			{
 				EndGoldEnemyResult();
 			}
+		}
+		else
+		{
+			EndGoldEnemyResult();
 		}
 	}
 
@@ -3057,7 +3060,10 @@ public class BCF_OutGame_Result2 : BCR_OutGame_Base
 			_characterData.camera.targetTexture = null;
 			_characterData.camera.enabled = false;
 			_characterData.camera.gameObject.SetActive( false );
-			_characterData.character.gameObject.SetActive( false );
+			if ( _characterData.character != null )
+			{
+				_characterData.character.gameObject.SetActive( false );
+			}
 			_characterData.locator.gameObject.SetActive( false );
 		}
 	}
