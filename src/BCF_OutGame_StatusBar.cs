@@ -432,11 +432,12 @@ public class BCF_OutGame_StatusBar : BCR_OutGame_Base
 	}
 
 	/// <summary>
-	/// The state is left as UserStatus here, so OnButtonUserStatus keeps returning early after a
-	/// failed request.
+	/// The state is returned to Idle here, so OnButtonUserStatus works again after a failed
+	/// request.
 	/// </summary>
 	private void NetworkUserDetailError(int _error)
 	{
+		m_stateNavi = NaviState.Idle;
 		OBMEREX_SingletonMonoBehaviour<BCR_MainSystem>.Instance.InputEnable(true);
 		Debug.LogError("NetworkUserDetailError" + _error);
 	}
