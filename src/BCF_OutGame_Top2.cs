@@ -671,10 +671,10 @@ public class BCF_OutGame_Top2 : BCR_OutGame_Base
         // The events are sorted by armour_table size, largest first, so the event with the most
         // armour effects is applied. For example, counts 1, 4 and 2 pick the event with 4. With no
         // events, null is passed to Receive.
-        events.Sort((x, y) => { return y.armour_table.Count - x.armour_table.Count; });
         List<BCR.Network.Task.EventSpecialEffect> effects = null;
         if (!events.IsNullOrEmpty())
         {
+            events.Sort((x, y) => { return y.armour_table.Count - x.armour_table.Count; });
             effects = events[0].armour_table;
         }
         OBMEREX_SingletonMonoBehaviour<BCR_UserData>.Instance.Armour().Receive(effects);
@@ -899,7 +899,8 @@ public class BCF_OutGame_Top2 : BCR_OutGame_Base
         if (m_state == State.InformationWindow) { return; }
 
         SetState(State.InformationWindow);
-        var infos = BCF_OutGame_Database.Instance.GetTop().GetInfo();
+        var database = BCF_OutGame_Database.Instance.GetTop();
+        var infos = database != null ? database.GetInfo() : null;
         if (!infos.IsNullOrEmpty())
         {
             // Once any info id is unread, the whole list is shown, including messages already
@@ -950,7 +951,8 @@ public class BCF_OutGame_Top2 : BCR_OutGame_Base
     {
         SetState(State.LoginBonus);
         
-        var bonus = BCF_OutGame_Database.Instance.GetTop().GetLoginBonus();
+        var database = BCF_OutGame_Database.Instance.GetTop();
+        var bonus = database != null ? database.GetLoginBonus() : null;
         if (bonus != null)
         {
             BCR_PopupManager.Instance.OpenWindow1018(EndLoginBonusCheck, bonus.day, bonus.reward.value, bonus.next_reward.value);
@@ -965,7 +967,10 @@ public class BCF_OutGame_Top2 : BCR_OutGame_Base
     {
         BCR_PopupManager.Instance.Close();
         // The login bonus is marked as checked even when no bonus was shown.
-        BCF_OutGame_Database.Instance.GetTop().CheckedLoginBonus();
+        if (BCF_OutGame_Database.Instance.GetTop() != null)
+        {
+            BCF_OutGame_Database.Instance.GetTop().CheckedLoginBonus();
+        }
         
         BeginArmourCheck();
     }
@@ -1129,10 +1134,11 @@ public class BCF_OutGame_Top2 : BCR_OutGame_Base
     /// </summary>
     private void BeginNetworkInformation()
     {
-        var page = BCF_OutGame_Database.Instance.GetTop().GetTopPage();
+        var database = BCF_OutGame_Database.Instance.GetTop();
+        var page = database != null ? database.GetTopPage() : null;
         // The information request is sent only when at least one listed info id is unread. If all
         // have been read, the chain goes straight on to the checks.
-        bool isRequest = page.infos.Any((c) => { return !OBMEREX_SingletonMonoBehaviour<BCR_LocalSaveManager>.Instance.IsReadInfo(c); });
+        bool isRequest = page != null && page.infos.Any((c) => { return !OBMEREX_SingletonMonoBehaviour<BCR_LocalSaveManager>.Instance.IsReadInfo(c); });
 
         if (isRequest)
         {
@@ -1312,7 +1318,7 @@ public class BCF_OutGame_Top2 : BCR_OutGame_Base
     /// </summary>
     private void SetupBanner()
     {
-        if (m_banner != null)
+        if (m_banner != null && BCF_OutGame_Database.Instance.GetTop() != null)
         {
             var banners = BCF_OutGame_Database.Instance.GetTop().GetBanners();
             m_banner.Setup(banners);
