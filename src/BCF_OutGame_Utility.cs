@@ -71,14 +71,8 @@ public static class BCF_OutGame_Utility
 
 	public static int CalcLoadoutCash( int _characterId, BCR_UserData_Loadout _loadout )
 	{
-		int cashCost = _loadout.GetCashCost( _characterId );
-		if( _loadout.IsAffinity( _characterId ) )
-		{
-			float rate = OBMEREX_SingletonMonoBehaviour<BCR_ParamManager>.Instance.GetConstValueFloat( BCR_Define_ConstValue.BATTLE_START_CASH_RATE_CHARA_LOADOUT );
-			cashCost += (int)( cashCost * rate );
-		}
-
-		return cashCost;
+		// GetCashCost already applies the affinity rate, as the battle cash does.
+		return _loadout.GetCashCost( _characterId );
 	}
 
 
