@@ -27,9 +27,9 @@ namespace BCR.Network.Task
         public class HttpResponseParam : OBMEREX.Network.HttpConnection.ResponseParamBase
         {
             /// <summary>
-            /// This list is private, so LitJson never fills it and callers cannot read it.
+            /// Friend requests the player has sent, filled by LitJson.
             /// </summary>
-            private List<OtherUser> 	friend_requests;
+            public List<OtherUser> 	friend_requests;
             public HttpResponseParam()
             {
             }
