@@ -157,6 +157,8 @@ public class BCR_Character_Custom : BCR_Character
 
         if ( null == a_face )
         {
+            facialAnimation.SetEyesMaterial( null );
+            facialAnimation.SetMouthMaterial( null );
             DisableSkin( m_faceRenderer );
             return;
         }
