@@ -103,6 +103,14 @@ public class BCR_Character_CustomBuilder
 			m_character = null;
 		}
 
+        m_faceAssetId = null;
+        m_wigAssetId = null;
+        m_faceLoading = false;
+        m_wigLoading = false;
+        m_nextHeadId = -1;
+        m_nextBodyId = -1;
+        m_nextAccessoryId = -1;
+
         m_state = State.Init;
     }
 
@@ -730,7 +738,7 @@ public class BCR_Character_CustomBuilder
         }
 
         // フードを表示するか
-        bool IsVisibleHood = ((m_headParameter.hood != 0) && (m_bodyParameter.hood != 0) && (m_accessoryParameter.hood != 0));
+        bool IsVisibleHood = (((m_headParameter == null) || (m_headParameter.hood != 0)) && ((m_bodyParameter == null) || (m_bodyParameter.hood != 0)) && ((m_accessoryParameter == null) || (m_accessoryParameter.hood != 0)));
         m_character.SetHoodVisible(IsVisibleHood);
 
         // Any pending armour requests are picked up by UpdateStateIdle.
