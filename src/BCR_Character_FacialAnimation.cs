@@ -72,6 +72,7 @@ public class BCR_Character_FacialAnimation : MonoBehaviour
 	public void SetExpression(Expression a_expression)
 	{
 		m_expressionIndex = a_expression;
+		if( !m_lipSync ) { SetLipSyncFrame( 0 ); }
 	}
 
 	/// <summary>
