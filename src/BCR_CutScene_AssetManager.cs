@@ -124,8 +124,8 @@ public class BCR_CutScene_AssetManager : MonoBehaviour {
 		for ( int i = 0; i < m_assetCustomCharacterList.Count; i ++ ) {
 			//Data取得.
 			BCR_CutScene_ObjectCustomCharacter data = m_assetCustomCharacterList[ i ];
-			while ( data == null || data.m_builder == null ) {
-				yield return new WaitForEndOfFrame ();
+			if ( data == null || data.m_builder == null ) {
+				continue;
 			}
 
 			//CustomCharacterの生成が終わるまで待ち.
