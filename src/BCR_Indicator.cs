@@ -211,9 +211,10 @@ public class BCR_Indicator : OBMEREX_SingletonMonoBehaviour<BCR_Indicator>
 
     private void __PlayAnimationOpen()
     {
-        if(m_RootLoading.activeInHierarchy ||
+        if(!m_TweenClose.enabled &&
+           (m_RootLoading.activeInHierarchy ||
            m_RootConnect.activeInHierarchy ||
-           m_RootDownload.activeInHierarchy)
+           m_RootDownload.activeInHierarchy))
         {
             return;
         }
