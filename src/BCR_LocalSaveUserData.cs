@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using LitJson;
 
 
@@ -97,12 +98,12 @@ public class BCR_LocalSaveUserData
 	public bool IsInGamePlay()				{ return mIngamePlayReverse; }
 	public void SetInGamePlay( bool flag )	{ mIngamePlayReverse = flag; }
 	/// <summary>
-	/// float.Parse uses the current culture, so in a locale with a comma decimal mark the string
-	/// "0.5" fails to parse or reads differently.
+	/// The setters store the text of the device's culture ("0.5" or "0,5"), so the getters read
+	/// either decimal mark with the invariant culture.
 	/// </summary>
-	public float GetAimNormal()				{ return float.Parse( mAimNormal ); }
+	public float GetAimNormal()				{ return float.Parse( mAimNormal.Replace( ',', '.' ), CultureInfo.InvariantCulture ); }
 	public void SetAimNormal( string aim )	{ mAimNormal = aim; }
-	public float GetAimScope()				{ return float.Parse( mAimScope ); }
+	public float GetAimScope()				{ return float.Parse( mAimScope.Replace( ',', '.' ), CultureInfo.InvariantCulture ); }
 	public void SetAimScope( string aim )	{ mAimScope = aim; }
 
 	public bool IsReview()					{ return mReview; }
