@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using OBMEREX;
 using OBMEREX.Audio;
@@ -112,7 +113,7 @@ public class BCR_MainSystem : OBMEREX_SingletonMonoBehaviour<BCR_MainSystem>
 		get
 		{
 			float result = 0;
-			float.TryParse( APP_VERSION, out result );
+			float.TryParse( APP_VERSION, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out result );
 			return result;
 		}
 	}
@@ -411,7 +412,7 @@ public class BCR_MainSystem : OBMEREX_SingletonMonoBehaviour<BCR_MainSystem>
 			os = os.Remove(3);
 		}
 		float result = 0;
-		float.TryParse( os, out result );
+		float.TryParse( os, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out result );
 		return result;
 	}
 
