@@ -401,7 +401,9 @@ public class BCR_OutGameManager : OBMEREX_SingletonMonoBehaviour<BCR_OutGameMana
                 case BCR_SceneManager.SCENE_ID.CHARACTERCHANGE:
                 case BCR_SceneManager.SCENE_ID.MARSHALING:
                     SetupCharacter( BCR_OutGame_CharacterController.TransformType.Center, true, true, false );
-                    m_characterController.PlayAnimation( BCR_Character_AnimationId.Usual );
+                    if( m_characterController != null ){
+                        m_characterController.PlayAnimation( BCR_Character_AnimationId.Usual );
+                    }
                     break;
                     //ゲーム中の処理
                 case BCR_SceneManager.SCENE_ID.INGAME_TPS:	// ← メインゲーム
@@ -414,7 +416,9 @@ public class BCR_OutGameManager : OBMEREX_SingletonMonoBehaviour<BCR_OutGameMana
                     
                 case BCR_SceneManager.SCENE_ID.CUSTOMIZE:
                     SetupCharacter(BCR_OutGame_CharacterController.TransformType.None, true, true, false);
-                    m_characterController.PlayAnimation(BCR_Character_AnimationId.Usual);
+                    if( m_characterController != null ){
+                        m_characterController.PlayAnimation(BCR_Character_AnimationId.Usual);
+                    }
                     break;
                     
                 // The top screens only show the character, without building it or moving it.
@@ -429,8 +433,10 @@ public class BCR_OutGameManager : OBMEREX_SingletonMonoBehaviour<BCR_OutGameMana
                     // the move is not seen.
                     DeactiveCharacter();
                     
-                    m_characterController.SetTransform( BCR_OutGame_CharacterController.TransformType.Left, true );
-                    m_characterController.PlayAnimation( BCR_Character_AnimationId.Usual );
+                    if( m_characterController != null ){
+                        m_characterController.SetTransform( BCR_OutGame_CharacterController.TransformType.Left, true );
+                        m_characterController.PlayAnimation( BCR_Character_AnimationId.Usual );
+                    }
                     break;
 
                 // Any screen not listed keeps the character but hides it.
@@ -628,6 +634,9 @@ public class BCR_OutGameManager : OBMEREX_SingletonMonoBehaviour<BCR_OutGameMana
 	public void SetAlphaThreeDMenu(){
         // Fades to zero only the entry of the centre character, and only once that character is
         // built; every other entry is set back to fully visible.
+        if( m_threeDMenuController == null ){
+            return;
+        }
         foreach( BCR_OutGame_Character character in m_characterController.GetCharacters() )
         {
             if( character.GetCharacterID() == m_centerCharacterId && character.IsBuilded() ){
@@ -713,10 +722,12 @@ public class BCR_OutGameManager : OBMEREX_SingletonMonoBehaviour<BCR_OutGameMana
 	{
         if( IsRequestAsset( _assetId ) ){
             // An id already in the table is never loaded twice: a finished load answers the caller
-            // at once with the stored asset, and otherwise the callback is queued to run when
-            // LoadEnd fires for that id.
+            // at once with the stored asset, a failed load answers at once with an error, and
+            // otherwise the callback is queued to run when LoadEnd fires for that id.
             if( m_requestAssets[_assetId].state == AssetState.End ){
                 callback( m_requestAssets[_assetId].asset, false );
+            }else if( m_requestAssets[_assetId].state == AssetState.Error ){
+                callback( null, true );
             }else{
                 m_requestAssets[_assetId].callbacks += callback;
             }
