@@ -684,8 +684,8 @@ public class BCR_OutGame_CharacterController : MonoBehaviour
 			else
 			{
 				Debug.Log("PlayHomeAnimation(select)=" + m_lastHomeAnimationId.main + " , prev=None");
-				m_coroutine = null;
 				PlayAnimation(m_lastHomeAnimationId.main);
+				m_coroutine = null;
 			}
 			
 			return m_lastHomeAnimationId;
@@ -843,6 +843,7 @@ public class BCR_OutGame_CharacterController : MonoBehaviour
 		{
 			m_currentCharacter.SetEnableDynamicBone(false);
 			PoolObject(m_currentCharacter.gameObject);
+			m_currentCharacter = null;
 		}
 	}
 	
@@ -854,6 +855,7 @@ public class BCR_OutGame_CharacterController : MonoBehaviour
 		if( OBMEREX_IEnumerableExtensions.IsNullOrEmpty(m_pools) ){ return; }
 		foreach( var pool in m_pools )
 		{
+			m_characters.Remove( pool.GetComponent<BCR_OutGame_Character>() );
 			Destroy( pool );
 		}
 		m_pools.Clear();
