@@ -123,9 +123,9 @@ public class BCR_ParamMessageManager : OBMEREX_SingletonMonoBehaviour<BCR_ParamM
 	{
 		string message = string.Empty;
 
-		// The count reaching 0 means the retry was already used, so the key is reported as not
+		// The count going below 0 means the retry was already used, so the key is reported as not
 		// found.
-		if( a_count < 1 )
+		if( a_count < 0 )
 		{	// 見つからなかったかも・・・
 			Debug.LogWarning( a_sheet + " : " + a_key + ".is not found" );
 			return string.Empty;
