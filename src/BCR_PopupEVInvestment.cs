@@ -139,8 +139,8 @@ public class BCR_PopupEVInvestment : MonoBehaviour
 		}
 		else
 		{
-			// The flag is set before the request goes out. It is only cleared in InvenstmentClose,
-			// so after a network error the button stays locked.
+			// The flag is set before the request goes out. It is cleared in InvenstmentClose,
+			// or in the network error callback.
 			m_investment = true;
 			BCR_NetworkInterface.RequestEventWarDonation(investment,
 													OnNetworkSuccessEventWarDonation,
@@ -162,6 +162,7 @@ public class BCR_PopupEVInvestment : MonoBehaviour
 	void OnNetworkErrorEventWarDonation(int code)
 	{
 		Debug.LogError("error : " + code);
+		m_investment = false;
 	}
 
 	void InvenstmentClose()
