@@ -45,6 +45,7 @@ public class BCR_PopupEditor : MonoBehaviour
 	public		AudioClip				m_audioClip;
 
 	private		AsyncOperation			m_async;
+	private		bool					m_playPending			= false;
 
 
 	//----------------------------------------------------------
@@ -154,13 +155,17 @@ public class BCR_PopupEditor : MonoBehaviour
 			m_audioSorce.time = 0.25f;
 			m_audioSorce.loop = false;
 			m_audioSorce.PlayDelayed(0.2f);
+			m_playPending = true;
 		}
 
-		// The clip is cleared once playback stops. Because of the 0.2 second delay, this check can
-		// run before playback has started.
+		// The clip is cleared once playback stops, but not while a delayed play has yet to start.
 		if (m_audioSorce != null)
 		{
-			if (!m_audioSorce.isPlaying)
+			if (m_audioSorce.isPlaying)
+			{
+				m_playPending = false;
+			}
+			else if (!m_playPending)
 			{
 				m_audioSorce.clip = null;
 			}
