@@ -186,7 +186,7 @@ public class BCR_Popup_BlueprintLess : MonoBehaviour
 		else
 		{
 			// 光らせる的なやつの順番を計算.
-			int	num_2	= _loadout.get_stage_blueprint_1.Length + _loadout.get_stage_blueprint_2.Length;
+			int	num_2	= Mathf.Min( _loadout.get_stage_blueprint_1.Length + _loadout.get_stage_blueprint_2.Length, _loadout.need_item.Length );
 
 			// 光らせる.
 			for( int stage_2_count = 0; stage_2_count < _loadout.get_stage_blueprint_2.Length; stage_2_count++ )
