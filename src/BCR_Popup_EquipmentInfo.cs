@@ -175,8 +175,8 @@ public class BCR_Popup_EquipmentInfo : MonoBehaviour
 	// Update is called once per frame
 	void Update()
 	{
-		// Destruction waits for the close animation to finish, then invokes m_onClose again before
-		// destroying.
+		// Destruction waits for the close animation to finish, then invokes m_onClose if it is still
+		// set before destroying.
 		if(m_close && !animation.isPlaying)
 		{
 			if(m_onClose != null)
@@ -321,6 +321,7 @@ public class BCR_Popup_EquipmentInfo : MonoBehaviour
 		if(m_onClose != null)
 		{
 			m_onClose();
+			m_onClose = null;
 		}
 	}
 	
