@@ -463,9 +463,8 @@ public class BCR_Popup_Friend : BCR_PopupController {
 			m_list_view = BCR_UIPanelUserStatusButton.View.Comment;
 		}
 
-		// Walks m_list_user, assuming one built item per user; if fewer rows are built, indexing
-		// m_list_items fails.
-		for( int i=0; i<m_list_user.Count; i++ ) {
+		// Walks the built row items, which may be fewer than the users in m_list_user.
+		for( int i=0; i<m_list_items.Count; i++ ) {
 			m_list_items[ i ].SwitchView( m_list_view );
 		}
 	}
