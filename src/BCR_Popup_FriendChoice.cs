@@ -147,7 +147,7 @@ public class BCR_Popup_FriendChoice : MonoBehaviour {
 		if (m_scrollView.IsReadyComplete()==false) return;
 		// Clicks count only in Idle, so nothing is picked during setup or the tutorial delay.
 		if ( m_input == false || m_state != State.Idle ) return;
-		m_input=true;	//入力受付開始
+		m_input=false;	//入力受付終了
 
 		// ボタンに設定された情報を取得
 		BCR.Network.Task.SupportUser	item = btn.GetSupportUser();
