@@ -243,9 +243,9 @@ public class BCR_Popup_Information : MonoBehaviour
 
     private void OnClosePopup(BCR_UIButton btn)
     {
-        // Closing marks every listed entry as read, including those never opened. m_info must be
-        // non-null here.
-        for (int i = 0; i < m_info.Count; i++)
+        // Closing marks every listed entry as read, including those never opened. m_info may be
+        // null here.
+        for (int i = 0; m_info != null && i < m_info.Count; i++)
 		{
             BCR_LocalSaveManager.Instance.SetReadInfo(m_info[i].id);
 		}
