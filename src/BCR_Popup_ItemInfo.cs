@@ -96,7 +96,7 @@ public class BCR_Popup_ItemInfo : MonoBehaviour
 	private void Update()
 	{
 		// The object is destroyed only after the close animation has stopped, and m_onClose runs
-		// again at that point.
+		// at that point if it is still set.
 		if( m_close == true )
 		{
 			// アニメが終わった.
@@ -192,12 +192,13 @@ public class BCR_Popup_ItemInfo : MonoBehaviour
 		m_close = true;
 
 		// Setting m_close first lets Update destroy the popup once this animation ends. m_onClose
-		// is called here and then again in Update.
+		// is called here once and then cleared so Update does not call it again.
 		this.animation.Play("BCF_UI_MiniPop_Close_anim");
 		
 		if( m_onClose != null )
 		{
 			m_onClose();
+			m_onClose = null;
 		}
 
 	}
