@@ -66,7 +66,7 @@ public class BCR_Popup_Lvup : MonoBehaviour
 			{
 				if(!animation.isPlaying)
 				{
-					// m_onClose also ran in OnPopupClose, so it is called twice per close.
+					// m_onClose already ran in OnPopupClose and was cleared there, so nothing runs here.
 					if(m_onClose != null) m_onClose();
 					Destroy(gameObject);
 				}
@@ -114,6 +114,7 @@ public class BCR_Popup_Lvup : MonoBehaviour
 		animation.Play("BCF_UI_MiniPop_Close_anim");
 		
 		if(m_onClose != null) m_onClose();
+		m_onClose = null;
 	}
 	#endregion
 }
