@@ -66,12 +66,11 @@ public class BCR_Popup_MBPtsRank : BCR_PopupController
 			result2 = db.GetMbResult();
 		}
 
-		// When not logged in, the lists stay empty and indexing below fails for any configured
-		// row.
+		// When not logged in, the lists stay empty and no row is filled below.
 		m_resultUsers.Sort(SortRank);
 		
-		// Rows come from m_Users, so there must be at least that many results, or indexing throws.
-		for(int i = 0; i < m_Users.Count; ++i)
+		// Rows come from m_Users, filled only as far as there are results.
+		for(int i = 0; i < m_Users.Count && i < m_resultUsers.Count; ++i)
 		{
 			var result = m_resultUsers[i];
 			var user = m_matchingUsers.Find(c => c.uid == result.uid);
