@@ -130,9 +130,9 @@ public class BCR_Popup_UserTitle : MonoBehaviour
 				// Titleセットアップ
 				_titleButton.Setup(m_titleList[index], null);
 				
-				// Rows are recycled, so the frame is recomputed each time. After a pick, only the
-				// click handler sets frames.
-				if (m_selectTitleID == -1 && _titleButton.GetTitle().id == OBMEREX_SingletonMonoBehaviour<BCR_UserData>.Instance.Status().GetTitleId())
+				// Rows are recycled, so the frame is recomputed each time. After a pick, the
+				// picked title keeps the frame.
+				if ((m_selectTitleID == -1 && _titleButton.GetTitle().id == OBMEREX_SingletonMonoBehaviour<BCR_UserData>.Instance.Status().GetTitleId()) || (m_selectTitleID != -1 && _titleButton.GetTitle().id == m_selectTitleID))
 				{
 					_titleButton.SetActiveFrame( true );
 				}
