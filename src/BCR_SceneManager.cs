@@ -166,9 +166,9 @@ public class BCR_SceneManager : OBMEREX_SingletonMonoBehaviour<BCR_SceneManager>
 				yield return null;
 			}
 		} else {
-			// The non-asset-bundle path does not wait for the additive load, so callback can run
-			// before that scene exists.
-			Application.LoadLevelAdditiveAsync(scene_name);
+			// The non-asset-bundle path waits for the additive load so that callback runs
+			// after that scene exists.
+			yield return Application.LoadLevelAdditiveAsync(scene_name);
 		}
 
 		if(callback != null)
