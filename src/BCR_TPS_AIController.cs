@@ -534,8 +534,8 @@ public class BCR_TPS_AIController : MonoBehaviour, BCR_TPS_ActorController
 
 	private bool IsReactionMoveEnable()
 	{
-		// Reaction moves are used only outside combat.
-		return m_reactionMoveEnabled && !m_controlTarget.IsInCombat();
+		// Reaction moves are used only in combat.
+		return m_reactionMoveEnabled && m_controlTarget.IsInCombat();
 	}
 
 	private bool JudgeReactionMove()
