@@ -264,9 +264,11 @@ public abstract class BCR_TPS_Actor : BCR_TPS_Object
             // Each child exits recursively and the list is cleared afterwards. A child whose
             // parent link is still set calls back into RemoveChild during the loop; it removes
             // only that child's own node from the list.
-            for (LinkedListNode<BCR_TPS_Actor> it = m_childList.First; it != null; it = it.Next)
+            for (LinkedListNode<BCR_TPS_Actor> it = m_childList.First; it != null; )
             {
+                LinkedListNode<BCR_TPS_Actor> next = it.Next;
                 it.Value.Exit(a_includeSubObjects);
+                it = next;
             }
             m_childList.Clear();
         }
