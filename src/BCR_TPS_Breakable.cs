@@ -285,7 +285,7 @@ public class BCR_TPS_Breakable : BCR_TPS_Object
 		// A collision always deals at least the full life and passes resistance, so any accepted
 		// collision breaks every remaining level. Example: life 50, resistance 80 gives 81 damage.
 		int a_impact2 = Mathf.Max(GetMaxLife(), m_resistance + 1);
-		Damage(null, a_impact2, a_impact, breakForceType, a_collision.contacts[0].point, m_breakForceCollision, a_forceDirection, m_breakForceCollisionRadius);
+		Damage(null, a_impact2, a_impact2, breakForceType, a_collision.contacts[0].point, m_breakForceCollision, a_forceDirection, m_breakForceCollisionRadius);
 	}
 
 	public override bool IsActive()
