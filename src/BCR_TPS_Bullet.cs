@@ -346,6 +346,7 @@ public class BCR_TPS_Bullet : BCR_TPS_Ammo
 				
 				if(m_terminalHit.hitObject != null) {
 					
+					m_terminalHit.distance = a_moveDistance;
 					if(m_parameter.explosion) {
 						OnExplosionHit(m_terminalHit);
 					} else {
