@@ -168,9 +168,12 @@ public class BCR_TPS_Car : BCR_TPS_Vehicle, BCR_TPS_PathPlayer.TargetHandler
 		{
 			Vector3 velocity = GetVelocity();
 			float t = 4f * BCR_TPS_Time.GetDeltaTime();
-			// LookRotation of zero velocity points forward, so a stopped car turns toward the
-			// identity rotation.
-			m_transform.rotation = Quaternion.Slerp(m_transform.rotation, Quaternion.LookRotation(velocity), t);
+			// LookRotation of zero velocity has no direction, so a stopped car keeps its current
+			// rotation.
+			if (velocity != Vector3.zero)
+			{
+				m_transform.rotation = Quaternion.Slerp(m_transform.rotation, Quaternion.LookRotation(velocity), t);
+			}
 		}
 	}
 
