@@ -108,6 +108,10 @@ public class BCR_TPS_ChargeAttackMissile : BCR_TPS_Ammo {
 			{
 				// The lock-on point is read every frame, so the dive follows a moving target.
 				// m_target is null when no opponent was chosen.
+				if(m_target == null) {
+					OnDead(m_transform.position);
+					break;
+				}
 				Vector3 lockOnPoint = m_target.GetLockOnPosition();
 				// Example: speed 20 with a dive of 0.5 s starts the dive 10 units above the
 				// lock-on point.
@@ -158,9 +162,8 @@ public class BCR_TPS_ChargeAttackMissile : BCR_TPS_Ammo {
 				list = BCR_TPS_Manager.Instance.GetEnemyList();
 			}
 			// The shot count cycles through targets, so each shot in a volley picks the next one.
-			// Example: shot 5 among 3 targets gives index 2. An empty list makes this divide by
-			// zero.
-			int targetIndex = a_weapon.GetShootCount() % list.Count;
+			// Example: shot 5 among 3 targets gives index 2. An empty list leaves no target.
+			int targetIndex = (list.Count > 0) ? a_weapon.GetShootCount() % list.Count : -1;
 			for(LinkedListNode<BCR_TPS_Actor> node = list.First; node != null; node = node.Next) {
 				if(targetIndex == 0) {
 					//　ターゲット発見
