@@ -188,6 +188,7 @@ public class BCR_TPS_Effect : MonoBehaviour {
 				m_audioObject.Stop(m_audioStopFade);
 			}
 		}
+		this.StopSubEffect();
 			
 		this.gameObject.SetActive(false);
 	}
