@@ -1152,10 +1152,12 @@ public class BCR_TPS_GameMode_MultiBattle : BCR_TPS_GameMode {
                     BCR_TPS_NetworkManager.Instance.SendGame_Room(playerInfo.uniqueId, roomId);
                 }
 
-                // This iterates every slot, so it assumes SetupMultiWave filled every one; a
-                // skipped room leaves a null entry here.
+                // This iterates every slot; a room skipped by SetupMultiWave leaves a null entry,
+                // which is not started.
                 for (int j = 0; j < playerInfo.waveControllerList.Length; ++j) {
-                    playerInfo.waveControllerList[j].Start();
+                    if (playerInfo.waveControllerList[j] != null) {
+                        playerInfo.waveControllerList[j].Start();
+                    }
                 }
             }
 
@@ -1180,7 +1182,7 @@ public class BCR_TPS_GameMode_MultiBattle : BCR_TPS_GameMode {
         for (int i = 0; i < m_playerList.Count; ++i) {
             Player playerInfo = m_playerList[i];
             int index = CalcPlayerWaveIndex(playerInfo);
-            if (index >= 0) {
+            if (index >= 0 && playerInfo.waveControllerList[index] != null) {
                 playerInfo.waveControllerList[index].Update(a_playTime);
             }
         }
