@@ -2948,6 +2948,17 @@ public class BCR_TPS_Manager
             {
                 continue;
             }
+
+            if (a_result.hitObject != null && hits[i].distance >= a_result.distance)
+            {
+                continue;
+            }
+
+            a_result.hitObject = hitObject;
+            a_result.hitCollider = hits[i].collider;
+            a_result.position = hits[i].point;
+            a_result.normal = hits[i].normal;
+            a_result.distance = hits[i].distance;
         }
 
         return a_result.hitObject != null;
