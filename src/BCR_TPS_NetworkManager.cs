@@ -11,10 +11,10 @@ public class BCR_TPS_NetworkUserInfo
 	public BCR.Network.WsTask.WsMbUser user{ set{ m_user = value; } }
 
 	/// <summary>
-	/// Reading a property whose source has not been set yet (matching user or live user) throws,
-	/// since neither is null-checked.
+	/// Apart from uid, reading a property whose source has not been set yet (matching user or live
+	/// user) throws, since neither is null-checked.
 	/// </summary>
-	public int uid{			get{ return m_matchingUser.uid;					} }
+	public int uid{			get{ return (m_matchingUser != null ? m_matchingUser.uid : m_user.uid);	} }
 	public string name{			get{ return m_matchingUser.name;					} }
 	public int place{			get{ return m_matchingUser.place;				} }
 	public int life{			get{ return m_user.hp;					} }
@@ -45,7 +45,7 @@ public class BCR_TPS_NetworkEnemyInfo
 	public int uid{					get{ return m_spawn.id;					} }
 	public int spawnPoint{			get{ return m_spawn.pos;				} }
 	public List<BCR.Network.WsTask.WsMbEnemyDown> downs{		get{ return m_enemy.downs;					} }
-	public List<BCR.Network.WsTask.WsMbSpawnEnemyDown> spawnDowns{	get{ return m_spawn.downs;				} }
+	public List<BCR.Network.WsTask.WsMbSpawnEnemyDown> spawnDowns{	get{ return (m_spawn != null ? m_spawn.downs : null);	} }
 
 	public BCR_TPS_Actor actor { get; set; }
 
