@@ -58,7 +58,7 @@ public class BCR_TPS_ObjectCulling : MonoBehaviour
 						cullingInfo.bounds =
 								cullTarget.gameObject.activeInHierarchy && cullTarget.enabled
 										? cullTarget.bounds
-										: CalcWorldBounds(cullTarget.bounds, cullTargetTransform);
+										: CalcWorldBounds(GetLocalBounds(cullTarget), cullTargetTransform);
 						cullingInfo.target = cullTarget.gameObject;
 						m_cullingInfoList[i] = cullingInfo;
 				}
@@ -123,6 +123,33 @@ public class BCR_TPS_ObjectCulling : MonoBehaviour
 				var bounds = new Bounds();
 				bounds.SetMinMax(min, max);
 				return bounds;
+		}
+
+		private static Bounds GetLocalBounds(Collider a_collider)
+		{
+				var box = a_collider as BoxCollider;
+				if (box != null)
+				{
+						return new Bounds(box.center, box.size);
+				}
+				var sphere = a_collider as SphereCollider;
+				if (sphere != null)
+				{
+						return new Bounds(sphere.center, Vector3.one * (sphere.radius * 2f));
+				}
+				var capsule = a_collider as CapsuleCollider;
+				if (capsule != null)
+				{
+						var size = Vector3.one * (capsule.radius * 2f);
+						size[capsule.direction] = Mathf.Max(capsule.height, capsule.radius * 2f);
+						return new Bounds(capsule.center, size);
+				}
+				var meshCollider = a_collider as MeshCollider;
+				if (meshCollider != null && meshCollider.sharedMesh != null)
+				{
+						return meshCollider.sharedMesh.bounds;
+				}
+				return a_collider.bounds;
 		}
 
 		/// <summary>

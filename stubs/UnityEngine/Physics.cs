@@ -48,6 +48,17 @@ namespace UnityEngine
 		}
 	}
 
+	// Shapes the code reads but nothing hits: a ray hits only a box.
+	public class SphereCollider : Collider { public Vector3 center { get; set; } public float radius { get; set; } = 0.5f; }
+	public class CapsuleCollider : Collider
+	{
+		public Vector3 center { get; set; }
+		public float radius { get; set; } = 0.5f;
+		public float height { get; set; } = 2f;
+		public int direction { get; set; } = 1;
+	}
+	public class MeshCollider : Collider { public Mesh sharedMesh { get; set; } }
+
 	public sealed class Rigidbody : Component
 	{
 		public Vector3 velocity { get; set; }
