@@ -452,7 +452,9 @@ public class BCR_TPS_ParticleTrail : BCR_TPS_TrailBase
 			// 表示するかどうか調べる.
 
 			// 有効な時間でなければスキップ.
-			Particle	particle = m_pointList[i];
+			int	pointIndex = m_nextPointIndex - 1 - i;
+			if ( pointIndex < 0 ) { pointIndex += m_pointList.Length; }
+			Particle	particle = m_pointList[pointIndex];
 			particle.elapsed = timeNow - particle.time;
 			// A time of zero marks a slot that has never been filled since Awake.
 			if ( particle.time == 0 || particle.elapsed > m_particleLifeTime ) {
