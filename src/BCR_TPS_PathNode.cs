@@ -179,10 +179,10 @@ public class BCR_TPS_PathNode : MonoBehaviour
 	/// </summary>
 	int CountStayPointSub( BCR_TPS_Direction a_moveDirection, int a_stayPointNum )
 	{
-		if( NodeType.Stay == m_nodeType ){ a_stayPointNum++; }
-		if( null != m_nodeArray[(int)a_moveDirection] )
+		var	visited = new System.Collections.Generic.HashSet<BCR_TPS_PathNode>();
+		for( var node = this;null != node && visited.Add( node );node = node.m_nodeArray[(int)a_moveDirection] )
 		{
-			a_stayPointNum = m_nodeArray[(int)a_moveDirection].CountStayPointSub( a_moveDirection, a_stayPointNum );
+			if( NodeType.Stay == node.m_nodeType ){ a_stayPointNum++; }
 		}
 		return a_stayPointNum;
 	}
@@ -219,7 +219,8 @@ public class BCR_TPS_PathNode : MonoBehaviour
 	public bool SearchDirectionToDestination( int a_destinationId, out BCR_TPS_Direction a_direction )
 	{
 		a_direction = BCR_TPS_Direction.Forward;
-		for( var node = this;null != node;node = node.forwardNode )
+		var	visited = new System.Collections.Generic.HashSet<BCR_TPS_PathNode>();
+		for( var node = this;null != node && visited.Add( node );node = node.forwardNode )
 		{
 			if( node.GetUniqueId() == a_destinationId )
 			{
@@ -259,8 +260,12 @@ public class BCR_TPS_PathNode : MonoBehaviour
 		if( null == a_node ){ return null; }
 		// If this node has the camera enabled it is returned first, so the search includes its
 		// starting node.
-		if( a_node.m_isCameraEnable ){ return a_node; }
-		return FindCameraEndNode( a_node.m_nodeArray[(int)a_moveDirection], a_moveDirection );
+		var	visited = new System.Collections.Generic.HashSet<BCR_TPS_PathNode>();
+		for( var node = a_node;null != node && visited.Add( node );node = node.m_nodeArray[(int)a_moveDirection] )
+		{
+			if( node.m_isCameraEnable ){ return node; }
+		}
+		return null;
 	}
 
 	//---------------------------------------------------------------------------
