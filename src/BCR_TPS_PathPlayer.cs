@@ -674,7 +674,7 @@ public class BCR_TPS_PathPlayer
 	/// </summary>
 	public void Reverse()
 	{
-		if( m_currentNode == null ) return;
+		if( m_currentNode == null || m_destinationNode == null ) return;
 
 		m_moveDirection = BCR_TPS_PathNode.GetInverseMoveDirection( m_moveDirection );
 
