@@ -1142,6 +1142,10 @@ public class BCR_TPS_PlayerController : MonoBehaviour, BCR_TPS_ActorController
 			}
 			this.m_touchState = BCR_TPS_PlayerController.TouchState.Acception;
 		}
+		else
+		{
+			this.m_touchState = BCR_TPS_PlayerController.TouchState.Acception;
+		}
 		return result;
 	}
 	private BCR_TPS_PlayerController.InputRequest UpdateInput_BurstButtonHold(bool a_pressed, Vector2 a_nowPosition, Vector2 a_startPosition)
