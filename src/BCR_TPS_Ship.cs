@@ -277,10 +277,11 @@ public class BCR_TPS_Ship : BCR_TPS_Vehicle
         }
 
         // 登場音を再生
-        if( m_moveAudioIdList != null )
+        if( m_moveAudioIdList != null
+        &&  m_moveAudioIdList.Length > 0 )
         {
             // The static counter rotates through the sound list across all ships, so consecutive
-            // ships use different engine sounds. An empty array would divide by zero here.
+            // ships use different engine sounds. An empty array plays no sound.
             int index = s_moveAudioPlayCount % m_moveAudioIdList.Length;
             ++ s_moveAudioPlayCount;
         
