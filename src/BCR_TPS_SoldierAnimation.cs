@@ -203,7 +203,7 @@ public class BCR_TPS_SoldierAnimation : MonoBehaviour
 		// otherwise it is applied at the next play.
 		m_lowerAnimationBaseSpeedList[(int)a_animationId] = a_speed;
 		AnimationState state = GetLowerAnimationState( a_animationId );
-		if( state.enabled )
+		if( state != null && state.enabled )
 		{
 			state.speed = a_speed;
 		}
@@ -216,7 +216,7 @@ public class BCR_TPS_SoldierAnimation : MonoBehaviour
 	{
 		m_upperAnimationBaseSpeedList[(int)a_animationId] = a_speed;
 		AnimationState state = GetUpperAnimationState( a_animationId );
-		if( state.enabled )
+		if( state != null && state.enabled )
 		{
 			state.speed = a_speed;
 		}
@@ -533,9 +533,7 @@ public class BCR_TPS_SoldierAnimation : MonoBehaviour
 	/// </summary>
 	public float PlayLowerAnimationQueued( BCR_TPS_SoldierAnimationId a_id, float a_startTime, float a_speed, float a_fadeDuration )
 	{
-		// The base speed is applied here at enqueue time and again in _PlayLowerAnimation at
-		// dequeue, so queued clips get the base speed twice.
-		a_speed *= m_lowerAnimationBaseSpeedList[(int)a_id];
+		// The base speed is applied once, in _PlayLowerAnimation at dequeue.
 		return PlaySubAnimationQueued( m_lowerAnimationQueue, m_lowerAnimSubset, a_id, a_startTime, a_speed, a_fadeDuration );
 	}
 
@@ -552,7 +550,6 @@ public class BCR_TPS_SoldierAnimation : MonoBehaviour
 	/// </summary>
 	public float PlayUpperAnimationQueued( BCR_TPS_SoldierAnimationId a_id, float a_startTime, float a_speed, float a_fadeDuration )
 	{
-		a_speed *= m_upperAnimationBaseSpeedList[(int)a_id];
 		return PlaySubAnimationQueued( m_upperAnimationQueue, m_upperAnimSubset, a_id, a_startTime, a_speed, a_fadeDuration );
 	}
 
