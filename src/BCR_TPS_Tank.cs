@@ -163,14 +163,14 @@ public class BCR_TPS_Tank : BCR_TPS_Vehicle
                 m_bodyPitchState = BodyRotationState.Flat;
             }
             
-            // A standing tank has zero speed, which turns this direction into NaN. Acos then
-            // yields NaN, which fails both range checks and falls through to the cross test.
-            velocity /= speed;
+            // A standing tank has zero speed, so it keeps its last direction and gets no roll.
+            velocity = (speed > 0.0f) ? velocity / speed : m_lastMoveDirection;
             float cos = Vector3.Dot(m_lastMoveDirection, velocity);
             float degreePerSec = Mathf.Acos(cos)*Mathf.Rad2Deg / deltaTime;
             // Turn rates below 3 or above 177 degrees per second count as straight travel or a
             // reversal and get no roll.
-            if( degreePerSec < 3.0f
+            if( speed <= 0.0f
+            ||  degreePerSec < 3.0f
             ||  degreePerSec > 177.0f )
             {
                 m_bodyRollState = BodyRotationState.Flat;
