@@ -40,7 +40,7 @@ public class BCR_TPS_UIAnchorAdjust : BCR_UIAnchorAdjust{
 			int height		= (cameraref.targetTexture != null) ? cameraref.targetTexture.height : Screen.height;
 			// Render-texture height is used when the camera draws offscreen, so scale follows the
 			// real target rather than the window.
-			float scale		= (height / BCR_Screen.fixHeight) * (cameraref.pixelWidth / cameraref.pixelHeight) / BCR_Screen.fixAspect;
+			float scale		= (height / BCR_Screen.fixHeight) * ((float)cameraref.pixelWidth / cameraref.pixelHeight) / BCR_Screen.fixAspect;
 
 			transform.localScale = new Vector3(scale, scale, scale);
 		}
