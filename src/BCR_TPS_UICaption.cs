@@ -53,6 +53,7 @@ public class BCR_TPS_UICaption : MonoBehaviour
 		string audioId;
 		// On failure the previous caption and its lock stay as they are.
 		if( !GetCaptionTextAndAudioId( a_id, a_player, m_characterId, out text, out audioId ) ) return;
+		m_voice = OBMEREX_SingletonMonoBehaviour<BCR_ParamManager>.Instance.GetVoice( a_id );
 		
 		m_labelObject.SetActive( true );
 		m_label.text = text;
