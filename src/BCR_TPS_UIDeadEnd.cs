@@ -10,6 +10,9 @@ public class BCR_TPS_UIDeadEnd : MonoBehaviour
     [SerializeField]    private             BCR_TPS_Animation       m_animationL    = null;
     [SerializeField]    private             BCR_TPS_Animation       m_animationR    = null;
 
+    private             bool                    m_playedL       = false;
+    private             bool                    m_playedR       = false;
+
 
     //						====================
 
@@ -20,6 +23,7 @@ public class BCR_TPS_UIDeadEnd : MonoBehaviour
     {
         // Both animations start inactive; Left and Right only switch one on, and OnDisable
         // switches both off again.
+        m_playedL = true;
         m_animationL.gameObject.SetActive( true );
         m_animationL.Play();
     }
@@ -29,6 +33,7 @@ public class BCR_TPS_UIDeadEnd : MonoBehaviour
     /// </summary>
     public void Right()
     {
+        m_playedR = true;
         m_animationR.gameObject.SetActive( true );
         m_animationR.Play();
     }
@@ -50,8 +55,8 @@ public class BCR_TPS_UIDeadEnd : MonoBehaviour
     /// </summary>
 	private void Start ()
     {
-        m_animationL.gameObject.SetActive( false );
-        m_animationR.gameObject.SetActive( false );
+        if( !m_playedL ) m_animationL.gameObject.SetActive( false );
+        if( !m_playedR ) m_animationR.gameObject.SetActive( false );
 	}
 	
 	/// <summary>
