@@ -54,6 +54,15 @@ public class BCR_TPS_UIDigitArray : MonoBehaviour
     /// </summary>
     public void Create()
     {
+        if ( m_digitArray != null )
+        {
+            for ( int i = 0; i < m_digitArray.Length; i++ )
+            {
+                Destroy( m_digitArray[i].gameObject );
+            }
+            m_digitArray = null;
+        }
+
         //  0枚を明示したので、強制クリアしていい
         if ( m_place == 0 )
         {
@@ -65,8 +74,8 @@ public class BCR_TPS_UIDigitArray : MonoBehaviour
 
         for ( int i = 0; i < m_place; i++ )
         {
-            // Create runs from Awake and again on each call to Create(...), each time building a
-            // new set of digits.
+            // Create runs from Awake and again on each call to Create(...), each time replacing
+            // the digits with a new set.
             GameObject t_digitObject = GameObject.Instantiate( m_digitAsset.gameObject ) as GameObject;
 
             BCR_TPS_UIDigit t_digit = t_digitObject.GetComponent< BCR_TPS_UIDigit >();
