@@ -167,7 +167,7 @@ public class BCR_TPS_UISight : MonoBehaviour {
 	//----------------------------------------------------------------
 	public void SetOwner( BCR_TPS_Actor a_owner ) {
 		m_owner	=	a_owner;		
-		m_weapon	=	m_owner.GetEquipWeapon();
+		m_weapon	=	null;
 	}
 	
 	//----------------------------------------------------------------
