@@ -557,9 +557,9 @@ public class BCR_TPS_VehicleWeaponController : MonoBehaviour
 					m_verticalPivot.localPosition, Quaternion.identity, m_verticalPivot.localScale );
 			verticalPivotLocalToWorld = m_verticalPivot.parent.localToWorldMatrix * verticalPivotLocalToWorld;
 			Vector3 direction = verticalPivotLocalToWorld.inverse.MultiplyPoint3x4( a_aimPosition );
-			// The pitch is taken from the height against the full distance. For example, a local
-			// point (3, 4, 0) gives dist 5 and the look vector (0, 4, 5).
-			float dist = direction.magnitude;
+			// The pitch is taken from the height against the horizontal distance. For example, a local
+			// point (3, 4, 0) gives dist 3 and the look vector (0, 4, 3).
+			float dist = new Vector2( direction.x, direction.z ).magnitude;
 			direction = new Vector3( 0.0f, direction.y, dist );
 			a_verticalRotation = Quaternion.LookRotation( direction );
 		}
