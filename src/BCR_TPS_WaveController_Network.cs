@@ -243,7 +243,7 @@ public class BCR_TPS_WaveController_Network : BCR_TPS_WaveController
 			int spawnRequestCount = m_parameter.GetSpecialEnemySpawnMax() - aliveCount;
 			for (int j = 0; j < spawnRequestCount; j++)
 			{
-				for (int i = 0; i < m_parameter.GetSpecialEnemySpawnMax(); i++)
+				for (int i = 0; i < Mathf.Min(m_parameter.GetSpecialEnemySpawnMax(), m_spawnPointList.Length); i++)
 				{
 					if (m_spawnPointList[i].state == SpawnPointState.Reserved)
 					{
