@@ -42,7 +42,7 @@ public class BCR_TPS_WaveController_Standalone : BCR_TPS_WaveController
 		List<int> goldEnemyTimingList = m_parameter.GetGoldEnemySpawnTimingList();
 		// When the running spawn count equals a timing entry, that spawn is swapped for the
 		// special enemy; e.g. timings {5} turn the sixth spawn into it.
-		for (int i = 0; i < goldEnemyTimingList.Count; i++)
+		for (int i = 0; goldEnemyTimingList != null && i < goldEnemyTimingList.Count; i++)
 		{
 			if (m_enemySpawnTotalCount == goldEnemyTimingList[i])
 			{
