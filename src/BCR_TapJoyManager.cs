@@ -131,7 +131,7 @@ public class BCR_TapJoyManager : OBMEREX_SingletonMonoBehaviour<BCR_TapJoyManage
 			return c.name == name;
 		} );
 
-		if(p == null ){
+		if(p == null || p.placement == null ){
 			DebugLog( "Error. ShowPlacement()  name = " + name );
 			return;
 		}
