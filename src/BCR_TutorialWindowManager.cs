@@ -140,6 +140,7 @@ public class BCR_TutorialWindowManager : OBMEREX_SingletonMonoBehaviour<BCR_Tuto
         }
 
         m_unlockButton = null;
+        m_wait = false;
 
         m_callback = null;
         WindowCreate(in_id);
@@ -164,6 +165,7 @@ public class BCR_TutorialWindowManager : OBMEREX_SingletonMonoBehaviour<BCR_Tuto
         }
 
         m_unlockButton = in_button;
+        m_wait = false;
 
         m_callback = null;
         // Passes the button's world position so BCR_UISetTapButton can point at it; in_button must
@@ -186,6 +188,7 @@ public class BCR_TutorialWindowManager : OBMEREX_SingletonMonoBehaviour<BCR_Tuto
             bt.Lock(true);
         }
 
+        m_wait = false;
         // The callback runs once the window is destroyed, after all buttons are unlocked and the
         // state is back to NONE.
         m_callback = in_callback;
@@ -208,6 +211,7 @@ public class BCR_TutorialWindowManager : OBMEREX_SingletonMonoBehaviour<BCR_Tuto
         }
 
         m_unlockButton = in_button;
+        m_wait = false;
 
         m_callback = in_callback;
         WindowCreate(in_id);
@@ -321,9 +325,11 @@ public class BCR_TutorialWindowManager : OBMEREX_SingletonMonoBehaviour<BCR_Tuto
         {
             UnLock();
             m_tutorialState = TutorialWindowState.NONE;
-            if (m_callback != null)
+            System.Action callback = m_callback;
+            m_callback = null;
+            if (callback != null)
             {
-                m_callback();
+                callback();
             }
             return;
         }
@@ -349,9 +355,11 @@ public class BCR_TutorialWindowManager : OBMEREX_SingletonMonoBehaviour<BCR_Tuto
         UnityEngine.GameObject.Destroy(_obj);
         UnLock();
         m_tutorialState = TutorialWindowState.NONE;
-        if (m_callback != null)
+        System.Action callback = m_callback;
+        m_callback = null;
+        if (callback != null)
         {
-            m_callback();
+            callback();
         }
     }
 
