@@ -46,7 +46,7 @@ public class BCR_UIAchivementIconAnimation : MonoBehaviour
 
     public bool IsPlayingAbsorbAnim()
     {
-        return (m_state == State.AnimAbsorb);
+        return (m_state == State.AnimAbsorb || m_state == State.AnimAbsorbWait);
     }
 
     public bool IsEndAbsorbAnim()
@@ -133,6 +133,7 @@ public class BCR_UIAchivementIconAnimation : MonoBehaviour
 
     public void Skip(int _star, bool _all)
     {
+        StopAllCoroutines();
         m_star = _star;
         for (int i = 0; i < m_icons.Length; i++)
         {
