@@ -196,7 +196,7 @@ public class BCR_UIAchivementIconGuage : MonoBehaviour
         // required; otherwise state stays Ready.
         if (!IsCorrectRewardTimeCount())
         {
-            Debug.Log("Error ReardTimeCount= " + m_rewardTime.Length);
+            Debug.Log("Error ReardTimeCount= " + (m_rewardTime == null ? 0 : m_rewardTime.Length));
             return;
         }
 
