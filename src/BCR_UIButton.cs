@@ -267,11 +267,17 @@ public class BCR_UIButton : UIButton
 					c.enabled = false;
 				});
 				// FirstOrDefault returns null when no tween on the label has group 2 or 3, and
-				// AddOnFinished is then called on null. The label needs one tween of each group.
+				// AddOnFinished cannot be called on null, so each result is checked first.
 				m_labelTweenColor = array.FirstOrDefault((TweenColor c) => c.tweenGroup == 2);
-				m_labelTweenColor.AddOnFinished(OnFinishLabelTweenColor);
+				if (m_labelTweenColor != null)
+				{
+					m_labelTweenColor.AddOnFinished(OnFinishLabelTweenColor);
+				}
 				m_labelDisableTweenColor = array.FirstOrDefault((TweenColor c) => c.tweenGroup == 3);
-				m_labelDisableTweenColor.AddOnFinished(OnFinshDisableTweenColor);
+				if (m_labelDisableTweenColor != null)
+				{
+					m_labelDisableTweenColor.AddOnFinished(OnFinshDisableTweenColor);
+				}
 			}
 		}
 		if (m_overlayPressed != null)
@@ -584,6 +590,7 @@ public class BCR_UIButton : UIButton
 		{
 			return;
 		}
+		m_pressedStartTime = -1f;
 		// With LockDragOut, the pressed colours stay when the finger leaves the button.
 		if (m_isLockDragOut)
 		{
