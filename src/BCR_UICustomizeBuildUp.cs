@@ -1362,6 +1362,15 @@ public class BCR_UICustomizeBuildUp : MonoBehaviour {
 
 	private void CallbackError(int code)
 	{
+		OBMEREX_SingletonMonoBehaviour<BCR_MainSystem>.Instance.InputEnable( true );
+		BCF_OutGame_StatusBar.InputEnable();
+
+		//Unlock
+		var buttons = FindObjectsOfType( typeof(BCR_UIButton) ) as BCR_UIButton[];
+		foreach( var button in buttons )
+		{
+			button.UnLock();
+		}
 	}
 
 	/// <summary>
