@@ -734,7 +734,7 @@ public class BCR_UICustomizeChange : MonoBehaviour
                 BCR_PopupButtonParam btn = new BCR_PopupButtonParam();
 
                 // 装着していなければ生成しない
-                if (dataArmorList[i] == null) { continue; }
+                if (dataArmorList[i] == null) { _buttonList.Add(null); continue; }
 
                 // アーマー0
                 if (i == 0)
@@ -801,9 +801,8 @@ public class BCR_UICustomizeChange : MonoBehaviour
         }
 
         BCR_PopupTabParam p = new BCR_PopupTabParam();
-        // There must always be at least three entries. In the armour branch an unequipped slot is
-        // skipped rather than filled with null, so fewer than three equipped pieces would make
-        // this indexer throw.
+        // There must always be at least three entries. Both branches fill an unused slot with
+        // null, so the tab positions stay lined up with the slot indices.
         p.m_bcrPopupButtonParamTabList = new List<BCR_PopupButtonParam>() { 
             _buttonList[0],
             _buttonList[1],
@@ -1283,12 +1282,14 @@ public class BCR_UICustomizeChange : MonoBehaviour
     #endregion
 
     /// <summary>
-    /// On a failed request only input is turned back on. The status bar and screen state are left
-    /// as they were.
+    /// On a failed request input and the status bar are turned back on, and customize return is
+    /// allowed again.
     /// </summary>
     private void CallbackError(int code)
     {
         BCR_MainSystem.Instance.InputEnable(true);
+        BCF_OutGame_StatusBar.InputEnable();
+        m_game.CustomizeReturn = true;
     }
 
     /// <summary>
