@@ -684,11 +684,11 @@ public class BCR_UICustomizeExBuildUp : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Errors are not handled here, so the input lock set in BuildUpExDone stays on.
+	/// On error, the input lock set in BuildUpExDone is released.
 	/// </summary>
 	private void CallbackError(int code)
 	{
-
+		BCR_MainSystem.Instance.InputEnable(true);
 	}
 
 	public IEnumerator AbsorpStart()
