@@ -497,7 +497,7 @@ public class BCR_UICustomizeSell:MonoBehaviour
     /// <summary>
     /// Only non-null entries are sent, so pieces removed from the grid are not sold. Every button
     /// in the scene stays locked, and input stays off, until OpneDoneWindow runs after the
-    /// response.
+    /// response, or CallbackError on a failed request.
     /// </summary>
     void SellDone()
     {
@@ -546,6 +546,13 @@ public class BCR_UICustomizeSell:MonoBehaviour
     void CallbackError(int code)
     {
         OBMEREX_SingletonMonoBehaviour<BCR_MainSystem>.Instance.InputEnable(true);
+        BCF_OutGame_StatusBar.InputEnable();
+
+        BCR_UIButton[] buttons = FindObjectsOfType(typeof(BCR_UIButton)) as BCR_UIButton[];
+        foreach (BCR_UIButton button in buttons)
+        {
+            button.UnLock();
+        }
     }
 
 
