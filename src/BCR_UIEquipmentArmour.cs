@@ -117,7 +117,7 @@ public class BCR_UIEquipmentArmour : MonoBehaviour
 				UserArmour ua = new UserArmour
 				{
 					id = _armour.GetID(),
-					lv = _armour.GetLevel() + i
+					lv = _armour.GetLevel() + i - 1
 				};
 				BCR_UserData_Armour bcr_UserData_Armour = new BCR_UserData_Armour(ua);
 				this.m_buildExp += (float)bcr_UserData_Armour.GetExpNextLevel();
@@ -141,6 +141,7 @@ public class BCR_UIEquipmentArmour : MonoBehaviour
 		Transform transform = this.m_lv.lvLabel.gameObject.transform.Find("Label_XPNum");
 		if (transform == null)
 		{
+			this.m_isBuildUp = false;
 			return;
 		}
 		this.m_expLabel = transform.gameObject.GetComponent<OBMEREX_UILabel>();
