@@ -63,7 +63,7 @@ public class BCR_UIEvWeaponIcon : MonoBehaviour
 
 	private BCR_UIEvFieldMap.OnWaitCrush m_waitCrushCallback;
 
-	private bool m_create = true;
+	private bool m_create = false;
 	/// <summary>
 	/// Looks up the weapon by its id. With no matching info the icon hides, but it still counts as
 	/// set up, so a crush can play on the hidden root.
