@@ -228,8 +228,7 @@ public class BCR_UIGachaButton : MonoBehaviour
 
 	void RunGacha()
 	{
-		// Input stays disabled from here until the scene changes; OnNetworkError does not turn it
-		// back on.
+		// Input stays disabled from here until the scene changes; OnNetworkError turns it back on.
 		OBMEREX_SingletonMonoBehaviour<BCR_MainSystem>.Instance.InputEnable(false);
 
 		// Copies the current armour list into the gacha database before the request, so the result
@@ -257,10 +256,11 @@ public class BCR_UIGachaButton : MonoBehaviour
 
 
 	/// <summary>
-	/// Only these three server codes get a popup; any other code is ignored here.
+	/// Only these three server codes get a popup; any other code only re-enables input here.
 	/// </summary>
 	void OnNetworkError(int code)
 	{
+		OBMEREX_SingletonMonoBehaviour<BCR_MainSystem>.Instance.InputEnable(true);
 		switch (code)
 		{
 			case 401010:	//ガチャコイン不足.
