@@ -47,6 +47,8 @@ public class BCR_UIItemInfo : MonoBehaviour {
 					BCR_UserData_Item item = _items[i];
 					if( item != null ) {
 
+						m_page1.items[i].gameObject.SetActive(true);
+						m_page2.items[i].gameObject.SetActive(true);
 						m_page1.items[i].Setup( item.GetID(), item.GetNum(), m_windowitemShopPrefab);
 						m_page2.items[i].Setup( item.GetID());
 					}
