@@ -166,12 +166,11 @@ public class BCR_UIMBRankingList2 : MonoBehaviour
 				}
 				else
 				{
-					// This match looks at value across the whole list, not only entries of the
-					// same type, so the count may go to an entry of another type with that value.
-					if(r.list.Exists(c => c.value == list_data[i].value))
+					// This match looks for an entry with both the same type and the same value.
+					if(r.list.Exists(c => c.type == list_data[i].type && c.value == list_data[i].value))
 					{
 						// VALUEがあるなら。
-						int index = r.list.FindIndex(c => c.value == list_data[i].value);
+						int index = r.list.FindIndex(c => c.type == list_data[i].type && c.value == list_data[i].value);
 						r.count[index] += 1;
 					}
 					else
