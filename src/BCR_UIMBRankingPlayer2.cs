@@ -187,9 +187,9 @@ public class BCR_UIMBRankingPlayer2 : MonoBehaviour
                 }
                 else
                 {
-                    if (b.list.Exists(c => c.value == list_data[i].value))
+                    if (b.list.Exists(c => c.type == list_data[i].type && c.value == list_data[i].value))
                     {
-                        var index = b.list.FindIndex(c => c.value == list_data[i].value);
+                        var index = b.list.FindIndex(c => c.type == list_data[i].type && c.value == list_data[i].value);
                         b.count[index] += 1;
                     }
                     else
