@@ -43,6 +43,9 @@ public class BCR_UIMapLine : MonoBehaviour {
 		m_lineC.color = _color;
 		if (_state == BCF_OutGame_BattleEvEntrance.State.AUTO)
         {
+			m_sliderA = m_sliderList[0].value;
+			m_sliderB = m_sliderList[1].value;
+			m_sliderC = m_sliderList[2].value;
 			//現在値-以前の値=変更値
 			m_sliderAUpdate = slider_a - m_sliderList[0].value;
 			m_sliderBUpdate = slider_b - m_sliderList[1].value;
@@ -78,7 +81,7 @@ public class BCR_UIMapLine : MonoBehaviour {
 
 			//スライダーバフ実行
 			//上限に達したらフラグアップ
-			if (Mathf.Abs(m_sliderA - m_sliderList[0].value) >= m_sliderAUpdate)
+			if (Mathf.Abs(m_sliderA - m_sliderList[0].value) >= Mathf.Abs(m_sliderAUpdate))
 			{
 				m_slideAflg = true;
 			}
@@ -90,7 +93,7 @@ public class BCR_UIMapLine : MonoBehaviour {
 
 			//スライダーバフ実行
 			//上限に達したらフラグアップ
-			if (Mathf.Abs(m_sliderB - m_sliderList[1].value) >= m_sliderBUpdate)
+			if (Mathf.Abs(m_sliderB - m_sliderList[1].value) >= Mathf.Abs(m_sliderBUpdate))
 			{
 				m_slideBflg = true;
 			}
@@ -102,7 +105,7 @@ public class BCR_UIMapLine : MonoBehaviour {
 
 			//スライダーバフ実行
 			//上限に達したらフラグアップ
-			if (Mathf.Abs(m_sliderC - m_sliderList[2].value) >= m_sliderCUpdate)
+			if (Mathf.Abs(m_sliderC - m_sliderList[2].value) >= Mathf.Abs(m_sliderCUpdate))
 			{
 				m_slideCflg = true;
 			}
