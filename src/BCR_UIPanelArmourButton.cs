@@ -97,6 +97,7 @@ public class BCR_UIPanelArmourButton : MonoBehaviour
 		m_setListID = in_num - 1;
 		m_setListTapCall = in_callback;
 		m_charaID = BCR_UserData.Instance.Character().GetID();
+		m_armourData = in_armour;
 		if (in_armour != null)
 		{
 			var armour = BCR_ParamManager.Instance.GetArmour (in_armour.GetID ());
@@ -130,6 +131,7 @@ public class BCR_UIPanelArmourButton : MonoBehaviour
 		m_setListTapCall = in_callback;
 		m_charaID = BCR_UserData.Instance.Character().GetID();
 		m_icon.m_label.color = new Color(1.0f, 1.0f, 1.0f, 1.0f);
+		m_armourData = in_armour;
 		if (in_armour != null)
 		{
 			var armour = BCR_ParamManager.Instance.GetArmour (in_armour.GetID ());
@@ -140,7 +142,9 @@ public class BCR_UIPanelArmourButton : MonoBehaviour
 			// and 2 equipped leaves 3; if _list holds this id 4 times, the label reads 3 and 4 and
 			// the icon is dimmed.
 			int num = BCR_UserData.Instance.Armour().GetArmourByIdCount(in_armour.GetID(), _dbID);
-			int equip = BCR_UserData.Instance.Armour().GetArmourEquipCount(in_armour.GetID());
+			// The base itself (_dbID) is not counted as owned, so it is not counted as equipped either.
+			BCR_UserData_Armour baseArmour = BCR_UserData.Instance.Armour().GetArmour(_dbID);
+			int equip = BCR_UserData.Instance.Armour().GetArmourEquipCount(in_armour.GetID()) - ((baseArmour != null && baseArmour.GetID() == in_armour.GetID() && baseArmour.GetEqChara().Count > 0) ? 1 : 0);
 			int listCount = 0;
 			for(int i = 0; i < _list.Count; i++)
 			{
@@ -332,7 +336,8 @@ public class BCR_UIPanelArmourButton : MonoBehaviour
 
 		//装備しているキャラがいるかチェック
 		var charaList = GetArmourData().GetEqChara();
-		// A null list means nobody equips it. The frame is left as it was.
+		m_icon.m_frame.SetActive(false);
+		// A null list means nobody equips it. The frame stays hidden.
 		if (charaList == null)
 			return;
 
@@ -928,7 +933,8 @@ public class BCR_UIPanelArmourButton : MonoBehaviour
 
 		if(m_setListMode)
 		{
-			BCR_PopupManager.Instance.OpenWindowEquipInfoArmourExPopup(m_equipmentInfo, m_armourData.GetID(), null);
+			if(m_armourData != null)
+				BCR_PopupManager.Instance.OpenWindowEquipInfoArmourExPopup(m_equipmentInfo, m_armourData.GetID(), null);
 			return;
 		}
 		else if(!m_equip)
