@@ -144,7 +144,6 @@ public class BCR_UIPanelCharaStatusButton : MonoBehaviour
 		{
 			this.m_hpInfo.slider.gameObject.SetActive(true);
 			float lifeGauge = this.m_character.GetLifeGauge();
-			this.m_downInfo.slider.value = lifeGauge;
 			this.m_hpInfo.slider.value = lifeGauge;
 		}
 		// Endurance and move speed are filled in only for Normal buttons. On Mini buttons those
