@@ -463,6 +463,15 @@ public class BCR_UIPanelGachaButtonBase : MonoBehaviour
     //	エラー通知
     private void OnNetworkError(int code)
     {
+        //	タッチを有効に
+        OBMEREX_SingletonMonoBehaviour<BCR_MainSystem>.Instance.InputEnable(true);
+        BCF_OutGame_StatusBar.InputEnable();
+        BCR_UIButton[] uiButtons = FindObjectsOfType(typeof(BCR_UIButton)) as BCR_UIButton[];
+        foreach (BCR_UIButton button in uiButtons)
+        {
+            button.UnLock();
+        }
+
         switch (code)
         {
             //================================================
@@ -498,7 +507,7 @@ public class BCR_UIPanelGachaButtonBase : MonoBehaviour
         if (m_gachaInfoSelect.type_price == CASH)
         {
             int have = BCR_UserData.Instance.GetCash();
-            if (m_gachaInfoSelect.price > have)
+            if (!m_itemUse && m_gachaInfoSelect.price > have)
             {
                 //	不足メッセージ
                 BCR_PopupManager.Instance.OpenWindow5102(new System.Action(PopupClose));
