@@ -226,9 +226,9 @@ public class BCR_UIPanelMissionButton : MonoBehaviour
         if (m_image != null)
         {
             var color = OBMEREX_ColorUtility.ToRGB(m_stage.button_color);
-            // No completion callback is passed, so m_isComplete stays false on this path unless
-            // m_image is missing.
-            m_image.Request(m_stage.atlas, m_stage.icon, color, null);
+            // OnEnd is passed as the completion callback, so m_isComplete becomes true once the
+            // image has loaded.
+            m_image.Request(m_stage.atlas, m_stage.icon, color, this.OnEnd);
         }
         else
         {
