@@ -72,9 +72,8 @@ static readonly Color DEFAULT_COLOR = new Color(239 / 255.0f, 175 / 255.0f, 000 
 						pages [i].SetActive (false);
 				}
 
-				// This runs even when the entry is null, so every entry in the list must be
-				// assigned.
-				UISprite sprite = pages [i].GetComponent<UISprite> ();
+				// Null entries are skipped here as well.
+				UISprite sprite = pages [i] != null ? pages [i].GetComponent<UISprite> () : null;
 				if (sprite != null) {
 						sprite.color = _GetCharacterColor ();
 				}
@@ -160,12 +159,14 @@ static readonly Color DEFAULT_COLOR = new Color(239 / 255.0f, 175 / 255.0f, 000 
     }
 
 	/// <summary>
-	/// Unlike SetColor, this does not skip null entries, so a null page in the active list throws
-	/// here.
+	/// Like SetColor, this skips null entries in the active list.
 	/// </summary>
 	void SetColorCurrentPage() {
 		List<GameObject> pages = m_page == Page.Two ? m_twoPage.pages : m_threePage.pages;
 		for (int i = 0; i < pages.Count; i++) {
+				if (pages [i] == null) {
+						continue;
+				}
 				UISprite[] sprites = pages [i].GetComponentsInChildren<UISprite> ();
 
 				if (sprites.IsNullOrEmpty ()) {
