@@ -87,7 +87,7 @@ public class BCR_UIPanelShopButton : MonoBehaviour
     public void Setup(OnButton _onButtonChoice, BCR_List_ShopItem param)
     {
         m_param_shopitem = param;
-        m_param_item = OBMEREX_SingletonMonoBehaviour<BCR_ParamManager>.Instance.GetItem(param.id);
+        m_param_item = OBMEREX_SingletonMonoBehaviour<BCR_ParamManager>.Instance.GetItem(param.item_id);
         // Any non-zero sale value turns on both the sale icon and the sale effect.
         SetupItem(_onButtonChoice, param.item_id, param.key_name, param.key_help, param.gold, param.icon_atlas, param.icon, param.sale != 0 ? true : false);
     }
