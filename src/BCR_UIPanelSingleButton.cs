@@ -90,7 +90,7 @@ public class BCR_UIPanelSingleButton : MonoBehaviour
 	/// </summary>
 	private void Start()
 	{
-		// m_button is set in Start, so SetCollider before the first frame throws.
+		// m_button is set in Start; SetCollider fetches it itself when called earlier.
 		m_button = GetComponent< BCR_UIButton >();
 	}
 
@@ -99,6 +99,9 @@ public class BCR_UIPanelSingleButton : MonoBehaviour
 	/// </summary>
 	public void SetCollider( bool _enabled )
 	{
+		if( m_button == null ) {
+			m_button = GetComponent< BCR_UIButton >();
+		}
 		m_button.collider.enabled = _enabled;
 		m_detailButton.collider.enabled = _enabled;
 	}
