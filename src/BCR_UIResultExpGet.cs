@@ -250,6 +250,9 @@ public class BCR_UIResultExpGet : MonoBehaviour
 	// no_atkアニメーションパラメーターの変更用
 	private float m_animYesDefaultFadeDuration = -1f;
 
+	// no_atkアニメーションパラメーターを変更したかどうか
+	private bool m_isAnimYesFadeChanged;
+
 	/// <summary>
 	/// 終了してるか.
 	/// </summary>
@@ -549,7 +552,7 @@ public class BCR_UIResultExpGet : MonoBehaviour
 	private void OnDestroy()
 	{
 		// 念のため、 no_atk アニメのブレンディング速度を元に戻しておく
-		if (m_player == null)
+		if (m_player == null || !m_isAnimYesFadeChanged)
 		{
 			return;
 		}
@@ -621,6 +624,7 @@ public class BCR_UIResultExpGet : MonoBehaviour
 			// back on the shared property list.
 			m_animYesDefaultFadeDuration = m_player.animationPropertyList[(int)_animId].fadeDuration;
 			m_player.animationPropertyList[(int)_animId].fadeDuration = 0.17f;
+			m_isAnimYesFadeChanged = true;
 		}
 
 		m_player.PlayAnimation(_animId);
