@@ -210,6 +210,11 @@ public class BCR_UIResultRewardItem : BCR_UIReward
 
         if (this.m_isSkip)
         {
+            this.Complete();
+            if (this.m_data.rewardDivision == BCR_UIResultReward.Division.MBPoint && this.onEndAnimLabel != null)
+            {
+                this.onEndAnimLabel.Invoke();
+            }
             return;
         }
 
