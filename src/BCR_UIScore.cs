@@ -165,8 +165,8 @@ public class BCR_UIScore : MonoBehaviour {
 	// おまけ.
 	public void SetupReward( int _score )
 	{
-		// The text is built for both signs, with the absolute value put in for negatives, but it
-		// is never assigned to a label; only the state changes.
+		// The text is built for both signs, with the absolute value put in for negatives, and it
+		// is shown on the score label.
 		string message = string.Empty;
 		if( _score >= 0 ){
 			// 取得メッセージを取得.
@@ -181,6 +181,7 @@ public class BCR_UIScore : MonoBehaviour {
 			message = message.Replace( "[VALUE]", _score.ToString());
 		}
 		
+		m_scoreLabel.text = message;
 		m_state = State.Idle;
 	}
 	
