@@ -547,8 +547,8 @@ public class BCR_UIScrollViewWrap : MonoBehaviour
         {
             UpdateAnimDestroyLeft();
         }
-        // This is a separate if rather than an else-if, so DestroyEnd in the left phase sets Idle
-        // before this is checked.
+        // This is a separate if rather than an else-if, so the up phase begun by the left phase
+        // is checked in the same frame.
         if (m_state == State.DestroyUp)
         {
             UpdateAnimDestroyUp();
@@ -597,14 +597,14 @@ public class BCR_UIScrollViewWrap : MonoBehaviour
     {
         if (!m_items.IsNullOrEmpty())
         {
-            // Any row's tween still running holds the phase open. With no rows, the phase ends
-            // immediately.
+            // Any row's tween still running holds the phase open. With no rows, the next phase
+            // begins immediately.
             if (m_items.Any((c) => { return c.IsAnimation(); }))
             {
                 return;
             }
         }
-        DestroyEnd();
+        BeginAnimDestroyUp();
     }
 
     /// <summary>
