@@ -42,6 +42,7 @@ public class BCR_UITeamData : MonoBehaviour
 		{
 			// Slider runs 0 to 1 and occupancy 0 to 100, so 40 becomes 0.4; the stored value is
 			// the change still to apply.
+			m_valueNow = m_massive.slider.value;
 			m_valueUpdate = _ocupancy / 100 - m_massive.slider.value;
 			m_ocupancyUpdate = _ocupancy - m_ocupancyNow;
 			// Starting occupancy is kept so the final text can show start plus change exactly.
@@ -87,10 +88,10 @@ public class BCR_UITeamData : MonoBehaviour
 		}
 		else
 		{
-			// Rounding per frame can leave the counter off target, which the final text below
+			// The shown counter is rounded and can be off target, which the final text below
 			// corrects.
-			m_ocupancyNow += Mathf.Round(m_ocupancyUpdate * (Time.deltaTime * 2.5f));
-			m_massive.occupancy.text = OBMEREX_SingletonMonoBehaviour<BCR_ParamMessageManager>.Instance.GetMessage(BCR_ParamMessageManager.Sheet.UI, "UI_MassiveEV_Per").Replace("[VALUE]", m_ocupancyNow.ToString());
+			m_ocupancyNow += m_ocupancyUpdate * (Time.deltaTime * 2.5f);
+			m_massive.occupancy.text = OBMEREX_SingletonMonoBehaviour<BCR_ParamMessageManager>.Instance.GetMessage(BCR_ParamMessageManager.Sheet.UI, "UI_MassiveEV_Per").Replace("[VALUE]", Mathf.Round(m_ocupancyNow).ToString());
 		}
 
 		// Animation stops only when both slider and counter report completion.
