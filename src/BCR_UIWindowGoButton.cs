@@ -110,6 +110,7 @@ public class BCR_UIWindowGoButton : MonoBehaviour
         m_newObj.SetActive( false );
         m_mainLabel.transform.localPosition = m_labelPosition;
         m_icon.Setup( _iconType );
+        SetupText( _text );
     }
     
     public void SetupNew( int _num )
