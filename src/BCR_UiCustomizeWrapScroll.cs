@@ -26,6 +26,9 @@ public class BCR_UICustomizeWrapScroll : MonoBehaviour {
 		// Placeholders are hidden first and turned on only when a slot on this page is past the
 		// end of the list.
 		m_gridScrollObject.SetActive(false);
+		foreach( GameObject obj in m_scrollObject ){
+			obj.SetActive( false );
+		}
 
 		for( int i = 0 ; i < count ; i++ ){
 			// Slots are spaced 104 units apart; placeholders use the same spacing so they line up
@@ -39,8 +42,7 @@ public class BCR_UICustomizeWrapScroll : MonoBehaviour {
 			// 3 + 2*6 = 15.
 			int no = i + ( _index * count );
 			if( _list.Count <= no ){
-				// A slot hidden here is never reactivated in this method, so a later page with
-				// more items leaves it hidden.
+				// A slot hidden here is reactivated when a later page puts an item in it.
 				m_armourList[i].gameObject.SetActive( false );
 				if( !m_gridScrollObject.activeInHierarchy ){
 					m_gridScrollObject.SetActive(true);
@@ -49,6 +51,7 @@ public class BCR_UICustomizeWrapScroll : MonoBehaviour {
 				m_scrollObject[ i ].transform.localPosition = new Vector3( i * 104.0f , 0.0f , 0.0f );
 			}else{
 				//持っている状態変化の装甲を書き込み
+				m_armourList[i].gameObject.SetActive( true );
 				m_armourList[i].SetupArmour( no , _list[ no ] , _type );
 			}
 		}
@@ -59,6 +62,7 @@ public class BCR_UICustomizeWrapScroll : MonoBehaviour {
 		m_gridLoadout.SetActive(false);
 		m_gridScrollObject.SetActive(false);
 		for( int i = 0 ; i < count ; i++ ){
+			m_armourList[ i ].gameObject.SetActive( true );
 			m_armourList[ i ].gameObject.transform.localPosition  = new Vector3( i * 104.0f , 0.0f , 0.0f );
 			//選択リセット
 			m_armourList[ i ].SelectNumReset();
@@ -132,6 +136,7 @@ public class BCR_UICustomizeWrapScroll : MonoBehaviour {
 		m_gridLoadout.SetActive(false);
 		m_gridScrollObject.SetActive(false);
 		for( int i = 0 ; i < count ; i++ ){
+			m_armourList[ i ].gameObject.SetActive( true );
 			m_armourList[ i ].gameObject.transform.localPosition  = new Vector3( i * 104.0f , 0.0f , 0.0f );
 			//選択リセット
 			m_armourList[ i ].SelectNumReset();
