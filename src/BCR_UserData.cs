@@ -231,6 +231,7 @@ public class BCR_UserData : OBMEREX_SingletonMonoBehaviour<BCR_UserData>
 	}
 //	アイテムリストの受け取り
 	public void ReceiveItems( List<UserItem> items){
+		if (items == null) return;
 		m_items = new List<BCR_UserData_Item>();
 		for(int i=0;i<items.Count;i++){
 			m_items.Add( new BCR_UserData_Item(items[i]) );
