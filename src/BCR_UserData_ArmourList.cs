@@ -210,7 +210,7 @@ public class BCR_UserData_ArmourList
             }
             
             // For each distinct id: spare = copies owned other than _data itself, minus copies of
-            // that id that are equipped on any character. Spare must be at least the number of
+            // that id, other than _data, that are equipped on any character. Spare must be at least the number of
             // times the id appears in list2. For example, owning 4 other copies of id 5 with 1
             // equipped gives spare 3, which covers a need of 2. Any single shortfall rejects the
             // evolution.
@@ -218,7 +218,7 @@ public class BCR_UserData_ArmourList
             {
                 num = list[num7];
                 num2 = this.GetArmourByIdCount(num, _data.GetDBID());
-                num3 = this.GetArmourEquipCount(num);
+                num3 = this.GetArmourEquipCount(num) - ((num == _data.GetID() && _data.GetEqChara().Count > 0) ? 1 : 0);
                 num4 = 0;
                 for (num8 = 0; num8 < list2.Count; num8++)
                 {
@@ -277,7 +277,7 @@ public class BCR_UserData_ArmourList
 
 
     /// <summary>
-    /// Returns the per value of the first event entry that lists this id in the slot being checked.
+    /// Returns the per value of the first event entry that lists this id.
     /// 0 is used as the "not found" result, so a match whose per is 0 does not end the search.
     /// </summary>
     public int GetArmourEp(int _id)
@@ -291,7 +291,7 @@ public class BCR_UserData_ArmourList
                 int j = 0;
                 while (j < this.m_event_armour_table[i].armours.Count)
                 {
-                    EventSpecialEffect ese = this.m_event_armour_table.Find((EventSpecialEffect c) => c.armours[j] == _id);
+                    EventSpecialEffect ese = this.m_event_armour_table[i].armours[j] == _id ? this.m_event_armour_table[i] : null;
                     if (ese != null)
                     {
                         num = ese.per;
