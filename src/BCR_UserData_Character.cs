@@ -616,6 +616,10 @@ public class BCR_UserData_Character {
 			return true;
 		}
 
+		if( min > 0 && max > 0 && min <= power && max >= power ) {
+			return true;
+		}
+
 		return false;
 	}
 	/// <summary>
