@@ -262,6 +262,9 @@ namespace OBMEREX.Audio
 			m_play2Index = 0;
 			m_play3Index = 0;
 
+			//音Idをクリア.
+			audioId.Clear();
+
 			// The categories the manager holds are read first, then each one is looked up on
 			// AudioController by name to get its items.
 			m_loadCategory = OBMEREX_AudioManager.GetCategoryList();
@@ -283,6 +286,9 @@ namespace OBMEREX.Audio
 			}
 
 			//AudioControllerの情報を所得.
+			if (OBMEREX_AudioManager.Instance == null) {
+				return;
+			}
 			var acList = OBMEREX_AudioManager.Instance.GetLoadedAudioControllerList();
 
 			//実行中のAudioControllerポインタ管理リストの数だけ回す.
