@@ -167,8 +167,9 @@ namespace OBMEREX.Network
       }
       if (mRequest != null)
       {
-        mRequest.Abort();
+        HttpWebRequest oldRequest = mRequest;
         mRequest = null;
+        oldRequest.Abort();
       }
       ++mRetryCount;
       SetState(STATE.REQUEST);
@@ -202,7 +203,7 @@ namespace OBMEREX.Network
         else {
           ShowDebugLog("Request:" + mUrl);
         }
-        mRequest.BeginGetRequestStream(new AsyncCallback(RequestCallback), null);
+        mRequest.BeginGetRequestStream(new AsyncCallback(RequestCallback), mRequest);
       }
       catch (Exception e)
       {
@@ -219,16 +220,19 @@ namespace OBMEREX.Network
 
     private void RequestCallback(IAsyncResult asynchronousResult)
     {
+      HttpWebRequest request = (HttpWebRequest)asynchronousResult.AsyncState;
+      if (request != mRequest)
+        return;
       Stream stream = null;
       try {
-        stream = mRequest.EndGetRequestStream(asynchronousResult);
+        stream = request.EndGetRequestStream(asynchronousResult);
         if (mRequestParam != null)
         {
           byte[] byteData = mRequestParser.Serialize(mRequestParam);
           stream.Write(byteData, 0, byteData.Length);
         }
         SetState(STATE.RESPONSE);
-        mRequest.BeginGetResponse(new AsyncCallback(ResponseCallback), null);
+        request.BeginGetResponse(new AsyncCallback(ResponseCallback), request);
       }
       catch (WebException e)
       {
@@ -269,17 +273,20 @@ namespace OBMEREX.Network
 
     private void ResponseCallback(IAsyncResult asynchronousResult)
     {
+      HttpWebRequest request = (HttpWebRequest)asynchronousResult.AsyncState;
+      if (request != mRequest)
+        return;
       HttpWebResponse response = null;
       Stream stream = null;
       try {
-        response = (HttpWebResponse)mRequest.EndGetResponse(asynchronousResult);
+        response = (HttpWebResponse)request.EndGetResponse(asynchronousResult);
         stream = response.GetResponseStream();
         StreamReader streamReader = new StreamReader(stream, Encoding.UTF8);
         mResponseText = streamReader.ReadToEnd();
         ShowDebugLog("ResponseText:(" + mUrl + ")\n" + mResponseText);
         if(mRequestParam != null && mRequestParam.CustomConnectionGroup() != null)
         {
-          mRequest.ServicePoint.CloseConnectionGroup(mRequestParam.CustomConnectionGroup());
+          request.ServicePoint.CloseConnectionGroup(mRequestParam.CustomConnectionGroup());
         }
         SetState(STATE.DONE);
       }
