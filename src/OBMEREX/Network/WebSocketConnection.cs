@@ -271,7 +271,10 @@ namespace OBMEREX.Network
                 if ((ret = new ResponseParam())==null) {
                     return null;
                 }
-                string mtmp = msg.Trim(' ', '\t', '{', '}');
+                string mtmp = msg.Trim(' ', '\t');
+                if (mtmp.StartsWith("{") && mtmp.EndsWith("}")) {
+                    mtmp = mtmp.Substring(1, mtmp.Length - 2);
+                }
                 string mv;
                 GetENameId(GetSubstring(mtmp, "e_name"), out mv);
                 ret.e_name = mv;
