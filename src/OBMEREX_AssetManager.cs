@@ -311,6 +311,7 @@ public class OBMEREX_AssetManager : OBMEREX_SingletonMonoBehaviour<OBMEREX_Asset
 		if( !m_managementInfo.bundleTable.TryGetValue( a_bundleName, out bundleInfo ) )
 		{
 			Debug.LogError( "Invalid bundle name = " + a_bundleName );
+			return null;
 		}
 		
 			BundleRequest bundleRequest = null;
