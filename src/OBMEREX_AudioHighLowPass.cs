@@ -220,14 +220,14 @@ public class OBMEREX_AudioHighLowPass : OBMEREX_AudioFilter
 	}
 
 	/// <summary>
-	/// inDuration is read from the base only after SetTime runs, so the new in-duration feeds the
+	/// The in-time is computed from the new in-duration argument, so the new in-duration feeds the
 	/// in-time.
 	/// </summary>
 	private void _FilterBegin(OBMEREX_AudioHighLowPass.Filter _filter, float _cutoffFrequency, float _inDuaration, float _outDuaration)
 	{
 		this.m_filter = _filter;
 		this.cutoffFrequency = _cutoffFrequency;
-		this.SetTime(_inDuaration, _outDuaration, Time.realtimeSinceStartup + base.inDuration, -1f, -1f);
+		this.SetTime(_inDuaration, _outDuaration, Time.realtimeSinceStartup + _inDuaration, -1f, -1f);
 	}
 
 	private void FilterForTime(OBMEREX_AudioHighLowPass.Filter _filter, float _cutoffFrequency, float _inDuaration, float _outDuaration, float _filterTime)
