@@ -210,7 +210,10 @@ public class OBMEREX_AudioObject
 
                 // This length is kept only when the first sub item and its clip exist; otherwise
                 // the previous length is used.
-                m_samplesLength = _clip.samples * _clip.channels;
+                if (_clip != null)
+                {
+                    m_samplesLength = _clip.samples * _clip.channels;
+                }
             }
         }
         else
@@ -746,7 +749,10 @@ public class OBMEREX_AudioObject
             return;
         }
 
-        this.m_audioObject.DestroyAudioObject();
+        if (this.m_audioObject != null)
+        {
+            this.m_audioObject.DestroyAudioObject();
+        }
 
         for (int _i = 0; _i < m_audioItem.subItems.Length; _i++)
         {
