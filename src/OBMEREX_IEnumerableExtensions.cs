@@ -67,7 +67,7 @@ public static class OBMEREX_IEnumerableExtensions {
   /// <summary>
   /// Add the range to the collection
   /// </summary>
-  public static void AddRange<T>(this IEnumerable<Terrain> source, params T[] collection) { source.AddRange(collection); }
+  public static void AddRange<T>(this IEnumerable<Terrain> source, params T[] collection) { foreach (var item in collection.Cast<Terrain>()) ((ICollection<Terrain>)source).Add(item); }
 
   static OBMEREX_IndexedItem<T> afi<T>(T x,int i) {
     return new OBMEREX_IndexedItem<T>(x, i);
