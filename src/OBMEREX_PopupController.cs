@@ -265,7 +265,7 @@ public class OBMEREX_PopupController : MonoBehaviour
         // The name compared is that of the referenced button object. For Prefab buttons this is
         // the prefab's name, not the name of the instantiated copy.
         var tmp = System.Linq.Enumerable.FirstOrDefault<OBMEREX_PopupController.PopupButton>(m_buttons, (OBMEREX_PopupController.PopupButton c) => { return c.button.gameObject.name == _buttonName; });
-        UIButton button = tmp.buttonInstance;
+        UIButton button = (tmp == null) ? null : tmp.buttonInstance;
 
         // There is no lookup here as in the index overload, so a button not yet instantiated drops
         // the callback.
