@@ -42,12 +42,12 @@ public class SelectDataArmour
 	/// </summary>
 	public void RemoveData(Int32 _index)
 	{
-		// Removal is by value, not by position, so with duplicate values the first match goes and
-		// the lists can fall out of step.
-		m_cntID.Remove (m_cntID [_index]);
-		m_dbID.Remove (m_dbID [_index]);
-		m_armourData.Remove (m_armourData [_index]);
-		m_armourDataButton.Remove (m_armourDataButton [_index]);
+		// Removal is by position, so the same entry goes from each list and
+		// the lists stay in step.
+		m_cntID.RemoveAt (_index);
+		m_dbID.RemoveAt (_index);
+		m_armourData.RemoveAt (_index);
+		m_armourDataButton.RemoveAt (_index);
 	}
 
 	/// <summary>
