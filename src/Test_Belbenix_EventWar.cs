@@ -399,16 +399,18 @@ public class Test_Belbenix_EventWar : MonoBehaviour
 					{
 						m_ws_game_owner_user_id = user.uid;
 					}
-					else
+					else if( bcr_db.m_users.Count > 2 )
 					{
-						// When no user has connect == 0, the owner falls back to the third entry,
-						// so this branch assumes at least three users; fewer throws an index
-						// error.
+						// When no user has connect == 0, the owner falls back to the third entry
+						// if there is one; otherwise the current value is kept.
 						m_ws_game_owner_user_id = bcr_db.m_users[2].uid;
 					}
-					// The default target is always the second user entry, which needs at least two
-					// users in the list.
-					m_ws_game_user_id = bcr_db.m_users[1].uid;
+					// The default target is the second user entry when the list has at least two
+					// users.
+					if( bcr_db.m_users.Count > 1 )
+					{
+						m_ws_game_user_id = bcr_db.m_users[1].uid;
+					}
 				}
 				GUILayout.BeginHorizontal();
 				DrawInputInt( "ready" , ref m_ws_ready );
@@ -480,7 +482,7 @@ public class Test_Belbenix_EventWar : MonoBehaviour
 					DrawInputInt( "AI User", ref m_ws_game_owner_user_id );
 					if( GUILayout.Button( "Send AI Enemy Damage", opt_2 ) )
 					{
-						bcr_wsm.SendGame_EnemyDamage( m_ws_game_owner_user_id, m_ws_game_enemy_id, m_ws_game_enemy_damage );
+						bcr_wsm.SendGame_EnemyDamage( m_ws_game_owner_user_id, m_ws_game_enemy_id, m_ws_game_enemy_damage, 0 );
 					}
 					GUILayout.EndHorizontal();
 				}
@@ -499,8 +501,11 @@ public class Test_Belbenix_EventWar : MonoBehaviour
 				);
 				// The rescue uid is reset from the first other matching user every frame, so a
 				// typed value only holds for the frame the button is pressed. If no other user is
-				// found, match_user is null and this line throws.
-				m_ws_game_rescue_uid = match_user.uid;
+				// found, the current value is kept.
+				if( match_user != null )
+				{
+					m_ws_game_rescue_uid = match_user.uid;
+				}
 				DrawInputInt( "Rescue uid", ref m_ws_game_rescue_uid );
 				if( GUILayout.Button( "Send Rescue", opt_2 ) )
 				{
@@ -514,7 +519,7 @@ public class Test_Belbenix_EventWar : MonoBehaviour
 				{
 					bcr_wsm.SendGame_Room( m_ws_game_room );
 				}
-				if( GUILayout.Button( "Send Room " + match_user.uid, opt_2 ) )
+				if( match_user != null && GUILayout.Button( "Send Room " + match_user.uid, opt_2 ) )
 				{
 					bcr_wsm.SendGame_Room( match_user.uid, m_ws_game_room );
 				}
