@@ -82,23 +82,23 @@ public class Test_Belbenix_Gyro : MonoBehaviour
 
         PositionY3DView(rot_x);
         // The 180-degree offset with zero gyro change gives rx = -vec.x, rz = -vec.z, placing the
-        // camera opposite its start offset relative to the world origin.
+        // camera back at its start offset relative to the look target.
         RotationY3DView(rot_y + 180.0f);
 	}
 
     void RotationY3DView(float rot_y)
     {        
-        // The rotation uses the offset from the start position and writes it as an absolute
-        // position, so the orbit is around the origin, not the look target.
+        // The rotation uses the offset from the start position and adds it to the look point,
+        // so the orbit is around the look target.
         var vec = m_lookat_pos - m_default_pos;
         var angle = rot_y * Mathf.PI / 180;
         var cos = Mathf.Cos(angle);
         var sin = Mathf.Sin(angle);
         var rx = vec.x * cos - vec.z * sin;
         var rz = vec.x * sin + vec.z * cos;
-        var pos = new Vector3(rx,
+        var pos = new Vector3(m_lookat_pos.x + rx,
                             m_cam.transform.position.y,
-                             rz);        
+                             m_lookat_pos.z + rz);        
         m_cam.transform.position = pos;
         // Called after PositionY3DView so the new height is kept and the look direction includes
         // it.
