@@ -518,16 +518,19 @@ public class Test_Belbenix_MultiBattle : MonoBehaviour
                 {
                     m_ws_game_owner_user_id = user.uid;
                 }
-                else
+                else if( db.m_users.Count > 2 )
                 {
-                    // Falls back to the third entry when no user has connect 0; this indexes
-                    // m_users directly, so the list must hold at least three users here.
+                    // Falls back to the third entry when no user has connect 0, if there is one;
+                    // otherwise the current value is kept.
                     m_ws_game_owner_user_id = db.m_users[ 2 ].uid;
                 }
 
-                // Seeds the target user from the second entry, so m_users must hold at least two
+                // Seeds the target user from the second entry when m_users holds at least two
                 // users on entering BattleReady.
-                m_ws_game_user_id = db.m_users[ 1 ].uid;
+                if( db.m_users.Count > 1 )
+                {
+                    m_ws_game_user_id = db.m_users[ 1 ].uid;
+                }
             }
             //-----------------------------------------------
             
@@ -614,7 +617,7 @@ public class Test_Belbenix_MultiBattle : MonoBehaviour
                 DrawInputInt( "AI User" , ref m_ws_game_owner_user_id );
                 if( GUILayout.Button( "Send AI Enemy Damage" , gui_option ) )
                 {
-                    db_handle.SendGame_EnemyDamage( m_ws_game_owner_user_id , m_ws_game_enemy_id , m_ws_game_enemy_damage );
+                    db_handle.SendGame_EnemyDamage( m_ws_game_owner_user_id , m_ws_game_enemy_id , m_ws_game_enemy_damage , m_ws_game_enemy_damage_dwn );
                 }
                 GUILayout.EndHorizontal();
             }
@@ -633,15 +636,16 @@ public class Test_Belbenix_MultiBattle : MonoBehaviour
 
             // 救出
             GUILayout.BeginHorizontal();
-            // Finds the first matching user other than the local player; the result is used
-            // without a null check, so at least one other matching user must exist while in
-            // Battle.
+            // Finds the first matching user other than the local player; null when there is none.
             var match_user = db.m_matching_users.Find( delegate(WsMbMatchingUser current){
                 return current.uid != OBMEREX_SingletonMonoBehaviour<BCR_UserData>.Instance.GetUserId();
             } );
             // Reassigned every GUI pass, so a value typed into "Rescue uid" lasts only until the
             // next pass; the "F" buttons below send to this same uid.
-            m_ws_game_rescue_uid = match_user.uid;
+            if( match_user != null )
+            {
+                m_ws_game_rescue_uid = match_user.uid;
+            }
             DrawInputInt( "Rescue uid" , ref m_ws_game_rescue_uid );
             if( GUILayout.Button( "Send Rescue", gui_option ) )
             {
@@ -658,7 +662,7 @@ public class Test_Belbenix_MultiBattle : MonoBehaviour
             }
 
             // Button label shows the other user's uid taken from the rescue lookup above.
-            if( GUILayout.Button( "Send Room " + match_user.uid , gui_option ) )
+            if( match_user != null && GUILayout.Button( "Send Room " + match_user.uid , gui_option ) )
             {
                 db_handle.SendGame_Room( match_user.uid , m_ws_game_room );
             }
@@ -744,8 +748,8 @@ public class Test_Belbenix_MultiBattle : MonoBehaviour
                 DrawInputInt( "timing" , ref m_ws_game_user_timing );
                 if( GUILayout.Button( "EnemyUpdate" , gui_option ) )
                 {
-                    // Uses the spawn enemy id, not the "EIID" field edited just above.
-                    db_handle.SendGame_EnemyUpdate( m_ws_game_spawn_enemy_id , m_ws_game_spawn_pos , m_ws_game_user_state , m_ws_game_user_target , m_ws_game_user_slot , m_ws_game_user_timing );
+                    // Uses the "EIID" field edited just above.
+                    db_handle.SendGame_EnemyUpdate( m_ws_game_enemy_id , m_ws_game_spawn_pos , m_ws_game_user_state , m_ws_game_user_target , m_ws_game_user_slot , m_ws_game_user_timing );
                 }
                 GUILayout.EndHorizontal();
             }
