@@ -361,9 +361,8 @@ public class BCR_Popup_PresentBox : MonoBehaviour
     private void NetworkPresentReceiveError( int _error )
     {
         Debug.Log( _error );
-        // Input is disabled here as well as on the request path. Nothing shown re-enables it after
-        // an error.
-        OBMEREX_SingletonMonoBehaviour<BCR_MainSystem>.Instance.InputEnable(false);
+        // Input blocked on the request path is enabled again after an error.
+        OBMEREX_SingletonMonoBehaviour<BCR_MainSystem>.Instance.InputEnable(true);
         
         BeginIdle( false );
     }
@@ -700,7 +699,7 @@ public class BCR_Popup_PresentBox : MonoBehaviour
     /// <summary>ボタン：全部受け取る.</summary>
     private void OnButtonAllReceive( BCR_UIButton _btn )
     {
-        if( IsIdle() == false ) {
+        if( IsIdle() == false || m_presents == null ) {
             return;
         }
 
