@@ -108,6 +108,8 @@ public class BCR_CutScene_FixedCamera3 : CinemaGlobalAction
 	public override void End()
 	{
 		// ゲームカメラ
+		if( this.m_cameraManager == null )
+			return;
         BCR_TPS_PlayerCameraController camera_controller		= this.m_cameraManager.m_gameCamera.GetComponent<BCR_TPS_PlayerCameraController>();
 		
 		// カメラ揺れOFF
