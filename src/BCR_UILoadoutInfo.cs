@@ -95,15 +95,8 @@ public class BCR_UILoadoutInfo : MonoBehaviour
         m_rankLabel.text = GetRank(_loadout.GetParam().rank);
 
         // ページ1の表示をセット
-        int cost = _loadout.GetCashCost(_character.GetID());
-        if (isAffinity == true)
-        {
-            float rate = BCR_ParamManager.Instance.GetConstValueFloat(
-                BCR_Define_ConstValue.BATTLE_START_CASH_RATE_CHARA_LOADOUT);
-            // The product is truncated toward zero, e.g. 125 * 0.9 = 112.5 shows 112.
-            cost = (int)(cost * rate);
-        }
-        m_page1.cashLabel.text = cost.ToString();
+        // GetCashCost already applies the affinity rate, as page 2 shows.
+        m_page1.cashLabel.text = _loadout.GetCashCost(_character.GetID()).ToString();
 
         m_page1.lifeDamage.Setup(_loadout, BCR_UIStatus.Loadout.LifeDamage);
         m_page1.accuracy.Setup(_loadout, BCR_UIStatus.Loadout.Accuracy);
