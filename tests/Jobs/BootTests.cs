@@ -5,7 +5,7 @@ namespace Tests.Jobs
 {
 	public class BootTests
 	{
-		// Job 1: the splash plays its logo and tips and hands over to the title.
+		// The splash plays its logo and tips and hands over to the title.
 		[Fact]
 		public void BootShowsTheSplashThenLoadsTheTitle()
 		{

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Tests.Jobs
 {
-	// Jobs 23 and 24: multi-battle matching from the battle select and the multi battle with its result, over the
+	// Multi-battle matching from the battle select and the multi battle with its result, over the
 	// game server stand-in's WebSocket. No test leaves a player in a room the next test could match into (the fixture's
 	// Play.Start closes the last game's socket; Alpha's socket closes in Dispose).
 	public class MultiTests : IDisposable
@@ -30,7 +30,7 @@ namespace Tests.Jobs
 			if (m_other != null) m_other.Dispose();
 		}
 
-		// Job 23: random matching fills the room with the stand-in players, pays a multi ticket and loads the battle,
+		// Random matching fills the room with the stand-in players, pays a multi ticket and loads the battle,
 		// which sends its load progress and starts when the server moves to the battle.
 		[Fact]
 		public void RandomMatchingLoadsTheMultiBattle()
@@ -44,7 +44,7 @@ namespace Tests.Jobs
 			Play.Until(() => Db().GetMbState() == BCR_MB_DEFINE.STATE.Battle, 60);
 		}
 
-		// Job 24: the battle ends when the server's time is up (no boss: a win), the result comes over the socket
+		// The battle ends when the server's time is up (no boss: a win), the result comes over the socket
 		// (send_result's rewards, notify_result's ranking) and the result screen shows the four players; a "good",
 		// a friend request and the player's profile (user_detail) go out from a player's card.
 		[Fact]

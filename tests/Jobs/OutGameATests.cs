@@ -5,7 +5,7 @@ using Xunit;
 namespace Tests.Jobs
 {
 	// The home and its windows: registration, the home and its checks, talk, status bar and menu, profile and titles,
-	// news and banners, presents, friends, daily missions (jobs 6-13, 20).
+	// news and banners, presents, friends, daily missions.
 	public class OutGameATests
 	{
 		static BCR_UserData Data { get { return BCR_UserData.Instance; } }
@@ -74,7 +74,7 @@ namespace Tests.Jobs
 			return w != null && w.visibility ? w.url : null;
 		}
 
-		// ---- job 6: registration ----
+		// ---- registration ----
 
 		// A fresh install up to the name registration of the greeting talk.
 		static void Signup()
@@ -86,7 +86,7 @@ namespace Tests.Jobs
 			Play.Press("BCF_OutGame_Top2.OnButtonTalkNext", Play.Shown<BCR_Popup_UserSignup>);
 		}
 
-		// Jobs 6 and 7: a new user registers the leader name in the greeting talk (regist), declines the tutorial and
+		// A new user registers the leader name in the greeting talk (regist), declines the tutorial and
 		// reaches the home (home_top_page, home_info_list): the name is the server's, the status bar and the home show it.
 		[Fact]
 		public void NewUserRegistersTheNameAndReachesTheHome()
@@ -117,9 +117,9 @@ namespace Tests.Jobs
 			Assert.Equal("Taken2", Server(u => u.name));
 		}
 
-		// ---- job 7: the home and its checks ----
+		// ---- the home and its checks ----
 
-		// Job 7: the event button asks for the event page (clienttext 10005, JSON) and shows it in the web view.
+		// The event button asks for the event page (clienttext 10005, JSON) and shows it in the web view.
 		[Fact]
 		public void EventButtonShowsTheEventPage()
 		{
@@ -129,7 +129,7 @@ namespace Tests.Jobs
 			Assert.EndsWith("/text/10005", WebPage());
 		}
 
-		// Job 7a: the first home of a new day gives the login bonus into the present box and shows it (1018), after the
+		// The first home of a new day gives the login bonus into the present box and shows it (1018), after the
 		// warning of a nearly full present box (1017); both close into the idle home.
 		[Fact]
 		public void HomeWarnsOfAFullPresentBoxAndShowsTheLoginBonus()
@@ -145,7 +145,7 @@ namespace Tests.Jobs
 			Assert.Null(BCF_OutGame_Database.Instance.GetTop().GetLoginBonus());
 		}
 
-		// Job 7a: armours over the capacity (1019): "extend" opens the shop's item tab; closing it checks again.
+		// Armours over the capacity (1019): "extend" opens the shop's item tab; closing it checks again.
 		[Fact]
 		public void ArmoursOverCapacityOfferTheExtension()
 		{
@@ -159,7 +159,7 @@ namespace Tests.Jobs
 			Play.Until(() => Player.Game.Wired("BCF_OutGame_Top2.OnArmourExtend"));
 		}
 
-		// Job 7a: the progress web view opens once when the progress reaches its row (11), and not again; the server's page.
+		// The progress web view opens once when the progress reaches its row (11), and not again; the server's page.
 		// Opened as the news closes (the popup still closing), it leaves the home taking taps once it is closed.
 		[Fact]
 		public void ProgressWebViewOpensOnce()
@@ -179,7 +179,7 @@ namespace Tests.Jobs
 			Assert.Null(WebPage());
 		}
 
-		// ---- job 8: talk ----
+		// ---- talk ----
 
 		// Top2's state (private): the talk has started when it is Talk.
 		static string Top2State()
@@ -188,7 +188,7 @@ namespace Tests.Jobs
 			return top == null ? null : typeof(BCF_OutGame_Top2).GetField("m_state", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(top).ToString();
 		}
 
-		// Job 8: the balloon starts a talk (TOP_TALK) whose page ends back home; with the character's title (the user has
+		// The balloon starts a talk (TOP_TALK) whose page ends back home; with the character's title (the user has
 		// the character) and the progress of the review unlock (12, survival battle 12 cleared in this session), the home
 		// talks first once the battle select is left and asks for a store review: "yes" opens the store page of clienttext 5
 		// (Android).
@@ -216,9 +216,9 @@ namespace Tests.Jobs
 			Play.Until(Play.Idle);
 		}
 
-		// ---- job 9: status bar and slide menu ----
+		// ---- status bar and slide menu ----
 
-		// Job 9: the status bar shows the user's money and tickets; the slide menu's entries open their windows (shop,
+		// The status bar shows the user's money and tickets; the slide menu's entries open their windows (shop,
 		// friends, daily missions) and scenes (the customize scene on its armour top, as the home's armour button opens it).
 		[Fact]
 		public void StatusBarShowsTheMoneyAndTheMenuOpensEachEntry()
@@ -252,9 +252,9 @@ namespace Tests.Jobs
 			}, 60);
 		}
 
-		// ---- job 10: profile and titles ----
+		// ---- profile and titles ----
 
-		// Job 10: a title earned (the first character's, as the user has the character) can be chosen in the profile's title
+		// A title earned (the first character's, as the user has the character) can be chosen in the profile's title
 		// list (user_title_progress, user_title_set); the profile's message is saved on closing it (user_message_set).
 		[Fact]
 		public void ProfileSavesTheTitleAndTheMessage()
@@ -272,9 +272,9 @@ namespace Tests.Jobs
 			Assert.Equal("Hello", Server(u => u.message));
 		}
 
-		// ---- job 11: news and banners ----
+		// ---- news and banners ----
 
-		// Job 11: the banners open what their data names: the news (window 1002 with its id: home_info_list, the detail)
+		// The banners open what their data names: the news (window 1002 with its id: home_info_list, the detail)
 		// and a page in the web view.
 		[Fact]
 		public void BannersOpenTheNewsAndAPage()
@@ -289,7 +289,7 @@ namespace Tests.Jobs
 			Assert.EndsWith("/text/banner", WebPage());
 		}
 
-		// Jobs 7 and 11: the home's gacha banner opens the gacha window (5003); with the armour box full a draw offers the
+		// The home's gacha banner opens the gacha window (5003); with the armour box full a draw offers the
 		// extension (1020) instead: "yes" buys it for the item's gold (shop_item_purchase, item 2000) and the box holds 10 more.
 		[Fact]
 		public void GachaBannerWithTheArmourBoxFullSellsTheExtension()
@@ -309,9 +309,9 @@ namespace Tests.Jobs
 			Assert.Equal(200, Server(u => u.gold.free + u.gold.purchase));
 		}
 
-		// ---- job 12: presents ----
+		// ---- presents ----
 
-		// Job 12: a present received alone and the rest received all at once (home_present_list, home_present_receive)
+		// A present received alone and the rest received all at once (home_present_list, home_present_receive)
 		// reach the user data and the status bar; the box is empty after.
 		[Fact]
 		public void PresentsReachTheUserDataAndTheStatusBar()
@@ -343,12 +343,12 @@ namespace Tests.Jobs
 			Play.Until(Play.Idle);
 			Play.Press("BCF_OutGame_Top2.OnButtonPresent", Play.Shown<BCR_Popup_PresentBox>);
 			Answer("BCR_Popup_PresentBox.OnClickItem Ticket");
-			Play.Until(() => Popup(510));
+			Play.Until(() => Popup((int)BCR_CommonPopup.WindowS));
 			Assert.Equal(2, Server(u => u.presents.Count));
 			Assert.Equal(99, Data.GetItemNum(3000));
 		}
 
-		// ---- job 13: friends ----
+		// ---- friends ----
 
 		// Opens the friends window and waits for its friend list (the offer badge shows the new user's one offer), as a
 		// person looks at the list before changing the tab (a tab changed while a list request is starting makes .NET's
@@ -359,7 +359,7 @@ namespace Tests.Jobs
 			Play.Until(() => Player.Game.Screen().Contains("offer_label: 1\n"));
 		}
 
-		// Job 13: a friend offer is accepted (friend_request_list, friend_request_accept) and the friend released again
+		// A friend offer is accepted (friend_request_list, friend_request_accept) and the friend released again
 		// (friend_list, friend_release).
 		[Fact]
 		public void FriendOfferIsAcceptedAndTheFriendReleased()
@@ -379,7 +379,7 @@ namespace Tests.Jobs
 			Assert.Equal(0, BCF_OutGame_Database.Instance.GetTop().GetFriendOfferNum());
 		}
 
-		// Job 13: a refused offer (friend_request_reject) leaves the server and the badge, and makes no friend.
+		// A refused offer (friend_request_reject) leaves the server and the badge, and makes no friend.
 		[Fact]
 		public void FriendOfferIsRefused()
 		{
@@ -391,7 +391,7 @@ namespace Tests.Jobs
 			Assert.Equal(0, Server(u => u.friends.Count));
 		}
 
-		// Job 13: a player found by ID (user_detail) gets a friend request from the profile (friend_request); one whose
+		// A player found by ID (user_detail) gets a friend request from the profile (friend_request); one whose
 		// friend list is full refuses it (703040) and the code closes the profile; an unknown ID shows the search error.
 		[Fact]
 		public void FriendRequestsFromTheProfileOfAPlayerFound()
@@ -429,9 +429,9 @@ namespace Tests.Jobs
 			}
 		}
 
-		// ---- job 20: daily missions ----
+		// ---- daily missions ----
 
-		// Job 20: the daily missions window shows the day's progress (home_dailymission): 2 of 3 battles.
+		// The daily missions window shows the day's progress (home_dailymission): 2 of 3 battles.
 		[Fact]
 		public void DailyMissionsShowTheDaysProgress()
 		{

@@ -5,7 +5,7 @@ using Xunit;
 namespace Tests.Jobs
 {
 	// Gacha and its result stage, the shop popup, the loadout shop, customize (equip, build-up, ability, EX build-up,
-	// sale) and character change (jobs 14-18).
+	// sale) and character change.
 	public class OutGameBTests
 	{
 		static int s_users;
@@ -124,9 +124,9 @@ namespace Tests.Jobs
 			Player.Game.Run(1);
 		}
 
-		// ---- job 14, 14a: gacha ----
+		// ---- gacha ----
 
-		// Jobs 14 and 14a: the cash gacha (gacha_list, gacha_lottery) takes 1000 cash on both sides and grants a rank-3
+		// The cash gacha (gacha_list, gacha_lottery) takes 1000 cash on both sides and grants a rank-3
 		// armour; the stage shows it, its window and the list of all lead back to the gacha screen.
 		[Fact]
 		public void CashGachaGrantsAnArmourAndTheStageLeadsBack()
@@ -141,7 +141,7 @@ namespace Tests.Jobs
 			Assert.Equal(3, Data.Armour().GetArmours().Max(a => a.GetRank()));
 		}
 
-		// Job 14 from the home: the gacha banner opens the gacha window (5003, gacha_list); its cash row draws
+		// From the home: the gacha banner opens the gacha window (5003, gacha_list); its cash row draws
 		// (gacha_lottery) through the stage as the gacha screen does.
 		[Fact]
 		public void HomeBannerOpensTheGachaWindowThatDraws()
@@ -187,7 +187,7 @@ namespace Tests.Jobs
 			Assert.Equal(21, Server(u => u.armours.Count));
 		}
 
-		// ---- job 15: shop ----
+		// ---- shop ----
 
 		static void Shop(BCR_Popup_Shop.ShopTab tab)
 		{
@@ -204,7 +204,7 @@ namespace Tests.Jobs
 			Tap("BCR_Popup_Shop.OnPopupClose", () => !Player.Game.Wired("BCR_Popup_Shop.OnPopupClose"));
 		}
 
-		// Job 15: the item tab sells an item for its gold (shop_item_set_purchase) on both sides; the legal texts come
+		// The item tab sells an item for its gold (shop_item_set_purchase) on both sides; the legal texts come
 		// from the server (clienttext 2 and 3) into the web view.
 		[Fact]
 		public void ShopSellsItemsForGoldAndShowsTheLegalTexts()
@@ -263,7 +263,7 @@ namespace Tests.Jobs
 			Assert.Equal(99900, Server(u => u.gold.free + u.gold.purchase));
 		}
 
-		// ---- job 16: loadout shop ----
+		// ---- loadout shop ----
 
 		static void Develop(string loadout)
 		{
@@ -271,7 +271,7 @@ namespace Tests.Jobs
 			Tap("BCF_OutGame_LoadoutShop.OnPopupClose_BuyLoadoutYes", () => Idle() && Play.Shown<BCR_Popup_DevelopmentEnd>());
 		}
 
-		// Job 16: the loadout shop develops a gold loadout (107: 300 gold) and a blueprint loadout (106: 3 blueprints, kept,
+		// The loadout shop develops a gold loadout (107: 300 gold) and a blueprint loadout (106: 3 blueprints, kept,
 		// and 2000 cash; character_loadout_unlock) as the client shows them; too little gold (5101) or too few blueprints
 		// (2023) open their shortage window and send nothing, and the list takes taps again after it.
 		[Fact]
@@ -311,12 +311,12 @@ namespace Tests.Jobs
 			Assert.True(Server(u => u.loadouts.Any(l => l.id == 107)));
 		}
 
-		// ---- job 17: customize ----
+		// ---- customize ----
 
 		static BCR_UserData_Armour Free(int rank) { return Data.Armour().GetArmours().First(a => a.GetRank() == rank && a.GetEqChara().Count == 0); }
 		static string Sprite(BCR_UserData_Armour a) { return "UI_Armour_" + a.GetID(); }
 
-		// Job 17: a new armour and a new loadout are equipped (character_armour_set, character_loadout_set): the client's
+		// A new armour and a new loadout are equipped (character_armour_set, character_loadout_set): the client's
 		// character, which the battle reads, and the server's wear them.
 		[Fact]
 		public void EquippingChangesWhatTheBattleUses()
@@ -339,7 +339,7 @@ namespace Tests.Jobs
 			Assert.Equal(new[] { 104, 102, 103 }, Server(u => u.Cur().eq_loadouts));
 		}
 
-		// Job 17a: reinforcing takes the cash the client computes (CalcCombineCash) and levels the armour on both sides;
+		// Reinforcing takes the cash the client computes (CalcCombineCash) and levels the armour on both sides;
 		// an ability costs its List_Ability cash (character_ability_unlock); an ability the user cannot pay opens the
 		// cash shortage window (5102) and sends nothing.
 		[Fact]
@@ -386,7 +386,7 @@ namespace Tests.Jobs
 			Assert.Equal(50, Server(u => u.Cur().cash));
 		}
 
-		// Job 17b: an armour at its level cap goes over its limit (character_armour_evolution) with the limit-over
+		// An armour at its level cap goes over its limit (character_armour_evolution) with the limit-over
 		// material and a copy of itself, for lv_over_cash; its cap rises by ARMOUR_LV_OVER_SIZE.
 		[Fact]
 		public void ExBuildUpRaisesTheLevelCap()
@@ -424,7 +424,7 @@ namespace Tests.Jobs
 			Assert.Equal(0, Server(u => u.armours.Count(a => a.id == 1401)));
 		}
 
-		// Job 17c: selling an armour (character_armour_sale) removes it and pays its buy_cache on both sides.
+		// Selling an armour (character_armour_sale) removes it and pays its buy_cache on both sides.
 		[Fact]
 		public void SellingRemovesTheArmourAndPaysItsPrice()
 		{
@@ -443,9 +443,9 @@ namespace Tests.Jobs
 			Assert.False(Server(u => u.armours.Any(a => a.dbid == sold.GetDBID())));
 		}
 
-		// ---- job 18: character change ----
+		// ---- character change ----
 
-		// Job 18: the character change screen lists the characters (character_list), shows one's status (2008) and makes
+		// The character change screen lists the characters (character_list), shows one's status (2008) and makes
 		// the next one current (character_set): the client's character and the server's current one change.
 		[Fact]
 		public void CharacterChangeMakesAnotherCharacterCurrent()

@@ -65,7 +65,7 @@ namespace Tests.Jobs
 
 		static bool InBattle() { return Play.Scene().StartsWith("TPS"); }
 
-		// Job 19: battle select -> mission check -> support player -> sortie preparation -> sortie: character_set and
+		// Battle select -> mission check -> support player -> sortie preparation -> sortie: character_set and
 		// single_battle_stage_start go out, the ticket is paid, the battle scene loads with the chosen battle and support.
 		// The user went past the tutorial battle by the title's switch: battle 11 is open without battle 10 cleared.
 		[Fact]
@@ -82,7 +82,7 @@ namespace Tests.Jobs
 		}
 	
 
-		// Job 19a: with no ticket left the sortie opens the shortage popup (3013); a single-ticket item is bought with gold
+		// With no ticket left the sortie opens the shortage popup (3013); a single-ticket item is bought with gold
 		// (shop_item_purchase) and used (character_set, shop_item_use): the tickets are full (3015) and the sortie goes on.
 		[Fact]
 		public void NoTicketOpensTheShortagePopupWhereAnItemRefillsThem()
@@ -107,7 +107,7 @@ namespace Tests.Jobs
 			Assert.Equal(4, Chara().GetSBTicketNow());
 		}
 
-		// Job 19 (chapters): the mode page's past stages button lists the stages; a stage lists its battles, where a battle before
+		// The chapters: the mode page's past stages button lists the stages; a stage lists its battles, where a battle before
 		// the mode page's latest one is chosen for the mission check.
 		[Fact]
 		public void PastStagesLeadToAnEarlierBattle()
@@ -143,7 +143,7 @@ namespace Tests.Jobs
 			Play.Press("BCR_UiOtherButton.OnClick " + n, Play.Shown<T>);
 		}
 
-		// Jobs 27, 28: the Other menu lists the rows of this OS (the iOS purchase history is left out on Android); the config
+		// The Other menu lists the rows of this OS (the iOS purchase history is left out on Android); the config
 		// row's switches and aim slider write the local save (cut-scene skip, left/right swap, aim) and the push switch goes to the server
 		// (setting_push_off) when the config closes.
 		[Fact]
@@ -163,7 +163,7 @@ namespace Tests.Jobs
 			Assert.Equal(1, BCR_UserData.Instance.GetPushOff());
 		}
 
-		// Jobs 29, 29a: the Other menu's data transfer shows the hand-over id (user_handover_id) and sets a password
+		// The Other menu's data transfer shows the hand-over id (user_handover_id) and sets a password
 		// (user_handover_passwd_set); a new device enters them from the title (login_queue, user_handover) and logs in as
 		// that user; a wrong password shows the popup's error and logs in nobody.
 		[Fact]
@@ -192,7 +192,7 @@ namespace Tests.Jobs
 			Assert.True(Save.IsReview());
 		}
 
-		// Job 30: the Other menu's serial code popup (serialcode_list) takes a code: an unknown one shows the popup's error,
+		// The Other menu's serial code popup (serialcode_list) takes a code: an unknown one shows the popup's error,
 		// a good one is accepted (serialcode_use, its reward goes to the present box), the same code again is refused.
 		[Fact]
 		public void SerialCodeIsUsedOnceAndAnUnknownOneShowsTheError()
@@ -211,7 +211,7 @@ namespace Tests.Jobs
 			Assert.Equal(900030, Request(done => BCR_NetworkInterface.RequestOtherSerialcodeRegist(0, "STANDIN000000001", r => done(0), c => done(c))));
 		}
 
-		// Job 30 (URL scheme): a code the OS hands over when the app is opened with its URL (PlayerPrefs "URLScheme") is used once
+		// From the URL scheme: a code the OS hands over when the app is opened with its URL (PlayerPrefs "URLScheme") is used once
 		// the user is logged in and idle (serialcode_use): its reward goes to the present box and a popup tells so.
 		[Fact]
 		public void SerialCodeFromTheUrlSchemeIsUsedAfterLogin()
@@ -232,7 +232,7 @@ namespace Tests.Jobs
 
 		static string Host { get { return "https://" + OBMEREX_SingletonMonoBehaviour<BCR_LoginManager>.Instance.GetFirstUrl("").Split('/')[2] + "/"; } }
 
-		// Job 2 (the title's other buttons): the cache clear empties the bundle cache after its confirmation; the official
+		// The title's other buttons: the cache clear empties the bundle cache after its confirmation; the official
 		// site asks the server for text 4 and opens that address, on this machine's server.
 		[Fact]
 		public void TitleClearsTheBundleCacheAndOpensTheOfficialSite()
@@ -254,7 +254,7 @@ namespace Tests.Jobs
 			return v != null && v.visibility ? v.url : null;
 		}
 
-		// Job 31: the web views show the server's pages (clienttext): the home's event page (10005, a JSON text naming the
+		// The web views show the server's pages (clienttext): the home's event page (10005, a JSON text naming the
 		// page) and the shop's two legal texts (3, 2); each closes with its back button.
 		[Fact]
 		public void WebViewsShowTheServersPages()
@@ -302,7 +302,7 @@ namespace Tests.Jobs
 			Play.Press("BCR_UIPanelBattleBannerButton." + method + " " + n, done);
 		}
 
-		// Job 21: the event banners' ranking buttons: the single-battle stars and the week's multi points (3017: borders of
+		// The event banners' ranking buttons: the single-battle stars and the week's multi points (3017: borders of
 		// ranking_border_info, rewards of ranking_reward_info, the user's own points).
 		[Fact]
 		public void RankingsShowTheServersBordersRewardsAndTheUsersPoints()
@@ -317,7 +317,7 @@ namespace Tests.Jobs
 			Assert.Equal(0, ((MbWeekRankingInfo)Field(Shown<BCR_Popup_MultiRanking>(), "m_Info")).my_point);
 		}
 
-		// Job 21: with the character event the banner's ranking button shows the characters' ranking (3018, ranking_chara_info).
+		// With the character event the banner's ranking button shows the characters' ranking (3018, ranking_chara_info).
 		[Fact]
 		public void CharacterRankingListsTheCharacters()
 		{
@@ -326,7 +326,7 @@ namespace Tests.Jobs
 			Assert.Equal(new[] { 1, 2, 3 }, ((System.Collections.Generic.List<EventCharaRanking>)Field(Shown<BCR_Popup_CharaRanking>(), "m_charaList")).Select(c => c.chara).OrderBy(c => c));
 		}
 
-		// Job 22: the event war: its banner opens the entrance (mb_rvr_info: the teams, the fields, the weapons); the investment
+		// The event war: its banner opens the entrance (mb_rvr_info: the teams, the fields, the weapons); the investment
 		// (3030) pays the set cash for the team (mb_rvr_invest); the ranking button (3032) shows the war's rankings
 		// (ranking_border_info 21, 22, mb_rvr_ranking); the sortie takes the chosen field's multi battle to the preparation,
 		// the matching and the battle; its result opens the event points window (3023, ev0_result) and the points won go to

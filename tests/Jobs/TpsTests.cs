@@ -77,7 +77,7 @@ namespace Tests.Jobs
 			Play.Press("BCF_OutGame_Battle.OnButtonMarshaling", () => Play.Scene() != "Battle", 60);
 		}
 
-		// Job 5: a new user's tutorial battle 10 "TRY UP": the prompts (shoot, move, reload, weapon change) take the player's
+		// A new user's tutorial battle 10 "TRY UP": the prompts (shoot, move, reload, weapon change) take the player's
 		// input, the leader enemy's defeat clears the battle (single_battle_stage_clear), the result screen shows its cash
 		// reward as cash and leads to Top2, whose greeting step (501, the first tutorial step past the character select)
 		// keeps the battle's progress.
@@ -107,7 +107,7 @@ namespace Tests.Jobs
 			Assert.Equal(10, u.progress);
 		}
 	
-		// Job 5, the out-game prompts: a new user who takes the tutorial (after the tutorial battle) is led by its windows from
+		// The out-game prompts: a new user who takes the tutorial (after the tutorial battle) is led by its windows from
 		// the home screen to the battle select, the mission check, the support player, the sortie preparation and the sortie.
 		[Fact]
 		public void OutGameTutorialLeadsTheNewUserToTheSortie()
@@ -130,7 +130,7 @@ namespace Tests.Jobs
 			Assert.Equal((int)BCR_UserData_Status.TutorialState.OutgameStart, u.tutorial_state);
 		}
 
-		// Jobs 24 and 25: the sortie of standard battle 11 from the battle select screen; its prologue cut scene (scene
+		// The sortie of standard battle 11 from the battle select screen; its prologue cut scene (scene
 		// TPS_Demo_0011) plays its caption and is skipped by the skip button, which the battle then hides; the stage script's
 		// in-battle cut scene plays when the first enemy falls and lets the leader in; the leader's defeat clears the battle:
 		// single_battle_stage_clear, whose answer (progress, cash, stars, the level-up's full tickets) the client applies;
@@ -160,7 +160,7 @@ namespace Tests.Jobs
 			Assert.Equal(BCR_UserData.Instance.Character().GetSBTicketMax(), BCR_UserData.Instance.Character().GetSBTicketNow());
 		}
 	
-		// Job 24, survival battle 12: the waves come from single_battle_stage_start's answer (enemies 1 and 2, the gold enemy 3
+		// Survival battle 12: the waves come from single_battle_stage_start's answer (enemies 1 and 2, the gold enemy 3
 		// as the third spawn, at most 3 in the field at the stage's entry points); a player who stays alive until the time
 		// limit (the data's shortest, 30 s) clears it.
 		[Fact]
@@ -177,7 +177,7 @@ namespace Tests.Jobs
 			Assert.StartsWith("state 2", ServerBattleState(name, 12));
 		}
 
-		// Jobs 24 and 26, destroy battle 13: six kills clear it; the result screen offers the next battle of the chain for the
+		// Destroy battle 13: six kills clear it; the result screen offers the next battle of the chain for the
 		// gold enemy (List_Shop 1's 10 gold, no ticket: single_battle_stage_start with continue_flag 1); after the second battle
 		// "no" ends the chain: single_battle_stage_chain_finish gives a prize for each gold enemy goal reached.
 		[Fact]
@@ -207,7 +207,7 @@ namespace Tests.Jobs
 			Assert.Equal(before + 10, BCR_UserData.Instance.Status().GetGold());
 		}
 
-		// Job 24a: the player falls in battle 11; the continue flow offers the continue item (200), buys it for 100 gold
+		// The player falls in battle 11; the continue flow offers the continue item (200), buys it for 100 gold
 		// (shop_item_purchase), uses it (single_battle_stage_continue, shop_item_use) and the player comes back to the battle.
 		// Then the pause menu's retire ends the battle, lost, and its exit button leaves it for the battle select, with no error.
 		[Fact]
