@@ -17,7 +17,7 @@ class Req
 
 static partial class Api
 {
-	// Error codes: those the client checks (network.md section 2) and a few of the server's own.
+	// Error codes: those the client checks and a few of the server's own.
 	public const int NoUser = 100001, NoItem = 100110, NoTicket = 100210, BadInput = 100300, NoUserFound = 301010,
 		HandoverWrong = 300060, HandoverBadPass = 300070, HandoverExpired = 307010, NameBad = 120122, NameTaken = 120123,
 		NoGachaCoin = 401010, NoRoom = 600010, FriendAlready = 703010, FriendMine = 703030, FriendTheirs = 703040,

@@ -1,4 +1,4 @@
-// Stand-in for the game's server: the multi-battle WebSocket (network.md section 3). Rooms of four: random matching
+// Stand-in for the game's server: the multi-battle WebSocket. Rooms of four: random matching
 // pairs the players who ask for the same battle, a created room has a 6-digit code others join by; places left when the
 // matching time runs out are filled with the stand-in's own players, played by the host. The server relays the
 // battle messages (damage, spawns, bursts, rescues, moves, chat) to every player of the room, keeps the life of players
