@@ -426,8 +426,8 @@ public class BCR_Popup_ResultRank : MonoBehaviour
 			m_rankIcon.crownIcon.gameObject.SetActive(false);
 		}
 		m_rankIcon.rankIcon.spriteName = "UIEffect_Rank" + _rank;
-		m_rankIcon.rankAnimation["BCF_Result_SlideIn_RankIcon_anim"].time = 0f;
-		m_rankIcon.rankAnimation.Play("BCF_Result_SlideIn_RankIcon_anim");
+		m_rankIcon.rankAnimation[RUNK_ICON_ANIM].time = 0f;
+		m_rankIcon.rankAnimation.Play(RUNK_ICON_ANIM);
 		while (m_rankIcon.rankAnimation.isPlaying)
 		{
 			yield return null;
@@ -436,9 +436,9 @@ public class BCR_Popup_ResultRank : MonoBehaviour
 		m_rankIcon.rankAnimator.Play(_animInfo.nameHash, 0, 0f);
 		OBMEREX_AudioManager.Play("sys_result_rank");
 		yield return new WaitForSeconds(_animInfo.length);
-		m_rankIcon.rankAnimation["BCF_Result_SlideOut_anim"].time = 0f;
-		m_rankIcon.rankAnimation.Play("BCF_Result_SlideOut_anim");
-		while (m_rankIcon.rankAnimation["BCF_Result_SlideOut_anim"].normalizedTime < 0.3f && m_rankIcon.rankAnimation.IsPlaying("BCF_Result_SlideOut_anim"))
+		m_rankIcon.rankAnimation[SLIDE_OUT_ANIM].time = 0f;
+		m_rankIcon.rankAnimation.Play(SLIDE_OUT_ANIM);
+		while (m_rankIcon.rankAnimation[SLIDE_OUT_ANIM].normalizedTime < 0.3f && m_rankIcon.rankAnimation.IsPlaying(SLIDE_OUT_ANIM))
 		{
 			yield return null;
 		}
@@ -608,7 +608,7 @@ public class BCR_Popup_Serial : BCR_PopupController
 		m_input = gameObject.GetComponent<UIInput>();
 		m_input.onSubmit.Add(item);
 		m_input.onChange.Add(item2);
-		m_input.characterLimit = 16;
+		m_input.characterLimit = LIMIT_SERIAL;
 		m_input.defaultText = instance.GetMessage(BCR_ParamMessageManager.Sheet.UI, "UI_Window_0004_Input");
 		m_error = gameObject.transform.Find("BCR_Label_error").gameObject;
 		m_error.SetActive(true);
@@ -763,7 +763,7 @@ public class BCR_Popup_Serial : BCR_PopupController
 		UIWidget[] componentsInChildren = m_buttons[2].buttonInstance.gameObject.GetComponentsInChildren<UIWidget>(true);
 		for (int i = 0; i < m_button2_alphas.Count; i++)
 		{
-			componentsInChildren[i].alpha = ((!m_enabled) ? 0.23529412f : 1f);
+			componentsInChildren[i].alpha = ((!m_enabled) ? BCR_UI_DEFINE.ALPHA_BUTTON_DISAVLE : 1f);
 		}
 	}
 }

@@ -48,7 +48,7 @@ public class BCR_AudioManager : OBMEREX.Audio.OBMEREX_AudioManager
     /// <summary>
     /// コンストラクタ
     /// </summary>
-    public BCR_AudioManager() : base("bgm")
+    public BCR_AudioManager() : base(CategoryBGMPrefix)
     {
     }
 

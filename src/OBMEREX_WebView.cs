@@ -57,7 +57,7 @@ class OBMEREX_WebView : MonoBehaviour {
 		mr_close.x = (float)(Screen.width / 4);
 		mr_close.y = Screen.height - DEFAULT_MARGIN_HEIGHT;
 		mr_close.width = (float)(Screen.width / 2);
-		mr_close.height = 50;
+		mr_close.height = DEFAULT_MARGIN_HEIGHT;
 		m_close_button_disable = false;
 	}
 	

@@ -28,7 +28,7 @@ public class testCode : MonoBehaviour {
 	/// <summary>
 	/// Slider bounds match the MIN and MAX constants; the default is the minimum.
 	/// </summary>
-	[Range(     100, 10000 )]
+	[Range(     TEST_VALUE_INT_MIN, TEST_VALUE_INT_MAX )]
 	public	int			testValueIntDef = TEST_VALUE_INT_MIN ;	// (デフォ値が何かおかしいな)
 	
 	[Range( 1, 100 )]
