@@ -278,7 +278,7 @@ public class BCR_UIEvFieldMap : MonoBehaviour
 		if (count > count2)
 		{
 			int num3 = count - count2;
-			num2 = ((num3 <= 3) ? num3 : 3);
+			num2 = ((num3 <= IconNum) ? num3 : IconNum);
 			for (int i = 0; i < num2; i++)
 			{
 				if (i < count2)
@@ -315,7 +315,7 @@ public class BCR_UIEvFieldMap : MonoBehaviour
 			for (int i = 0; i < count; i++)
 			{
 				list.Add(this.m_weaponStackList[index].weapon_stack[i]);
-				if (list.Count >= 3)
+				if (list.Count >= IconNum)
 				{
 					break;
 				}
@@ -328,7 +328,7 @@ public class BCR_UIEvFieldMap : MonoBehaviour
 				if (!list.Exists((EventWarWeaponStack c) => c.weapon_battle_id == id_now))
 				{
 					num2++;
-					if (num2 >= 3)
+					if (num2 >= IconNum)
 					{
 						break;
 					}
@@ -358,7 +358,7 @@ public class BCR_UIEvFieldMap : MonoBehaviour
 			else
 			{
 
-				for (int l = 0; l < 3; l++)
+				for (int l = 0; l < IconNum; l++)
 				{
 					if (l < this.m_battles[index].weapon_stack.Count)
 					{
@@ -381,7 +381,7 @@ public class BCR_UIEvFieldMap : MonoBehaviour
 	{
 		// Called after the first crush ends: it redraws the top 3 icons from the new stack and
 		// hides the rest. The line needs at least 3 icons.
-		for (int i = 0; i < 3; i++)
+		for (int i = 0; i < IconNum; i++)
 		{
 			if (i < this.m_battles[index].weapon_stack.Count)
 			{
