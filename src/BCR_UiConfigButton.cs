@@ -345,14 +345,14 @@ public class BCR_UiConfigButton : MonoBehaviour
 				onClick	= OnOffClick,
 			}
 		};
-        BCR_PopupTabParam bbtpd = new BCR_PopupTabParam();
-        bbtpd.m_bcrPopupButtonParamTabList = btnParamList;
+        BCR_PopupTabParam tabParam = new BCR_PopupTabParam();
+        tabParam.m_bcrPopupButtonParamTabList = btnParamList;
 
 
 
         // タブの初期表示を選択状態に
         m_tabController.m_InitTabIndex = _index;
-        m_tabController.Setup(bbtpd);
+        m_tabController.Setup(tabParam);
 		
 		m_start.SetActive(false);
         
