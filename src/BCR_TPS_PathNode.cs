@@ -8,10 +8,10 @@ public class BCR_TPS_PathNode : MonoBehaviour
 	/// Right, Left. Reordering the enum breaks the inverse, sign, axis and tangent lookups
 	/// together.
 	/// </summary>
-	private static readonly BCR_TPS_Direction[]	InverseMoveDirection		= new BCR_TPS_Direction[4]{BCR_TPS_Direction.Back, BCR_TPS_Direction.Forward, BCR_TPS_Direction.Left, BCR_TPS_Direction.Right};
-	private static readonly bool[]				PositiveMoveDirection		= new bool[4]{true, false, true, false};
-	private static readonly bool[]				HorizontalMoveDirection		= new bool[4]{false, false, true, true};
-	private static readonly Vector3[]			TangentVectorArray			= new Vector3[4]{Vector3.forward, Vector3.back, Vector3.right, Vector3.left};
+	private static readonly BCR_TPS_Direction[]	InverseMoveDirection		= new BCR_TPS_Direction[DirectionNum]{BCR_TPS_Direction.Back, BCR_TPS_Direction.Forward, BCR_TPS_Direction.Left, BCR_TPS_Direction.Right};
+	private static readonly bool[]				PositiveMoveDirection		= new bool[DirectionNum]{true, false, true, false};
+	private static readonly bool[]				HorizontalMoveDirection		= new bool[DirectionNum]{false, false, true, true};
+	private static readonly Vector3[]			TangentVectorArray			= new Vector3[DirectionNum]{Vector3.forward, Vector3.back, Vector3.right, Vector3.left};
 
 	public enum NodeType
 	{
