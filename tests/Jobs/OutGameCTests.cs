@@ -434,6 +434,8 @@ namespace Tests.Jobs
 			Click("Play", () => AudioController.played.LastOrDefault() == "bgm_menu");
 			Click(">> 1", () => UnityEngine.EngineHost.GuiTexts.Contains("[1:sys_select0]"));
 			Click("Play", () => AudioController.played.LastOrDefault() == "sys_select0");
+			// Destroy unloads the controller, and its sounds leave the list.
+			Click("Destroy", () => UnityEngine.EngineHost.GuiTexts.Contains("PlayMusic(0)"));
 			Play.Start("OBMEREX_ModelViewer");
 			Play.Until(() => Player.Game.Screen().Contains(": Model_Off"));
 			foreach (string model in new[] { "TPS_SOLDIER_Player1", "BCF_CHA_Base_2" })
