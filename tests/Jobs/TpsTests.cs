@@ -158,6 +158,11 @@ namespace Tests.Jobs
 			Assert.Equal(11, BCR_UserData.Instance.Status().GetProgress());
 			Assert.Equal(cash + 100, BCR_UserData.Instance.GetCash());
 			Assert.Equal(BCR_UserData.Instance.Character().GetSBTicketMax(), BCR_UserData.Instance.Character().GetSBTicketNow());
+			// A tap while the 3 stars come in shows them all at once: none plays (shines) again after the skip.
+			Play.Until(() => AudioController.played.LastOrDefault() == "sys_result_achi00");
+			Player.Game.Tap("BCF_OutGame_Result2.OnButton");
+			Play.Press("BCF_OutGame_Result2.OnButton", () => Player.Game.Screen().Contains("/image: UIImg_Item"));
+			Assert.Equal(3, UnityEngine.Object.FindObjectsOfType(typeof(UnityEngine.Animation)).Count(a => a.name == "effectShinePrefab(Clone)"));
 		}
 	
 		// Survival battle 12: the waves come from single_battle_stage_start's answer (enemies 1 and 2, the gold enemy 3
