@@ -143,8 +143,7 @@ public class BCR_UIPanelArmourButton : MonoBehaviour
 			// the icon is dimmed.
 			int num = BCR_UserData.Instance.Armour().GetArmourByIdCount(in_armour.GetID(), _dbID);
 			// The base itself (_dbID) is not counted as owned, so it is not counted as equipped either.
-			BCR_UserData_Armour baseArmour = BCR_UserData.Instance.Armour().GetArmour(_dbID);
-			int equip = BCR_UserData.Instance.Armour().GetArmourEquipCount(in_armour.GetID()) - ((baseArmour != null && baseArmour.GetID() == in_armour.GetID() && baseArmour.GetEqChara().Count > 0) ? 1 : 0);
+			int equip = BCR_UserData.Instance.Armour().GetArmourEquipCount(in_armour.GetID(), _dbID);
 			int listCount = 0;
 			for(int i = 0; i < _list.Count; i++)
 			{

@@ -133,6 +133,20 @@ public class BCR_UserData_ArmourList
         return num;
     }
 
+    /// <summary>
+    /// Counts the equipped pieces of this id other than the piece _dbID, as GetArmourByIdCount
+    /// counts the owned ones.
+    /// </summary>
+    public int GetArmourEquipCount(int _id, int _dbID)
+    {
+        var num = 0;
+        for (int i = 0; i < this.m_armours.Count; ++i)
+        {
+            if (this.m_armours[i].GetDBID() != _dbID && this.m_armours[i].GetID() == _id && this.m_armours[i].GetEqChara().Count > 0) num += 1;
+        }
+        return num;
+    }
+
 
     /// <summary>
     /// True only when the piece allows evolution itself, has a limit-over table row, is below that
@@ -218,7 +232,7 @@ public class BCR_UserData_ArmourList
             {
                 num = list[num7];
                 num2 = this.GetArmourByIdCount(num, _data.GetDBID());
-                num3 = this.GetArmourEquipCount(num) - ((num == _data.GetID() && _data.GetEqChara().Count > 0) ? 1 : 0);
+                num3 = this.GetArmourEquipCount(num, _data.GetDBID());
                 num4 = 0;
                 for (num8 = 0; num8 < list2.Count; num8++)
                 {
