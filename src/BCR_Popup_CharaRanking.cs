@@ -36,7 +36,7 @@ public class BCR_Popup_CharaRanking : BCR_PopupController
 	/// <param name="_ptsName"></param>
 	public void	Setup( string _ptsName )
 	{
-		SetupTitle( "a" );
+		SetupTitle( OBMEREX_SingletonMonoBehaviour<BCR_ParamMessageManager>.Instance.GetMessage( BCR_ParamMessageManager.Sheet.UI, "UI_Window_3018_ContributeRank" ) );
 		m_ptsName			= _ptsName;
 
 		// 通信.

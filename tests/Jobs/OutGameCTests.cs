@@ -324,6 +324,8 @@ namespace Tests.Jobs
 			OpenEventBattle(4);
 			Banner(4, "OnButtonRanking", () => Shown<BCR_Popup_CharaRanking>() != null && ((System.Collections.IList)Field(Shown<BCR_Popup_CharaRanking>(), "m_charaList")).Count > 0);
 			Assert.Equal(new[] { 1, 2, 3 }, ((System.Collections.Generic.List<EventCharaRanking>)Field(Shown<BCR_Popup_CharaRanking>(), "m_charaList")).Select(c => c.chara).OrderBy(c => c));
+			// Its title is the window's message (empty here, as no message texts ship), not a placeholder letter.
+			Assert.Equal(BCR_ParamMessageManager.Instance.GetMessage(BCR_ParamMessageManager.Sheet.UI, "UI_Window_3018_ContributeRank"), Shown<BCR_Popup_CharaRanking>().m_titleLabel.text);
 		}
 
 		// The event war: its banner opens the entrance (mb_rvr_info: the teams, the fields, the weapons); the investment
