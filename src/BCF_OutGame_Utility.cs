@@ -183,9 +183,7 @@ public static class BCF_OutGame_Utility
 		string arrow = OBMEREX_SingletonMonoBehaviour<BCR_ParamMessageManager>.Instance.GetMessage( BCR_ParamMessageManager.Sheet.UI, "UI_Common_Arrow" );
 
 		float currentRange = _armour.GetRangeValue();
-		// The range preview takes its per level step from reload_lvup, the same field the reload
-		// preview uses.
-		float rangeLvup = _armour.GetParam().reload_lvup;
+		float rangeLvup = _armour.GetParam().range_lvup;
 		float difLevel = _level - _armour.GetLevel();
 
 		string value = string.Empty;
