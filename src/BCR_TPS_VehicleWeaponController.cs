@@ -215,10 +215,9 @@ public class BCR_TPS_VehicleWeaponController : MonoBehaviour
 		if(IsReloading() && m_reloadDuration > 0.0f)
 		{
 			float time = BCR_TPS_Time.GetTime();
-			// This gives the fraction of reload time still remaining, not the time elapsed. For
-			// example, with a duration of 2 s and 0.5 s elapsed it returns (1.5 / 2) = 0.75, and
-			// it reaches 0 at the end. Min caps it at 1 if the clock reads earlier than the start.
-			return Mathf.Min( (m_reloadEndTime - time) / m_reloadDuration, 1.0f );
+			// The fraction of reload time elapsed, as the soldier's: with a duration of 2 s and
+			// 0.5 s elapsed it returns 1 - (1.5 / 2) = 0.25, and it reaches 1 at the end.
+			return Mathf.Min( 1.0f - (m_reloadEndTime - time) / m_reloadDuration, 1.0f );
 		}
 		// Outside a reload, or when the duration is zero or less, it reports 1 and so avoids
 		// dividing by zero.
