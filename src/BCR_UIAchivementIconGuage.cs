@@ -125,8 +125,8 @@ public class BCR_UIAchivementIconGuage : MonoBehaviour
     public bool IsReward()
     {
         // Compares the index from the last Setup with the one set by GetTo; Play and Skip set
-        // m_nextIndex to -1 when nothing is added.
-        return m_currentIndex != m_nextIndex;
+        // m_nextIndex to -1 when nothing is added, which is no reward.
+        return m_nextIndex != -1 && m_currentIndex != m_nextIndex;
     }
 
     public int GetNextStar()
