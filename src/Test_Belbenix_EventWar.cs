@@ -32,6 +32,8 @@ public class Test_Belbenix_EventWar : MonoBehaviour
 		{
 			return;
 		}
+		opt = GUILayout.Height( Screen.height / 24 );
+		m_screen_rect = new Rect( 0.0f, 0.0f, Screen.width, Screen.height );
 		OnGUI_Common();
 		OnGUI_Login();
 		if( !BCR_LoginManager.Instance.IsLoggedIn() )
@@ -656,11 +658,10 @@ public class Test_Belbenix_EventWar : MonoBehaviour
 	//-----------------------------------------
 	private bool m_debug_gui = true;
 	/// <summary>
-	/// Field initializers read Screen size when the component is created, so a later resolution
-	/// change does not resize these.
+	/// Set from the screen size on each OnGUI.
 	/// </summary>
-	private GUILayoutOption opt = GUILayout.Height( Screen.height / 24 );
-	private Rect m_screen_rect = new Rect( 0.0f, 0.0f, Screen.width, Screen.height );
+	private GUILayoutOption opt;
+	private Rect m_screen_rect;
 	private Vector2 mScrollLog = new Vector2();
 	private Vector2 mScrollRanking21 = new Vector2();
 	private Vector2 mScrollRanking22 = new Vector2();
