@@ -151,6 +151,8 @@ namespace Tests.Jobs
 			Play.Until(() => State() == "Playable", 10);
 			Assert.True(Player.Game.Clock - skipped < 4, "the 8 s prologue ends on the skip button");
 			Assert.False(((UnityEngine.Component)typeof(BCR_TPS_UI).GetField("m_cutSceneSkipButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(UnityEngine.Object.FindObjectOfType(typeof(BCR_TPS_UI)))).gameObject.activeInHierarchy);
+			// The effects pick their near or far sound by the listener, which the follow camera carries.
+			Assert.Equal(Tps.GetSystem().GetPlayerCameraController().GetTransform().position, BCR_TPS_Effect.audioListener.GetPosition());
 			Shoot(() => cut.m_playCutSceneID == 1 && cut.GetPlayCutScenePlayer().m_cutScene.RunningTime > 0);
 			Shoot(() => Play.Scene() == "Result2");
 			Assert.Equal(100, BCR_TPS_Main.GetResult().achievementRate);
