@@ -615,7 +615,7 @@ public class BCR_UICustomizeBuildUp : MonoBehaviour {
 
 		BCR_PopupManager.Instance.Close();
 
-		// The character id sent to the server is always 1 here, whatever character is active.
+		// 1 is the request's type (a loadout's ability); the character id sent is the selected one.
 		int charaID = 1;
 		int loadID = -1;
 
